@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ButtonSound : MonoBehaviour {
+
+	public string soundName;
+
+	public void OnClick(){
+		SoundManager.PlaySound (soundName);
+	}
+}

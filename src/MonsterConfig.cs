@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[System.Serializable]
+public struct MonsterConfig  {
+	public EnemyData.ENEMY_TYPE monsterType;
+
+	/// <summary>
+	/// Range limits only the inspector slider to 1–10; code can still assign other values.
+	/// </summary>
+	[Range(1,10)]
+	public int priority;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ShipDeliver : MonoBehaviour {
+	private void Start() {
+	}
+
+	private void Update() {
+	}
+}

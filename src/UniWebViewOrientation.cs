@@ -1,0 +1,7 @@
+/// <summary>
+/// Serialized by position, so reordering changes stored values.
+/// </summary>
+public enum UniWebViewOrientation {
+	  Portrait,
+	  LandScape
+}
