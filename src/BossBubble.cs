@@ -1,5 +1,5 @@
 using UnityEngine;
-using Alrelix;
+using Mr1;
 
 public class BossBubble : MonoBehaviour {
 
