@@ -14,6 +14,10 @@ public class MyPool {
         return PoolManager.Pools[poolName].Spawn(itemName, parent);
     }
 
+    public static Transform SpawnObj(string poolName, string itemName, Vector3 pos) {
+        return PoolManager.Pools[poolName].Spawn(itemName, pos, Quaternion.identity);
+    }
+
     public static Transform SpawnObj(string poolName, string itemName, Vector3 pos, Quaternion rot) {
         return PoolManager.Pools[poolName].Spawn(itemName, pos, rot);
     }
