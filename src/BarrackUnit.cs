@@ -432,7 +432,7 @@ public class BarrackUnit : MonoBehaviour
 			// that, it shares one as a subTarget and bumps that enemy's counter to choose a side.
 			for (int i = 0; i < listEnemy.Count; i++)
 			{
-				if (listEnemy[i].unitType == EnemyData.ENEMY_UNIT_TYPE.NORMAL && listEnemy[i].CanFight() && listEnemy[i].GetTarget() == null)
+				if (listEnemy[i].unitType == EnemyBase.UNIT_TYPE.LAND && listEnemy[i].CanFight() && listEnemy[i].GetTarget() == null)
 				{
 					listEnemy[i].SetTarget(transform);
 					Target = listEnemy[i];
@@ -445,7 +445,7 @@ public class BarrackUnit : MonoBehaviour
 			{
 				for (int i = 0; i < listEnemy.Count; i++)
 				{
-					if (listEnemy[i].unitType == EnemyData.ENEMY_UNIT_TYPE.NORMAL && listEnemy[i].CanFight())
+					if (listEnemy[i].unitType == EnemyBase.UNIT_TYPE.LAND && listEnemy[i].CanFight())
 					{
 						subTarget = listEnemy[i];
 						subTarget.subtargetCount++;

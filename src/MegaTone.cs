@@ -53,7 +53,7 @@ public class MegaTone : SummonUnit {
 
     public override void OnChangeState() {
         base.OnChangeState();
-        if (State == STATE.DEATH) {
+        if (State == BarrackUnit.STATE.DEATH) {
             // Clears the controller's reference so it no longer points at a dying unit.
             controller.robot = null;
         }

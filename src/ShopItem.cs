@@ -29,6 +29,7 @@ public class ShopItem : MonoBehaviour {
 		BOOM,
 		SHIELD,
 		RESET,
+		SOLDIER,
 	}
 
 	/// <summary>

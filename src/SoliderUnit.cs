@@ -269,7 +269,7 @@ public class SoliderUnit : MonoBehaviour
 
 		if (_target == null) {
 			for (int i = 0; i < listEnemy.Count; i++) {
-				if (listEnemy [i].unitType == UnitBody.UNIT_TYPE.CLOSE_RANGE && listEnemy [i].CanFight () && listEnemy [i].GetTarget () == null) {
+				if (listEnemy [i].unitType == EnemyBase.UNIT_TYPE.LAND && listEnemy [i].CanFight () && listEnemy [i].GetTarget () == null) {
 					listEnemy [i].SetTarget (transform);
 					_target = listEnemy [i];
 					State = BarrackUnit.STATE.IDLE;
@@ -279,7 +279,7 @@ public class SoliderUnit : MonoBehaviour
 
 			if (_target == null && subTarget == null) {
 				for (int i = 0; i < listEnemy.Count; i++) {
-					if (listEnemy [i].unitType == UnitBody.UNIT_TYPE.CLOSE_RANGE && listEnemy [i].CanFight ()) {
+					if (listEnemy [i].unitType == EnemyBase.UNIT_TYPE.LAND && listEnemy [i].CanFight ()) {
 						subTarget = listEnemy [i];
 						State = BarrackUnit.STATE.IDLE;
 						break;

@@ -71,7 +71,7 @@ public class WaterBoss : EnemyBase
         }
         unitBody = GetComponent<UnitBody>(); 
         // Health comes from the inspector field, not from enemyData.
-        unitBody.Init(gameObject, enemyData.GetDamage(), enemyData.fireRate, health); 
+        unitBody.Init(gameObject, enemyData.GetDamage(), enemyData.fireRate, health, enemyData.velocity, enemyData.physicArmor); 
         this.pathName = pathName;
         State = STATE.SWIM;
         timeStun = 0f; 

@@ -71,7 +71,7 @@ public class WaterSlem : WaterSmall
 	{
 		if (unitBody.Health <= 0 & State != STATE.DEATH)
 		{
-			Death();
+			Death(null);
 			// Cancels the walk tween so the dead slime stops moving.
 			LeanTween.cancel(gameObject);
 

@@ -257,7 +257,7 @@ public class WaveManager : MonoBehaviour {
 			// Random.Range with ints excludes the max.
 			if (aSlot.pathIndex < 0) {
 				int num = Mathf.Abs(aSlot.pathIndex) * 4;
-				num = Random.Range(num - 3, num + 1);
+				num = UnityEngine.Random.Range(num - 3, num + 1);
 				pathName = "path" + num;
 			}
 			aEnemy.GetComponent<EnemyBase>().Init(pathName);
