@@ -169,7 +169,7 @@ public class Victory : MonoBehaviour
         // Only missions whose status changed get a tag, cloned beside the hidden template.
         for (int i = 0; i < MissionController.instance.ListMission.Count; ++i)
         {
-            if (MissionController.instance.ListMission[i].status != MissionData.TAG_STATE.NONE)
+            if (MissionController.instance.ListMission[i].status != MissionData.MISSION_STATUS.PROGRESSING)
             {
                 GameObject tmp = Instantiate(prefabMissionTag, prefabMissionTag.transform.parent);
                 tmp.SetActive(true);
