@@ -425,6 +425,7 @@ public static class Level
     public static GameObject ArcherPrefab(int level)
     {
         GameObject p = Engine.NewPrefab("ARCHER" + level);
+        p.tag = "Tower";
         SlotController slot = SlotParts(p, "InfoCircle_ARCHER" + level, Constant.TOWER_TYPE.ARCHER, level);
         GameObject rangeGo = Obj("attackRange", p.transform);
         CircleCollider2D rc = rangeGo.AddComponent<CircleCollider2D>();

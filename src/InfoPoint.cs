@@ -17,6 +17,12 @@ public class InfoPoint : MonoBehaviour
 
     }
 
+    // Pick in InfoSlot and InfoSkill sends "Reset" to every listSlotObj; the point holds no pick.
+    void Reset()
+    {
+
+    }
+
     public void OnClick()
     {
         // Flag must be set before OnCancel, which reads it to choose the next selection.

@@ -95,7 +95,8 @@ public class UnitBody : MonoBehaviour
         controller = control;
         if (listBody == null)
             listBody = new List<UnitBody>();
-        listBody.Add(this);
+        if (!listBody.Contains(this))
+            listBody.Add(this);
         damage = _damage;
         fireRate = _fireRate;
         healthMax = _healthMax;

@@ -1,0 +1,713 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Firebase.Analytics;
+using PathologicalGames;
+using UnityEngine;
+using UnityEngine.U2D;
+using UnityEngine.UI;
+using Xunit;
+using HT = HeroData.HERO_TYPE;
+using IT = ShopItem.ITEM_TYPE;
+
+/// <summary>Heroes, support skills, the item wheel, level controls and HUD, and the damage rules of UnitBody.</summary>
+public class HeroTests : TestHost
+{
+    static ShipManager ship;
+    static RocketSkill rocket;
+    static BarrackSkill barrack;
+    static HeroSupportSkill support;
+    static SettingController setting;
+    static GameInfo gameInfo;
+
+    public HeroTests() { UnityEngine.Random.InitState(5); }
+
+    [Fact]
+    public void Hero_TapSelectsItThenATapOnTheMapWalksItThere()
+    {
+        HeroUnit zack = LoadHero(HT.ZACK);
+        HeroInfo info = GameManager.instance.heroInfos[0];
+        Level.Tap(zack.model.position);
+        Assert.True(zack.selected.activeSelf);
+        Assert.True(info.selected.activeSelf);
+        Level.Tap(new Vector3(7.5f, 0f, 0));
+        Assert.NotNull(GameObject.Find("Cross"));
+        Assert.True(zack.selected.activeSelf);
+
+        Vector3 dest = new Vector3(-1f, 2f, 0);
+        Level.Tap(dest);
+        Assert.False(zack.selected.activeSelf);
+        Assert.False(info.selected.activeSelf);
+        Assert.Equal(HeroUnit.STATE.MOVE, zack.State);
+        Level.Run(4f);
+        Assert.Equal(HeroUnit.STATE.IDLE, zack.State);
+        Assert.True(Vector2.Distance(zack.model.position, dest) < 0.01f);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void Hero_KillEarnsExpAndLevelUp_DeadHeroRevivesAfter15s()
+    {
+        Constant.SetHeroExp(HT.ZACK, 99);
+        HeroUnit zack = LoadHero(HT.ZACK);
+        HeroInfo info = GameManager.instance.heroInfos[0];
+        EnemyBase e = Dummy(zack.targetPoint.position + new Vector3(0.5f, 0f, 0), 40);
+        Level.Run(5f);
+        Assert.True(e.IsDeath());
+        Assert.Equal(1, zack.Kill);
+        Assert.Equal(2, zack.Level);
+        Assert.Equal("2", info.level.text);
+        Assert.Equal(2, Constant.GetHeroLevel(HT.ZACK));
+        Assert.Equal(0, Constant.GetHeroExp(HT.ZACK));
+        Assert.Equal(355, zack.body.healthMax);
+
+        zack.body.TakeDamage(100000);
+        Level.Run(7.5f);
+        Assert.Equal(HeroUnit.STATE.DEATH, zack.State);
+        Assert.InRange(info.black.localScale.y, 0.45f, 0.55f);
+        Level.Run(8f);
+        Assert.Equal(HeroUnit.STATE.IDLE, zack.State);
+        Assert.Equal(zack.body.healthMax, zack.body.Health);
+        Assert.Empty(Engine.errors);
+    }
+
+    // Skill 3 at level 3 doubles the shots while health is at or below 50%.
+    [Fact]
+    public void Zack_LastStandDoublesHisShotsAtHalfHealth()
+    {
+        Constant.SetHeroSkillLevel(HT.ZACK, 2, 3);
+        HeroUnit zack = LoadHero(HT.ZACK);
+        EnemyBase e = Dummy(zack.targetPoint.position + new Vector3(1.6f, 0f, 0));
+        List<int> full = Hits(e, 2.5f);
+        zack.body.Health = zack.body.healthMax / 2;
+        List<int> low = Hits(e, 2.5f);
+        Assert.True(full.Count > 1 && low.Count > 1);
+        Assert.All(full, d => Assert.InRange(d, 12, 18));
+        Assert.All(low, d => Assert.InRange(d, 24, 36));
+        Assert.Empty(Engine.errors);
+    }
+
+    // Burrow strike level 1: 150 damage and a 2 s stun, then Honner surfaces at upPoint beside the target.
+    [Fact]
+    public void Honner_BurrowStrikeHitsAndStunsHisTarget()
+    {
+        Constant.SetHeroSkillLevel(HT.HONNER, 1, 1);
+        HeroUnit honner = LoadHero(HT.HONNER);
+        Level.Run(4.5f);
+        EnemyBase e = Dummy(honner.targetPoint.position + new Vector3(0.5f, 0f, 0));
+        Level.Run(0.2f);
+        Assert.Equal(HeroUnit.STATE.SKILL2, honner.State);
+        Assert.False(honner.model.gameObject.activeSelf);
+        Level.Run(1.4f);
+        Assert.Equal(850, e.UnitBody.Health);
+        Assert.Equal(EnemyBase.STATE.STUN, e.State);
+        Level.Run(0.8f);
+        Assert.True(honner.model.gameObject.activeSelf);
+        Assert.Equal(HeroUnit.STATE.ATTACK, honner.State);
+        Assert.Equal(((Honner)honner).upPoint.transform.position, honner.model.position);
+        Assert.Empty(Engine.errors);
+    }
+
+    // 3 s after landing Leo's first skill is charged: his next shot is a shell whose blast deals 200 (skills are forced to level 3).
+    [Fact]
+    public void CaptainLeo_ShootsBulletsThenAShellThatBlasts200()
+    {
+        HeroUnit leo = LoadHero(HT.CAPTAIN_LEO);
+        EnemyBase e = Dummy(leo.targetPoint.position + new Vector3(1.6f, 0f, 0));
+        List<int> hits = Hits(e, 4.3f);
+        Assert.Contains("skill1", leo.anim.played);
+        Assert.Contains(hits, d => d >= 200 && d <= 230);
+        Assert.All(hits.Where(d => d < 200), d => Assert.InRange(d, 20, 30));
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void RocketSkill_TapOnMapDropsRocketsOfTheUpgradeLevelAndStartsItsCooldown()
+    {
+        Constant.SetUpgradeLevel(Constant.TOWER_TYPE.ROCKET, 1);
+        Load();
+        Level.Run(0.5f);
+        rocket.OnClick();
+        Assert.False(rocket.selected.activeSelf);
+        Level.StartWaves();
+        Vector3 at = new Vector3(-4f, -3f, 0);
+        EnemyBase e = Dummy(at);
+        rocket.OnClick();
+        Assert.True(rocket.selected.activeSelf);
+        Level.Tap(at);
+        Assert.False(rocket.selected.activeSelf);
+        Assert.Equal("40", rocket.countDownText.text);
+        rocket.OnClick();
+        Assert.False(rocket.selected.activeSelf);
+        Level.Run(3f);
+        Assert.Equal(1000 - 7 * 40, e.UnitBody.Health);
+        Assert.Equal(1, GameManager.instance.rocketCount);
+        Level.Run(37.5f);
+        Assert.Equal("", rocket.countDownText.text);
+        Assert.Contains("white", rocket.anim.played);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void Reinforcements_TwoSoldiersOfTheUpgradeLevelFightFor20s()
+    {
+        Constant.SetUpgradeLevel(Constant.TOWER_TYPE.REFORCEMENT, 2);
+        Load();
+        Level.Run(0.5f);
+        Level.StartWaves();
+        Vector3 at = new Vector3(-4f, -3f, 0);
+        EnemyBase e = Dummy(at + new Vector3(0.6f, 0f, 0));
+        barrack.OnClick();
+        Level.Tap(at);
+        SoliderPoint sp = UnityEngine.Object.FindObjectOfType<SoliderPoint>();
+        Assert.Equal(at, sp.transform.position);
+        Assert.Equal("20", barrack.countDownText.text);
+        Assert.Equal(1, GameManager.instance.reforcementCount);
+        Assert.All(sp.soliders.Select(s => s.GetComponent<UnitBody>()), b => Assert.True(b.healthMax == 80 && b.armor == 0.1f));
+        Level.Run(5f);
+        int strikes = sp.soliders.Sum(s => s.anim.played.Count(p => p == "danh"));
+        Assert.True(strikes > 0);
+        Assert.InRange(1000 - e.UnitBody.Health, 6 * strikes, 10 * strikes);
+        Level.Run(15.5f);
+        Assert.False(sp.gameObject.activeSelf);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void SupportHero_LandsOnTheTapHitsThreefoldAndStunsThenLeavesAfter30s()
+    {
+        Constant.SetSubHero((int)HT.HONNER);
+        Load();
+        Level.Run(0.5f);
+        HeroUnit honner = GameManager.instance.ListHeroes.Single(h => h.isSupportHero);
+        Assert.False(honner.gameObject.activeSelf);
+        Level.StartWaves();
+        Vector3 at = new Vector3(-4f, -3f, 0);
+        EnemyBase e = Dummy(at + new Vector3(0.3f, 0f, 0));
+        support.OnClick();
+        Level.Tap(at);
+        Level.Run(0.6f);
+        Assert.True(honner.gameObject.activeSelf);
+        Assert.Equal(at, honner.targetPoint.position);
+        Assert.Equal(1000 - 3 * honner.body.damage, e.UnitBody.Health);
+        Assert.Equal(EnemyBase.STATE.STUN, e.State);
+        Level.Run(30f);
+        Assert.False(honner.gameObject.activeSelf);
+        Assert.Empty(Engine.errors);
+    }
+
+    // Opened from the HUD ship, an item is picked on the wheel and dropped by the next touch.
+    [Theory]
+    [InlineData(IT.HEALTH)]
+    [InlineData(IT.OIL)]
+    [InlineData(IT.SHIELD)]
+    [InlineData(IT.TOWER_BOOST)]
+    [InlineData(IT.EXP)]
+    public void ItemWheel_DeploysThePickedItemAndSpendsOne(IT type)
+    {
+        Constant.SetShopItemCount(type, 2);
+        HeroUnit honner = LoadHero(HT.HONNER);
+        SlotController tower = type == IT.TOWER_BOOST ? Level.BuildTower(Level.Slots[1], Constant.TOWER_TYPE.ARCHER, 0) : null;
+        if (tower != null)
+            tower.tag = "Tower"; // as the tower prefabs are tagged; play's ArcherPrefab is not
+        int oil = CoinManager.instance.Coin;
+        ButtonGameItem wheel = ButtonGameItem.instance;
+        ship.OnClick();
+        Assert.True(wheel.gameObject.activeSelf);
+        Assert.True(ship.selected.activeSelf);
+        Engine.Frame(Level.Step);
+        GameItem item = wheel.listItem.GetComponentsInChildren<GameItem>().Single(g => g.type == type);
+        Assert.Equal(Math.Min(2, wheel.ItemTime[(int)type]).ToString(), item.txtCount.text);
+        item.OnClick();
+        Vector3 at = type == IT.TOWER_BOOST ? new Vector3(1f, -1.3f, 0) : honner.model.position + new Vector3(0.6f, 0.6f, 0);
+        Level.Tap(at);
+        Assert.False(wheel.gameObject.activeSelf);
+        Assert.False(ship.selected.activeSelf);
+        Assert.Equal(1, Constant.GetShopItemCount(type));
+        Level.Run(3f);
+        Assert.Equal(type == IT.HEALTH ? 25 : 20, GameManager.instance.heart);
+        Assert.Equal(oil + (type == IT.OIL ? 500 : 0), CoinManager.instance.Coin);
+        Assert.Equal(type == IT.SHIELD, honner.body.listEffect.Contains(Constant.EFFECTS.SHIELD));
+        Assert.Equal(type == IT.EXP, wheel.isExpBuff);
+        Assert.Equal(type == IT.EXP, honner.model.Find("BuffExp") != null);
+        if (tower != null)
+            Assert.InRange(tower.GetComponent<TowerBase>().GetDamage(), 10, 16);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void SpeedPauseResume_ThenRestartReloadsTheMapAndQuitGoesToTheMapScreen()
+    {
+        Register();
+        Menus.BuildMenu();
+        Level.Load(2);
+        Level.Run(0.5f);
+        GameManager gm = GameManager.instance;
+        gm.SpeedUp();
+        Assert.Equal(1.5f, Time.timeScale);
+        Assert.True(gm.speedDown.activeSelf);
+        setting.OnPause();
+        Assert.True(setting.gameObject.activeSelf);
+        float t = Time.time;
+        Level.Run(1f);
+        Assert.Equal(t, Time.time);
+        setting.OnResume();
+        Assert.False(setting.gameObject.activeSelf);
+        Assert.Equal(1.5f, Time.timeScale);
+        gm.SpeedDown();
+        Assert.Equal(1f, Time.timeScale);
+
+        gm.DecreaseHeart(3);
+        setting.OnPause();
+        int events = FirebaseAnalytics.Events.Count;
+        setting.OnRestart();
+        Level.Run(0.2f);
+        Assert.NotSame(gm, GameManager.instance);
+        Assert.Equal("Map2", Application.loadedLevelName);
+        Assert.Equal(20, GameManager.instance.heart);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Contains(FirebaseAnalytics.Events.Skip(events), ev => ev.Name == "Map2" && ev.Parameters.Any(p => p.ToString().Contains("replay")));
+        setting.OnPause();
+        setting.OnQuit();
+        Level.Run(0.2f);
+        Assert.Equal("MapSelect", Application.loadedLevelName);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.Empty(Engine.errors);
+    }
+
+    // With a 3.2 high view the camera may pan 1.6 either way; the wave indicator stays 0.4 inside the view.
+    [Fact]
+    public void CameraDrag_PansClampedAndTheWaveIndicatorStaysOnScreen()
+    {
+        Load();
+        Camera.main.orthographicSize = 3.2f;
+        Level.Run(0.5f);
+        MapIndicator ind = GameManager.instance.listIndicator[0];
+        Drag(-100f);
+        Assert.Equal(1.6f, Camera.main.transform.position.y, 3);
+        Assert.Equal(1.5f, ind.transform.position.y, 3);
+        Drag(100f);
+        Drag(100f);
+        Assert.Equal(-1.6f, Camera.main.transform.position.y, 3);
+        Assert.Equal(1.2f, ind.transform.position.y, 3);
+        Assert.Equal(0f, Camera.main.transform.position.x);
+        Assert.Empty(Engine.errors);
+    }
+
+    /// <summary>A drag of three steps of dy pixels on the left of the screen.</summary>
+    static void Drag(float dy)
+    {
+        Vector3 p = new Vector3(200f, 360f, 0);
+        for (int i = 0; i < 4; i++)
+        {
+            Input.SetMouse(p + new Vector3(0, dy * i, 0), true);
+            Engine.Frame(Level.Step);
+        }
+        Input.SetMouse(p + new Vector3(0, dy * 3, 0), false);
+        Engine.Frame(Level.Step);
+    }
+
+    [Fact]
+    public void TapOnEnemy_SlidesInItsStatsAndHidesThemAfter5s()
+    {
+        Load();
+        Level.Run(0.5f);
+        EnemyBase e = Dummy(new Vector3(-4f, -3f, 0));
+        Level.Tap(e.transform.position);
+        Assert.Equal("1~3", gameInfo.textEnemyAttack.text);
+        Assert.Equal("40", gameInfo.textEnemyHeath.text);
+        Assert.Equal(Constant.GetSpeedStatus(0.8f), gameInfo.textEnemySpeed.text);
+        Assert.Equal(Constant.GetArmorStatus(0f), gameInfo.textEnemyArmor.text);
+        Assert.Equal("1", gameInfo.textEnemySkull.text);
+        Assert.Equal("SAND_SMALL", gameInfo.enemyIcon.sprite.name);
+        Level.Run(0.5f);
+        Assert.Equal(-60f, gameInfo.transform.localPosition.y, 3);
+        Level.Run(5f);
+        Assert.Equal(-110f, gameInfo.transform.localPosition.y, 3);
+        Assert.Empty(Engine.errors);
+    }
+
+    [Fact]
+    public void LevelUi_SoundButtonUnlockPopupAndGemDrop()
+    {
+        Load();
+        Level.Run(0.5f);
+        Transform canvas = GameManager.instance.canvasUI;
+        ButtonSound bs = Level.Obj("bt", canvas).AddComponent<ButtonSound>();
+        bs.soundName = "touch";
+        bs.OnClick();
+        Assert.Equal("touch", DarkTonic.MasterAudio.MasterAudio.Playing.Last());
+
+        GameObject go = Hidden("UnlockTowerPopup", canvas);
+        UnlockTowerPopup up = go.AddComponent<UnlockTowerPopup>();
+        up.popup = Level.Obj("popup", go.transform).AddComponent<CanvasGroup>();
+        up.popup.gameObject.AddComponent<RectTransform>();
+        up.popup.alpha = 0f;
+        up.icon = go.AddComponent<Image>();
+        up.title = Level.Obj("title", go.transform).AddComponent<Text>();
+        up.des1 = Level.Obj("des1", go.transform).AddComponent<Text>();
+        up.des2 = Level.Obj("des2", go.transform).AddComponent<Text>();
+        up.type = Constant.TOWER_TYPE.LASER;
+        go.SetActive(true);
+        Level.Run(0.5f);
+        Assert.Equal("Unlocked: Lighting Pillar", up.title.text);
+        Assert.Equal(" Good against armored enemies.", up.des2.text);
+        Assert.Equal("LASER0", up.icon.sprite.name);
+        Assert.Equal(1f, up.popup.alpha);
+        up.OnClose();
+        Assert.False(go.activeSelf);
+
+        // An enemy worth 200 oil always drops 100 gems, shown as a "+100" under the canvas for 1.5 s.
+        EnemyBase e = Dummy(new Vector3(-4f, -3f, 0), 10, 200);
+        e.TakeDamage(50);
+        GemText gem = canvas.GetComponentsInChildren<GemText>().Single();
+        Assert.Equal("+100", gem.gemText.text);
+        Assert.Equal(100, CoinManager.instance.Gem);
+        Level.Run(1.6f);
+        Assert.False(gem.gameObject.activeSelf);
+        Assert.Empty(Engine.errors);
+    }
+
+    /// <summary>A body of 1000 health and 0.4 armor.</summary>
+    static UnitBody NewBody() { UnitBody b = Body(new GameObject("unit")); b.Init(b.gameObject, 10, 1f, 1000, 1f, 0.4f); return b; }
+
+    // A hit of 100 on 0.4 armor.
+    [Theory]
+    [InlineData("", 0f, 60)]
+    [InlineData("", 0.5f, 80)]
+    [InlineData("POISON", 0f, 80)]
+    [InlineData("DOUBLE_HIT", 0f, 120)]
+    [InlineData("ARMOR_DESTROY", 0f, 100)]
+    [InlineData("FREEZE", 0.5f, 100)]
+    [InlineData("DAMAGE_UP", 0f, 50)]
+    [InlineData("DAMAGE_UP_MAX", 0f, 0)]
+    [InlineData("SHIELD", 0f, 0)]
+    [InlineData("MISS", 0f, 0)]
+    public void UnitBody_DamageFollowsArmorAndEffects(string effect, float ignoreArmor, int dealt)
+    {
+        Level.Pools();
+        MorePools();
+        UnitBody b = NewBody();
+        switch (effect)
+        {
+            case "POISON": b.InitPoison(0, 5f); break;
+            case "DOUBLE_HIT": b.InitDoubleDamageTake(); break;
+            case "ARMOR_DESTROY": b.InitArmorDestroy(); break;
+            case "FREEZE": b.InitFreeze(); break;
+            case "DAMAGE_UP": b.InitBuff(4, 0.1f); break;
+            case "DAMAGE_UP_MAX": b.InitBuff(4, 0.8f); break;
+            case "SHIELD": b.InitShield(); break;
+            case "MISS": b.evasion = 1f; break;
+        }
+        Assert.Equal(dealt, b.CalculateDamage(100, ignoreArmor));
+        b.TakeDamage(100, ignoreArmor);
+        Assert.Equal(1000 - dealt, b.Health);
+        Assert.Equal(effect == "MISS", GameObject.Find("SoundText") != null);
+    }
+
+    [Fact]
+    public void UnitBody_TimedEffectsTickAndEnd()
+    {
+        Level.Pools();
+        MorePools();
+        UnitBody a = NewBody(), shield = NewBody(), broken = NewBody(), frozen = NewBody(), attacker = NewBody();
+        a.InitPoison(10, 3f);
+        a.InitBleed();
+        a.InitFire();
+        shield.InitShield();
+        broken.InitArmorDestroy();
+        frozen.InitFreeze(2f);
+        frozen.ReflectDamage = 0.5f;
+        frozen.TakeDamage(100, 0f, attacker);
+        Assert.Equal(900, frozen.Health);
+        Assert.Equal(1000 - 30, attacker.Health);
+        Level.Run(0.5f);
+        Assert.False(a.flameEff.activeSelf);
+        Assert.True(a.bleedEff.activeSelf);
+        Level.Run(2f);
+        // Two poison ticks of 10 on halved armor, two bleed ticks of 2% ignoring armor.
+        Assert.Equal(1000 - 2 * 8 - 2 * 20, a.Health);
+        frozen.TakeDamage(100);
+        Assert.Equal(900 - 60, frozen.Health);
+        shield.TakeDamage(100);
+        broken.TakeDamage(100);
+        Assert.Equal(1000, shield.Health);
+        Assert.Equal(900, broken.Health);
+        Level.Run(3f);
+        Assert.Empty(a.listEffect);
+        Assert.False(a.bleedEff.activeSelf);
+        Assert.False(a.poisonEff.activeSelf);
+        shield.TakeDamage(100);
+        broken.TakeDamage(100);
+        Assert.Equal(940, shield.Health);
+        Assert.Equal(840, broken.Health);
+        Assert.Empty(Engine.errors);
+    }
+
+    #region Scene
+    static void Register()
+    {
+        Menus.Register();
+        Level.Register();
+        Engine.RegisterScene("Map2", () => { Level.Build(); Extras(); });
+    }
+
+    static void Load() { Register(); Level.Load(2); }
+
+    /// <summary>Map 2 with the hero picked on the map: after 4 s it has landed and stands on the hero point.</summary>
+    static HeroUnit LoadHero(HT type)
+    {
+        Constant.SetSelectedHero((int)type);
+        Load();
+        Level.Run(4f);
+        return GameManager.instance.mainHero;
+    }
+
+    /// <summary>The level's HUD pieces play's plain level has not: skill buttons, item ship, pause panel, enemy info.</summary>
+    static void Extras()
+    {
+        MorePools();
+        Resources.Register("Heroes/HONNER", HonnerPrefab());
+        Resources.Register("Heroes/CAPTAIN_LEO", LeoPrefab());
+        Transform canvas = GameManager.instance.canvasUI;
+
+        GameObject shipGo = Level.Obj("ShipButton", canvas, 5f, -4f);
+        ship = shipGo.AddComponent<ShipManager>();
+        ship.selected = Hidden("selected", shipGo.transform);
+        ButtonGameItem wheel = ButtonGameItem.instance;
+        wheel.itemSprites = Enum.GetNames(typeof(IT)).Select(Sprite.Create).ToArray();
+        for (IT t = IT.EXP; t <= IT.RESET; t++)
+        {
+            GameItem gi = Level.Obj(t.ToString(), wheel.listItem.transform).AddComponent<GameItem>();
+            gi.type = t;
+            gi.txtCount = Level.Obj("count", gi.transform).AddComponent<Text>();
+            gi.selected = Hidden("selected", gi.transform);
+            gi.disable = Level.Obj("disable", gi.transform);
+            gi.bgTotal = Level.Obj("bgTotal", gi.transform);
+        }
+
+        rocket = SkillButton<RocketSkill>("RocketSkill", canvas);
+        rocket.rocket = new GameObject("RocketFall").AddComponent<RocketFall>();
+        rocket.rocket.targetIcon = Hidden("targetIcon", rocket.rocket.transform);
+        barrack = SkillButton<BarrackSkill>("BarrackSkill", canvas);
+        support = SkillButton<HeroSupportSkill>("SupportSkill", canvas);
+        support.imageHero = Level.Obj("hero", support.transform).AddComponent<Image>();
+        support.atlasHero = new SpriteAtlas();
+        support.supportShip = Hidden("supportShip", null);
+        support.supportShip.AddComponent<Animator>();
+        foreach (BarrackSkill s in new BarrackSkill[] { rocket, barrack, support })
+            s.gameObject.SetActive(true);
+
+        GameObject pause = Hidden("Setting", canvas);
+        setting = pause.AddComponent<SettingController>();
+        setting.soundAnim = Level.Obj("sound", pause.transform).AddComponent<Animator>();
+        setting.musicAnim = Level.Obj("music", pause.transform).AddComponent<Animator>();
+
+        GameObject info = Level.Obj("GameInfo", canvas, 0f, -110f);
+        info.SetActive(false);
+        gameInfo = info.AddComponent<GameInfo>();
+        gameInfo.enemyInfo = info;
+        gameInfo.enemyIcon = info.AddComponent<Image>();
+        Text[] tx = Enumerable.Range(0, 5).Select(i => Level.Obj("text" + i, info.transform).AddComponent<Text>()).ToArray();
+        gameInfo.textEnemyAttack = tx[0];
+        gameInfo.textEnemyArmor = tx[1];
+        gameInfo.textEnemySpeed = tx[2];
+        gameInfo.textEnemyHeath = tx[3];
+        gameInfo.textEnemySkull = tx[4];
+        gameInfo.enemyAtlas = new SpriteAtlas();
+        info.SetActive(true);
+    }
+
+    /// <summary>A HUD skill button, built inactive so its fields are set before it wakes.</summary>
+    static T SkillButton<T>(string name, Transform canvas) where T : BarrackSkill
+    {
+        GameObject go = Hidden(name, canvas);
+        go.AddComponent<Image>();
+        T s = go.AddComponent<T>();
+        s.lockImg = Level.Obj("lock", go.transform);
+        s.selected = Hidden("selected", go.transform);
+        s.progress = Level.Obj("progress", go.transform).AddComponent<Image>();
+        s.anim = go.AddComponent<Animator>();
+        s.countDownText = Level.Obj("count", go.transform).AddComponent<Text>();
+        return s;
+    }
+
+    /// <summary>Effects, bullets and reinforcements that the skills and items spawn.</summary>
+    static void MorePools()
+    {
+        SpawnPool fx = PoolManager.Pools["Effects"];
+        foreach (string n in new[] { "Shield", "BuffZone", "Eff_ArmorDestroy", "BuffExp", "YellowBeamUp", "RocketSkill" })
+            fx.Add(Level.EffectPrefab(n, 30f).transform);
+        fx.Add(Trigger(Level.EffectPrefab("RocketExplosion", 0.5f), 0.5f).AddComponent<RocketExplosion>().transform);
+        GameObject drone = Level.EffectPrefab("Drone", 5f);
+        drone.AddComponent<Animator>();
+        Drone d = drone.AddComponent<Drone>();
+        d.sprItem = drone.GetComponent<SpriteRenderer>();
+        d.iconItem = new[] { Sprite.Create("heart"), Sprite.Create("oil") };
+        fx.Add(drone.transform);
+        GameObject shield = Trigger(Level.EffectPrefab("ShieldBuff", 3f), 0.5f), boost = Trigger(Level.EffectPrefab("TowerBuff", 9f), 0.5f);
+        shield.AddComponent<ShieldBuff>().spr = shield.GetComponent<SpriteRenderer>();
+        boost.AddComponent<TowerBuff>().spr = boost.GetComponent<SpriteRenderer>();
+        fx.Add(shield.transform);
+        fx.Add(boost.transform);
+
+        SpawnPool bullets = PoolManager.Pools["Bullets"];
+        bullets.Add(Fx("CanonBoomExplosion", "Bullets").AddComponent<Explosion>().transform);
+        bullets.Add(SoliderPointPrefab().transform);
+
+        SpawnPool leo = PoolManager.Pools.Create("CAPTAIN_LEO");
+        leo.Add(Fx("LeoHit", "CAPTAIN_LEO").transform);
+        AllyBullet bullet = Fx("LeoBullet", "CAPTAIN_LEO").AddComponent<AllyBullet>();
+        bullet.velocity = 6f;
+        bullet.poolName = "CAPTAIN_LEO";
+        bullet.explosionEff = "LeoHit";
+        leo.Add(bullet.transform);
+        GameObject shell = Engine.NewPrefab("LeoBoom");
+        shell.AddComponent<SpriteRenderer>();
+        shell.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        CanonBoom cb = shell.AddComponent<CanonBoom>();
+        cb.tMax = 0.5f;
+        cb.g = 10f;
+        cb.listImg = new[] { Sprite.Create("LeoBoom") };
+        cb.poolName = "CAPTAIN_LEO";
+        leo.Add(shell.transform);
+    }
+
+    static GameObject Fx(string name, string pool)
+    {
+        GameObject p = Level.EffectPrefab(name, 1f);
+        p.GetComponent<AutoDespawn>().Poolname = pool;
+        return p;
+    }
+
+    /// <summary>"SoliderPoint": two soldiers around the point, sharing one range that finds enemies.</summary>
+    static GameObject SoliderPointPrefab()
+    {
+        GameObject p = Engine.NewPrefab("SoliderPoint");
+        BarrackRange range = Trigger(Level.Obj("range", p.transform), 1f, false).AddComponent<BarrackRange>();
+        SoliderPoint sp = p.AddComponent<SoliderPoint>();
+        sp.soliders = new SoliderUnit[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject s = Level.Obj("solider" + i, p.transform);
+            s.tag = "soldier";
+            s.AddComponent<CircleCollider2D>().radius = 0.15f;
+            Body(s);
+            SoliderUnit u = s.AddComponent<SoliderUnit>();
+            u.anim = Level.Obj("anim", s.transform).AddComponent<Animator>();
+            u.controller = range;
+            u.defaultPoint = Level.Obj("point" + i, p.transform, 0.4f * i - 0.2f, 0f).transform;
+            Clips(u.anim.gameObject, s, "danh", "tancong", "stand");
+            sp.soliders[i] = u;
+        }
+        return p;
+    }
+
+    /// <summary>A hero prefab as Level.ZackPrefab: root and model tagged "Hero", model on layer 8 with body and walker, range on targetPoint.</summary>
+    static T HeroPrefab<T>(HT type, Constant.ATTACK_TYPE attack) where T : HeroUnit
+    {
+        GameObject p = Engine.NewPrefab(type.ToString());
+        p.tag = "Hero";
+        GameObject model = Level.Obj("model", p.transform);
+        model.tag = "Hero";
+        model.layer = 8;
+        model.AddComponent<CircleCollider2D>().radius = 0.25f;
+        GameObject target = Trigger(Level.Obj("targetPoint", p.transform), 1f, false);
+        target.AddComponent<BarrackRange>();
+        T h = p.AddComponent<T>();
+        h.heroType = type;
+        h.attackType = attack;
+        h.model = model.transform;
+        h.body = Body(model);
+        h.pathFinding = model.AddComponent<PolyNavAgent>();
+        h.anim = Level.Obj("anim", model.transform).AddComponent<Animator>();
+        h.anim.runtimeAnimatorController = new RuntimeAnimatorController();
+        h.targetPoint = target.transform;
+        h.selected = Hidden("selected", model.transform);
+        h.icon = Sprite.Create(type.ToString());
+        h.sound_move = h.sound_touch = "";
+        return h;
+    }
+
+    static GameObject HonnerPrefab()
+    {
+        Honner h = HeroPrefab<Honner>(HT.HONNER, Constant.ATTACK_TYPE.MELEE);
+        h.down = Hidden("down", h.transform).AddComponent<Animator>();
+        h.up = Hidden("up", h.transform).AddComponent<Animator>();
+        h.upPoint = Level.Obj("upPoint", h.up.transform, 0.3f, 0f);
+        h.rockEff = Hidden("rock", h.transform);
+        h.rockEff.AddComponent<ParticleSystem>();
+        Clips(h.anim.gameObject, h.gameObject, "melee_attack", "tancong", "idle");
+        return h.gameObject;
+    }
+
+    static GameObject LeoPrefab()
+    {
+        CaptainLeo h = HeroPrefab<CaptainLeo>(HT.CAPTAIN_LEO, Constant.ATTACK_TYPE.RANGE);
+        h.attackPoint = Level.Obj("attackPoint", h.model, 0.3f, 0.2f).transform;
+        h.skill5Point = h.attackPoint;
+        h.muzzle = h.attackPoint.gameObject.AddComponent<ParticleSystem>();
+        Level.Clips c = Clips(h.anim.gameObject, h.gameObject, "range_attack", "AttackRange", "idle");
+        c.clips.Add(new Level.Clips.Clip { state = "skill1", length = 0.5f, eventAt = 0.25f, eventName = "Skill1", next = "idle" });
+        return h.gameObject;
+    }
+
+    static Level.Clips Clips(GameObject animGo, GameObject receiver, string state, string ev, string next)
+    {
+        Level.Clips c = animGo.AddComponent<Level.Clips>();
+        c.receiver = receiver;
+        c.clips.Add(new Level.Clips.Clip { state = state, length = 0.5f, eventAt = 0.25f, eventName = ev, next = next });
+        return c;
+    }
+
+    static UnitBody Body(GameObject go)
+    {
+        UnitBody b = go.AddComponent<UnitBody>();
+        b.listEffect = new List<Constant.EFFECTS>();
+        b.healthBar = Level.Obj("bar", Level.Obj("hp", go.transform).transform).transform;
+        b.poisonEff = Hidden("poison", go.transform);
+        b.stunEff = Hidden("stun", go.transform);
+        b.bleedEff = Hidden("bleed", go.transform);
+        b.flameEff = Hidden("flame", go.transform);
+        b.frozenEff = Hidden("frozen", go.transform);
+        return b;
+    }
+
+    static GameObject Trigger(GameObject go, float radius, bool rigid = true)
+    {
+        CircleCollider2D c = go.AddComponent<CircleCollider2D>();
+        c.isTrigger = true;
+        c.radius = radius;
+        if (rigid)
+            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        return go;
+    }
+
+    static GameObject Hidden(string name, Transform parent) { GameObject go = Level.Obj(name, parent); go.SetActive(false); return go; }
+
+    /// <summary>A walker that stands still (speed 0, no damage) at a point, listed as the waves list their enemies.</summary>
+    static EnemyBase Dummy(Vector3 at, int health = 1000, int price = 6)
+    {
+        EnemyData d = new EnemyData { type = EnemyData.ENEMY_TYPE.SAND_SMALL, health = health, price = price, skull = 1, fireRate = 1f };
+        EnemyBase e = MyPool.SpawnObj("Enemy", "SAND_SMALL").GetComponent<EnemyBase>();
+        e.Init("path0", d, 2);
+        e.transform.position = at;
+        WaveManager.Instance.listEnemies.Add(e);
+        return e;
+    }
+
+    /// <summary>The health each frame's damage took from e while running seconds.</summary>
+    static List<int> Hits(EnemyBase e, float seconds)
+    {
+        List<int> hits = new List<int>();
+        for (float t = 0; t < seconds; t += Level.Step)
+        {
+            int before = e.UnitBody.Health;
+            Engine.Frame(Level.Step);
+            if (e.UnitBody.Health < before)
+                hits.Add(before - e.UnitBody.Health);
+        }
+        return hits;
+    }
+    #endregion
+}
