@@ -282,7 +282,7 @@ public static class Level
     }
 
     /// <summary>The parts every SlotController reads: icon, range (scaled through its parent), slot range, tap collider.</summary>
-    static SlotController SlotParts(GameObject go, string circle, Constant.TOWER_TYPE type, int level)
+    public static SlotController SlotParts(GameObject go, string circle, Constant.TOWER_TYPE type, int level)
     {
         SpriteRenderer image = Obj("image", go.transform).AddComponent<SpriteRenderer>();
         image.sprite = Sprite.Create(type == Constant.TOWER_TYPE.EMPTY ? "slot" : type.ToString() + level);
@@ -740,7 +740,7 @@ public static class Level
         return go;
     }
 
-    static GameObject Hidden(string name, Transform parent)
+    public static GameObject Hidden(string name, Transform parent)
     {
         GameObject go = Obj(name, parent);
         go.SetActive(false);

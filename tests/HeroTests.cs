@@ -338,7 +338,7 @@ public class HeroTests : TestHost
         bs.OnClick();
         Assert.Equal("touch", DarkTonic.MasterAudio.MasterAudio.Playing.Last());
 
-        GameObject go = Hidden("UnlockTowerPopup", canvas);
+        GameObject go = Level.Hidden("UnlockTowerPopup", canvas);
         UnlockTowerPopup up = go.AddComponent<UnlockTowerPopup>();
         up.popup = Level.Obj("popup", go.transform).AddComponent<CanvasGroup>();
         up.popup.gameObject.AddComponent<RectTransform>();
@@ -473,7 +473,7 @@ public class HeroTests : TestHost
 
         GameObject shipGo = Level.Obj("ShipButton", canvas, 5f, -4f);
         ship = shipGo.AddComponent<ShipManager>();
-        ship.selected = Hidden("selected", shipGo.transform);
+        ship.selected = Level.Hidden("selected", shipGo.transform);
         ButtonGameItem wheel = ButtonGameItem.instance;
         wheel.itemSprites = Enum.GetNames(typeof(IT)).Select(Sprite.Create).ToArray();
         for (IT t = IT.EXP; t <= IT.RESET; t++)
@@ -481,24 +481,24 @@ public class HeroTests : TestHost
             GameItem gi = Level.Obj(t.ToString(), wheel.listItem.transform).AddComponent<GameItem>();
             gi.type = t;
             gi.txtCount = Level.Obj("count", gi.transform).AddComponent<Text>();
-            gi.selected = Hidden("selected", gi.transform);
+            gi.selected = Level.Hidden("selected", gi.transform);
             gi.disable = Level.Obj("disable", gi.transform);
             gi.bgTotal = Level.Obj("bgTotal", gi.transform);
         }
 
         rocket = SkillButton<RocketSkill>("RocketSkill", canvas);
         rocket.rocket = new GameObject("RocketFall").AddComponent<RocketFall>();
-        rocket.rocket.targetIcon = Hidden("targetIcon", rocket.rocket.transform);
+        rocket.rocket.targetIcon = Level.Hidden("targetIcon", rocket.rocket.transform);
         barrack = SkillButton<BarrackSkill>("BarrackSkill", canvas);
         support = SkillButton<HeroSupportSkill>("SupportSkill", canvas);
         support.imageHero = Level.Obj("hero", support.transform).AddComponent<Image>();
         support.atlasHero = new SpriteAtlas();
-        support.supportShip = Hidden("supportShip", null);
+        support.supportShip = Level.Hidden("supportShip", null);
         support.supportShip.AddComponent<Animator>();
         foreach (BarrackSkill s in new BarrackSkill[] { rocket, barrack, support })
             s.gameObject.SetActive(true);
 
-        GameObject pause = Hidden("Setting", canvas);
+        GameObject pause = Level.Hidden("Setting", canvas);
         setting = pause.AddComponent<SettingController>();
         setting.soundAnim = Level.Obj("sound", pause.transform).AddComponent<Animator>();
         setting.musicAnim = Level.Obj("music", pause.transform).AddComponent<Animator>();
@@ -521,11 +521,11 @@ public class HeroTests : TestHost
     /// <summary>A HUD skill button, built inactive so its fields are set before it wakes.</summary>
     static T SkillButton<T>(string name, Transform canvas) where T : BarrackSkill
     {
-        GameObject go = Hidden(name, canvas);
+        GameObject go = Level.Hidden(name, canvas);
         go.AddComponent<Image>();
         T s = go.AddComponent<T>();
         s.lockImg = Level.Obj("lock", go.transform);
-        s.selected = Hidden("selected", go.transform);
+        s.selected = Level.Hidden("selected", go.transform);
         s.progress = Level.Obj("progress", go.transform).AddComponent<Image>();
         s.anim = go.AddComponent<Animator>();
         s.countDownText = Level.Obj("count", go.transform).AddComponent<Text>();
@@ -623,7 +623,7 @@ public class HeroTests : TestHost
         h.anim = Level.Obj("anim", model.transform).AddComponent<Animator>();
         h.anim.runtimeAnimatorController = new RuntimeAnimatorController();
         h.targetPoint = target.transform;
-        h.selected = Hidden("selected", model.transform);
+        h.selected = Level.Hidden("selected", model.transform);
         h.icon = Sprite.Create(type.ToString());
         h.sound_move = h.sound_touch = "";
         return h;
@@ -632,10 +632,10 @@ public class HeroTests : TestHost
     static GameObject HonnerPrefab()
     {
         Honner h = HeroPrefab<Honner>(HT.HONNER, Constant.ATTACK_TYPE.MELEE);
-        h.down = Hidden("down", h.transform).AddComponent<Animator>();
-        h.up = Hidden("up", h.transform).AddComponent<Animator>();
+        h.down = Level.Hidden("down", h.transform).AddComponent<Animator>();
+        h.up = Level.Hidden("up", h.transform).AddComponent<Animator>();
         h.upPoint = Level.Obj("upPoint", h.up.transform, 0.3f, 0f);
-        h.rockEff = Hidden("rock", h.transform);
+        h.rockEff = Level.Hidden("rock", h.transform);
         h.rockEff.AddComponent<ParticleSystem>();
         Clips(h.anim.gameObject, h.gameObject, "melee_attack", "tancong", "idle");
         return h.gameObject;
@@ -665,11 +665,11 @@ public class HeroTests : TestHost
         UnitBody b = go.AddComponent<UnitBody>();
         b.listEffect = new List<Constant.EFFECTS>();
         b.healthBar = Level.Obj("bar", Level.Obj("hp", go.transform).transform).transform;
-        b.poisonEff = Hidden("poison", go.transform);
-        b.stunEff = Hidden("stun", go.transform);
-        b.bleedEff = Hidden("bleed", go.transform);
-        b.flameEff = Hidden("flame", go.transform);
-        b.frozenEff = Hidden("frozen", go.transform);
+        b.poisonEff = Level.Hidden("poison", go.transform);
+        b.stunEff = Level.Hidden("stun", go.transform);
+        b.bleedEff = Level.Hidden("bleed", go.transform);
+        b.flameEff = Level.Hidden("flame", go.transform);
+        b.frozenEff = Level.Hidden("frozen", go.transform);
         return b;
     }
 
@@ -683,7 +683,6 @@ public class HeroTests : TestHost
         return go;
     }
 
-    static GameObject Hidden(string name, Transform parent) { GameObject go = Level.Obj(name, parent); go.SetActive(false); return go; }
 
     /// <summary>A walker that stands still (speed 0, no damage) at a point, listed as the waves list their enemies.</summary>
     static EnemyBase Dummy(Vector3 at, int health = 1000, int price = 6)

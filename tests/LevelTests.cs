@@ -53,36 +53,16 @@ public class LevelTests : TestHost
         Assert.True(Vector2.Distance(expected, actual) <= within, "expected " + expected + ", was " + actual);
     }
 
-    static GameObject Hidden(string name, Transform parent)
-    {
-        GameObject go = Level.Obj(name, parent);
-        go.SetActive(false);
-        return go;
-    }
-
-    // The parts a SlotController reads, as the start's slots have them. The range's parent holds
-    // the collider a rally-point tap must hit (layer 8 of the tap's mask).
+    // The start's slot parts, with the collider a rally-point tap must hit on the range's parent
+    // (layer 8 of the tap's mask).
     static SlotController SlotOn(GameObject go, string circle, T type, int level)
     {
-        SpriteRenderer image = Level.Obj("image", go.transform).AddComponent<SpriteRenderer>();
-        image.sprite = Sprite.Create(type.ToString() + level);
-        GameObject rangeRoot = Level.Obj("rangeRoot", go.transform);
+        SlotController slot = Level.SlotParts(go, circle, type, level);
+        GameObject rangeRoot = slot.range.transform.parent.gameObject;
         rangeRoot.layer = 8;
         CircleCollider2D rc = rangeRoot.AddComponent<CircleCollider2D>();
         rc.isTrigger = true;
         rc.radius = 1.5f;
-        GameObject range = Level.Obj("range", rangeRoot.transform);
-        range.AddComponent<SpriteRenderer>();
-        GameObject slotRange = Level.Obj("slotRange", go.transform);
-        slotRange.AddComponent<SpriteRenderer>();
-        go.AddComponent<CircleCollider2D>().radius = 0.4f;
-        SlotController slot = go.AddComponent<SlotController>();
-        slot.slotCircle = circle;
-        slot.image = image;
-        slot.towerType = type;
-        slot.level = level;
-        slot.range = range;
-        slot.slotRange = slotRange;
         return slot;
     }
 
@@ -103,7 +83,7 @@ public class LevelTests : TestHost
         bt.targetTYPE = EnemyBase.UNIT_TYPE.LAND;
         bt.spawnPoint = Level.Obj("door", p.transform, 0f, -0.2f).transform;
         bt.anim = Level.Obj("body", p.transform).AddComponent<Animator>();
-        bt.flag = Hidden("flag", p.transform);
+        bt.flag = Level.Hidden("flag", p.transform);
         bt.flag.AddComponent<Flag>();
         PoolManager.Pools["Tower"].Add(p.transform);
 
@@ -111,11 +91,11 @@ public class LevelTests : TestHost
         UnitBody body = u.AddComponent<UnitBody>();
         body.listEffect = new List<Constant.EFFECTS>();
         body.healthBar = Level.Obj("bar", Level.Obj("hp", u.transform, 0f, 0.3f).transform).transform;
-        body.poisonEff = Hidden("poison", u.transform);
-        body.stunEff = Hidden("stun", u.transform);
-        body.bleedEff = Hidden("bleed", u.transform);
-        body.flameEff = Hidden("flame", u.transform);
-        body.frozenEff = Hidden("frozen", u.transform);
+        body.poisonEff = Level.Hidden("poison", u.transform);
+        body.stunEff = Level.Hidden("stun", u.transform);
+        body.bleedEff = Level.Hidden("bleed", u.transform);
+        body.flameEff = Level.Hidden("flame", u.transform);
+        body.frozenEff = Level.Hidden("frozen", u.transform);
         u.AddComponent<BarrackUnit>().anim = Level.Obj("anim", u.transform).AddComponent<Animator>();
         PoolManager.Pools["Bullets"].Add(u.transform);
 
@@ -139,7 +119,7 @@ public class LevelTests : TestHost
         k.uiIconDisable = Level.Obj("disable", s.transform).AddComponent<Image>();
         k.bgPrice = Level.Obj("bgPrice", s.transform);
         k.uiPrice = Level.Obj("price", k.bgPrice.transform).AddComponent<Text>();
-        k.tick = Hidden("tick", s.transform);
+        k.tick = Level.Hidden("tick", s.transform);
         return s;
     }
 
