@@ -14,7 +14,7 @@ using UnityEngine.UI;
 /// Builders of the plain level scene and helpers to play it: tap a world point, build a tower
 /// through the info circle, start the waves and run frames to victory or game over.
 /// </summary>
-public static class Level
+public static partial class Level
 {
     /// <summary>Frame step of the helpers (seconds of unscaled time per frame).</summary>
     public static float Step = 1f / 30f;
@@ -403,7 +403,7 @@ public static class Level
     }
 
     /// <summary>A UnitBody on go with its health bar and hidden status effects under parent.</summary>
-    static UnitBody Body(GameObject go, GameObject parent)
+    public static UnitBody Body(GameObject go, GameObject parent)
     {
         UnitBody body = go.AddComponent<UnitBody>();
         body.listEffect = new List<Constant.EFFECTS>();
@@ -697,12 +697,13 @@ public static class Level
     }
 
     /// <summary>
-    /// The start program's run: loads map n, speeds up (the speed button), builds an archer on
+    /// The start program's run: loads map n (unless it is the scene already), speeds up (the speed button), builds an archer on
     /// each empty slot, calls the first wave and plays to the end.
     /// </summary>
     public static Result PlayLevel(int n, Action<string> log = null, float maxSeconds = 300f)
     {
-        Load(n);
+        if (Application.loadedLevelName != "Map" + n)
+            Load(n);
         Run(0.5f);
         GameManager.instance.SpeedUp();
         foreach (SlotController slot in Slots.ToList())

@@ -1,5 +1,6 @@
 // The console start: begins at the menu as the game does, taps start, reaches the map, picks
-// level 1, plays it to its end and is back on the map showing the stars won.
+// level 1, builds towers on its slots, calls the waves, plays it to its end and is back on the map
+// showing the stars won.
 using System;
 using System.IO;
 using UnityEngine;
@@ -19,7 +20,7 @@ public static class Program
         Level.Result result = null;
         try
         {
-            Menus.Walk(n => { result = Level.PlayToEnd(300f, Console.WriteLine); Console.WriteLine(result); });
+            Menus.Walk(n => { result = Level.PlayLevel(n, Console.WriteLine); Console.WriteLine(result); });
         }
         catch (Exception e)
         {

@@ -89,8 +89,10 @@ public class CoreTests : TestHost
     {
         Assert.False(SoundManager.SwitchSound());
         Assert.False(SoundManager.SwitchMusic());
+        // A new run: a fresh engine, the saved file read again, and SoundManager's statics as a new process has them.
         Engine.Reset();
         ReloadPrefs();
+        typeof(SoundManager).TypeInitializer.Invoke(null, null);
         Assert.False(SoundManager.SoundState());
         Assert.False(SoundManager.MusicState());
         Assert.False(SoundManager.IsSound);
