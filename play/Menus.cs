@@ -198,6 +198,11 @@ public static class Menus
         GameObject infoRoot = Root("LevelInfo", wake);
         s.levelInfo = infoRoot.AddComponent<LevelInfo>();
         s.controller.levelInfo = s.levelInfo;
+        s.levelInfo.heroRow = Node("HeroRow", infoRoot).transform;
+        s.levelInfo.subHeroRow = Node("SubHeroRow", infoRoot).transform;
+        s.levelInfo.heroButton = BuildHeroSelect();
+        s.levelInfo.subHeroButton = BuildHeroSelect();
+        s.levelInfo.heroAtlas = new SpriteAtlas { name = "HeroAtlas" };
 
         GameObject hud = Root("MapHud", wake);
         s.upgradeBadge = Label("Points", Node("UpgradeBadge", hud));
@@ -253,6 +258,16 @@ public static class Menus
         }
         b.normalImg = Art("flag");
         b.imgFullStar = Art("flag_full_star");
+        return b;
+    }
+
+    /// <summary>The hero pick button LevelInfo copies into its rows: an icon and a level label.</summary>
+    static ButtonHeroSelect BuildHeroSelect()
+    {
+        GameObject go = Engine.NewPrefab("HeroSelect");
+        ButtonHeroSelect b = go.AddComponent<ButtonHeroSelect>();
+        b.icon = go.AddComponent<Image>();
+        b.level = Label("Level", go);
         return b;
     }
 

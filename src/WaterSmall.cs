@@ -61,6 +61,18 @@ public class WaterSmall : EnemyBase {
 		inWater = false;
 	}
 
+	void OnTriggerEnter2D(Collider2D col) {
+		if (col.tag == "Water") {
+			OnInWater();
+		}
+	}
+
+	void OnTriggerExit2D(Collider2D col) {
+		if (col.tag == "Water") {
+			OnOutWater();
+		}
+	}
+
 	/// <summary>
 	/// On a bridge while still in water, the enemy is hidden from targeting and collisions, so
 	/// units on the bridge cannot find or hit it.

@@ -121,6 +121,16 @@ public class CoreTests : TestHost
         Assert.Equal(rate, d.GetBattleFirerate(), 4);
     }
 
+    // The mission row of the victory screen in the level play builds, filled as Victory fills its copies.
+    static MissionTag VictoryRow(M mission)
+    {
+        Level.Register();
+        Level.Load(2);
+        MissionTag row = GameManager.instance.victory.GetComponent<Victory>().prefabMissionTag.GetComponent<MissionTag>();
+        row.Init(mission);
+        return row;
+    }
+
     [Theory]
     [InlineData(M.MISSION_TYPE.SIDE_QUEST, M.REWARD.GEM)]
     [InlineData(M.MISSION_TYPE.STORY, M.REWARD.MEDAL)]
@@ -136,8 +146,9 @@ public class CoreTests : TestHost
         m.CurrentValue = 2;
         Assert.True(m.CheckMission());
         Assert.Equal(side ? M.MISSION_STATUS.WAITING_CLAIM : M.MISSION_STATUS.DONE, m.status);
-        m.Claim();
-        m.Claim();
+        MissionTag row = VictoryRow(m);
+        row.OnClaim();
+        row.OnClaim();
         Assert.False(m.CheckMission());
         Assert.Equal(side ? 0 : 5, Constant.GetBonusMedal());
         Assert.Equal(side ? 5 : 0, CoinManager.GetInstance().Gem);

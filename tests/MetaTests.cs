@@ -168,33 +168,28 @@ public class MetaTests : TestHost
         NoErrors();
     }
 
-    static ButtonHeroSelect HeroChoice(LevelInfo info, H type, bool sub)
+    // The button of the hero's icon in one of LevelInfo's rows.
+    static ButtonHeroSelect HeroChoice(Transform row, H type)
     {
-        GameObject go = new GameObject("HeroSelect");
-        ButtonHeroSelect b = go.AddComponent<ButtonHeroSelect>();
-        b.icon = go.AddComponent<Image>();
-        b.level = Txt("level", go);
-        b.controller = info;
-        b.Init(new Sprite(), type, sub);
-        return b;
+        return row.GetComponentsInChildren<ButtonHeroSelect>().Single(b => b.icon.sprite.name == type + "_icon");
     }
 
     [Fact]
     public void HeroPicks_AreSavedAndTheLevelDropsThemIn()
     {
-        Constant.SetHeroLevel(H.NOVA, 4);
+        Constant.SetHeroLevel(H.ZACK, 4);
+        Constant.UnlockHero(H.NOVA);
+        Constant.SetSelectedHero((int)H.NOVA);
         Menus.MapScene map = OpenMap();
-        ButtonHeroSelect main = HeroChoice(map.levelInfo, H.NOVA, false);
+        Assert.Equal(2, map.levelInfo.heroRow.GetComponentsInChildren<ButtonHeroSelect>().Length);
+        ButtonHeroSelect main = HeroChoice(map.levelInfo.heroRow, H.ZACK);
         Assert.Equal("4", main.level.text);
         main.OnSelect();
-        HeroChoice(map.levelInfo, H.ZACK, true).OnSelect();
-        Assert.Equal((int)H.NOVA, Constant.GetSelectedHero());
+        HeroChoice(map.levelInfo.subHeroRow, H.ZACK).OnSelect();
+        Assert.Equal((int)H.ZACK, Constant.GetSelectedHero());
         Assert.Equal((int)H.ZACK, Constant.GetSubHero());
 
         Level.Load(2);
-        GameObject nova = Level.ZackPrefab();
-        nova.GetComponent<HeroUnit>().heroType = H.NOVA;
-        Resources.Register("Heroes/NOVA", nova);
         GameObject skillGo = new GameObject("SupportSkill");
         skillGo.AddComponent<Image>();
         HeroSupportSkill skill = skillGo.AddComponent<HeroSupportSkill>();
@@ -203,7 +198,7 @@ public class MetaTests : TestHost
         skill.lockImg = new GameObject("lock");
         skill.countDownText = Txt("count", skillGo);
         Level.Run(4f);
-        Assert.Equal(H.NOVA, GameManager.instance.mainHero.heroType);
+        Assert.Equal(H.ZACK, GameManager.instance.mainHero.heroType);
         Assert.Equal(4, GameManager.instance.mainHero.Level);
         Assert.Equal("ZACK_icon", skill.imageHero.sprite.name);
         NoErrors();

@@ -402,10 +402,15 @@ public class WorldTests : TestHost
     [Fact]
     public void WaterKill_DrownsTheHeroForGoodButLetsEnemiesSwim()
     {
-        Play(10, () => Add("World2", Fx("WaterExplode", "World2")));
+        Play(10, () =>
+        {
+            WaterSmall w = Enemy<WaterSmall>(E.WATER_SMALL);
+            w.waterBody = Off("swim", w.transform);
+            Add("World2", Fx("WaterExplode", "World2"));
+        });
         Level.Run(4f);
         HeroUnit hero = GameManager.instance.mainHero;
-        EnemyBase walker = Spawn(E.SAND_SMALL);
+        EnemyBase walker = Spawn(E.WATER_SMALL);
         Vector3 at = hero.body.transform.position;
         walker.transform.position = at + new Vector3(0.4f, 0f, 0f);
         GameObject water = Off("Water", null, at.x, at.y);
@@ -419,8 +424,11 @@ public class WorldTests : TestHost
         Engine.Frame(Level.Step);
         Assert.Equal(HeroUnit.STATE.DEATH, hero.State);
         Assert.Equal(0, hero.body.Health);
-        Assert.Equal(40, walker.UnitBody.Health);
-        Level.Run(16f);
+        Assert.Equal(150, walker.UnitBody.Health);
+        Assert.Equal(EnemyBase.STATE.SWIM, walker.State);
+        Level.Run(3f);
+        Assert.Equal(EnemyBase.STATE.MOVE, walker.State);
+        Level.Run(13f);
         Assert.Equal(HeroUnit.STATE.DEATH, hero.State);
         NoErrors();
     }
@@ -558,22 +566,29 @@ public class WorldTests : TestHost
         NoErrors();
     }
 
-    // Nothing spawns it: as the cave would, spawn it from "World1" and Init it with the cave as
-    // its end point. Run at 60 fps: its 10 u/s steps can miss the 0.08 arrival check at 30 fps.
+    // The cave fires once the waves have started (one wave, no enemies, no hero: the two soldiers
+    // are the only bodies). Run at 60 fps: the bullet's 10 u/s steps can miss the 0.08 arrival
+    // check at 30 fps.
     [Fact]
     public void MonsterBullet_KillsOneRandomUnitThenFliesBackToTheCave()
     {
+        Constant.SetSelectedHero(-1);
+        Level.MakeWaves = () => new List<Wave> { new Wave { timeSpawn = 20f, listPath = "0" } };
         Play(14, () =>
         {
             GameObject b = Engine.NewPrefab("MonsterBullet");
             b.AddComponent<MonsterBullet>();
             Add("World1", b, Fx("MonsterBulletExplosion", "World1"));
+            Level.Obj("Cave", null, -5f, -4f).AddComponent<MonsterCave>().timeSpawn = 6f;
         });
         UnityEngine.Random.InitState(5);
         UnitBody a = Ally(2f, 1f), b2 = Ally(-2f, -2f);
-        Transform cave = Level.Obj("Cave", null, -5f, -4f).transform;
-        Transform shot = MyPool.SpawnObj("World1", "MonsterBullet", cave.position, Quaternion.identity);
-        shot.GetComponent<MonsterBullet>().Init(cave);
+        Engine.Run(8f, 1f / 60f);
+        Assert.Null(Object.FindObjectOfType<MonsterBullet>());
+        Level.StartWaves();
+        Engine.Run(6.2f, 1f / 60f);
+        MonsterBullet shot = Object.FindObjectOfType<MonsterBullet>();
+        Assert.NotNull(shot);
         Engine.Run(5f, 1f / 60f);
         Assert.Equal(1, new[] { a, b2 }.Count(u => u.Health == 0));
         Assert.False(shot.gameObject.activeSelf);
