@@ -94,8 +94,13 @@ public static partial class Level
             wm.pathList.Add(new PathData { pathName = "path" + i, linePoints = Path0.Select(v => v + new Vector3(d, -d, 0)).ToList() });
         }
 
+        // The project's layer collisions: layer 18, where the ranges that look for enemies sit
+        // (BarrackRange, Zack's buff zone), meets only heroes and allies (8) and the enemies' fast
+        // colliders (19).
+        for (int i = 0; i < 32; i++)
+            Physics2D.IgnoreLayerCollision(18, i, i != 8 && i != 19);
         Pools();
-        Resources.Register("Heroes/ZACK", ZackPrefab());
+        Heroes();
         Resources.Register("WikiImages", new SpriteAtlas());
 
         // Wave indicator at the path's start. It is live in the scene at scale 0 (Active() tweens
@@ -359,7 +364,8 @@ public static partial class Level
     }
 
     /// <summary>
-    /// A walker of the "Enemy" pool: SAND_NORMAL is a SandNormal (flame attack on the clip's
+    /// A walker of the "Enemy" pool (body and collider on the root with a kinematic Rigidbody2D, a
+    /// "fast" child collider on layer 19): SAND_NORMAL is a SandNormal (flame attack on the clip's
     /// "tancong" event), other types the plain EnemyBase that hits on Attack.
     /// </summary>
     public static GameObject EnemyPrefab(EnemyData.ENEMY_TYPE type)
@@ -385,6 +391,10 @@ public static partial class Level
         rb.bodyType = RigidbodyType2D.Kinematic;
         rb.isKinematic = true;
         rb.gravityScale = 0f;
+        // The fast collider on layer 19 is the one the layer-18 ranges meet.
+        GameObject fast = Obj("fast", p.transform);
+        fast.layer = 19;
+        fast.AddComponent<CircleCollider2D>().radius = 0.2f;
         Clips clips = model.AddComponent<Clips>();
         clips.receiver = p;
         if (e is SandNormal sn)
@@ -480,74 +490,6 @@ public static partial class Level
             list.Add(slot);
         }
         circle.listSlot = list.ToArray();
-        return p;
-    }
-
-    /// <summary>
-    /// The hero ZACK as Resources "Heroes/ZACK": the Zack script on the root (tag "Hero"); the
-    /// model walks (PolyNavAgent) and carries the UnitBody and the tap collider (layer 8); the
-    /// animator sits under the model; targetPoint holds the BarrackRange that finds enemies.
-    /// </summary>
-    public static GameObject ZackPrefab()
-    {
-        GameObject p = Engine.NewPrefab("ZACK");
-        p.tag = "Hero";
-        GameObject model = Obj("model", p.transform);
-        model.layer = 8;
-        model.AddComponent<CircleCollider2D>().radius = 0.25f;
-        UnitBody body = Body(model, model);
-        PolyNavAgent agent = model.AddComponent<PolyNavAgent>();
-        GameObject animGo = Obj("anim", model.transform);
-        Animator anim = animGo.AddComponent<Animator>();
-        anim.runtimeAnimatorController = new RuntimeAnimatorController();
-        GameObject muzzle = Obj("muzzle", animGo.transform, 0.3f, 0.1f);
-        Animator muzzleAnim = muzzle.AddComponent<Animator>();
-        GameObject selected = Hidden("selected", model.transform);
-        GameObject buffGo = Obj("buffZone", model.transform);
-        CircleCollider2D bc = buffGo.AddComponent<CircleCollider2D>();
-        bc.isTrigger = true;
-        bc.radius = 1f;
-        BuffZone buff = buffGo.AddComponent<BuffZone>();
-
-        GameObject target = Obj("targetPoint", p.transform);
-        CircleCollider2D tc = target.AddComponent<CircleCollider2D>();
-        tc.isTrigger = true;
-        tc.radius = 1f;
-        target.AddComponent<BarrackRange>();
-
-        GameObject zoneGo = Obj("slowZone", p.transform);
-        CircleCollider2D zc = zoneGo.AddComponent<CircleCollider2D>();
-        zc.isTrigger = true;
-        zc.radius = 1f;
-        zc.enabled = false;
-        ZackSlowZone zone = zoneGo.AddComponent<ZackSlowZone>();
-        zone.eff = zoneGo.AddComponent<ParticleSystem>();
-
-        Zack z = p.AddComponent<Zack>();
-        z.heroType = HeroData.HERO_TYPE.ZACK;
-        z.attackType = Constant.ATTACK_TYPE.RANGE;
-        z.model = model.transform;
-        z.anim = anim;
-        z.targetPoint = target.transform;
-        z.selected = selected;
-        z.meleeSfx = "zack_melee";
-        z.rangeSfx = "zack_shoot";
-        z.icon = Sprite.Create("ZACK");
-        z.sound_move = "";
-        z.sound_touch = "";
-        z.pathFinding = agent;
-        z.body = body;
-        z.rangeAttack = 2f;
-        z.muzzle = muzzleAnim;
-        z.zone = zone;
-        z.buffZone = buff;
-
-        // The clips call MeleeAttack, AttackRange and buff on the hero's scripts, then go back to idle.
-        Clips clips = animGo.AddComponent<Clips>();
-        clips.receiver = p;
-        clips.clips.Add(new Clips.Clip { state = "melee_attack", length = 0.5f, eventAt = 0.25f, eventName = "MeleeAttack", next = "idle" });
-        clips.clips.Add(new Clips.Clip { state = "range_attack", length = 0.5f, eventAt = 0.2f, eventName = "AttackRange", next = "idle" });
-        clips.clips.Add(new Clips.Clip { state = "buff", length = 0.6f, eventAt = 0.3f, eventName = "buff", next = "idle" });
         return p;
     }
     #endregion

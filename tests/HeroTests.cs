@@ -22,26 +22,37 @@ public class HeroTests : TestHost
 
     public HeroTests() { UnityEngine.Random.InitState(5); }
 
-    [Fact]
-    public void Hero_TapSelectsItThenATapOnTheMapWalksItThere()
+    public static IEnumerable<object[]> EveryHero => Enum.GetValues(typeof(HT)).Cast<object>().Select(t => new[] { t });
+
+    // Every hero the hero room and the map let the player pick (each HERO_TYPE) lands, walks
+    // where tapped, and fights with every skill at level 3.
+    [Theory]
+    [MemberData(nameof(EveryHero))]
+    public void EveryPickableHero_TapSelectsAndWalksIt_ThenItFightsWithEverySkill(HT type)
     {
-        HeroUnit zack = LoadHero(HT.ZACK);
+        for (int i = 0; i < 5; i++)
+            Constant.SetHeroSkillLevel(type, i, 3);
+        HeroUnit hero = LoadHero(type);
         HeroInfo info = GameManager.instance.heroInfos[0];
-        Level.Tap(zack.model.position);
-        Assert.True(zack.selected.activeSelf);
+        Level.Tap(hero.model.position);
+        Assert.True(hero.selected.activeSelf);
         Assert.True(info.selected.activeSelf);
         Level.Tap(new Vector3(7.5f, 0f, 0));
         Assert.NotNull(GameObject.Find("Cross"));
-        Assert.True(zack.selected.activeSelf);
+        Assert.True(hero.selected.activeSelf);
 
         Vector3 dest = new Vector3(-1f, 2f, 0);
         Level.Tap(dest);
-        Assert.False(zack.selected.activeSelf);
+        Assert.False(hero.selected.activeSelf);
         Assert.False(info.selected.activeSelf);
-        Assert.Equal(HeroUnit.STATE.MOVE, zack.State);
+        Assert.Equal(HeroUnit.STATE.MOVE, hero.State);
         Level.Run(4f);
-        Assert.Equal(HeroUnit.STATE.IDLE, zack.State);
-        Assert.True(Vector2.Distance(zack.model.position, dest) < 0.01f);
+        Assert.Equal(HeroUnit.STATE.IDLE, hero.State);
+        Assert.True(Vector2.Distance(hero.model.position, dest) < 0.01f);
+
+        EnemyBase[] enemies = { Dummy(dest + new Vector3(0.5f, 0f, 0)), Dummy(dest + new Vector3(0.6f, 0.3f, 0)) };
+        Level.Run(20f);
+        Assert.Contains(enemies, e => e.UnitBody.Health < 1000);
         Assert.Empty(Engine.errors);
     }
 
@@ -84,6 +95,26 @@ public class HeroTests : TestHost
         Assert.True(full.Count > 1 && low.Count > 1);
         Assert.All(full, d => Assert.InRange(d, 12, 18));
         Assert.All(low, d => Assert.InRange(d, 24, 36));
+        Assert.Empty(Engine.errors);
+    }
+
+    // Skill 3 buffs the bodies in his zone: him and the reinforcements beside him, not the enemy he fights.
+    [Fact]
+    public void Zack_BuffZoneBuffsHimAndHisAlliesButNotTheEnemy()
+    {
+        Constant.SetHeroSkillLevel(HT.ZACK, 3, 1);
+        HeroUnit zack = LoadHero(HT.ZACK);
+        Level.StartWaves();
+        EnemyBase e = Dummy(zack.targetPoint.position + new Vector3(0.5f, 0f, 0));
+        barrack.OnClick();
+        Level.Tap(zack.targetPoint.position + new Vector3(0f, -0.4f, 0));
+        for (int i = 0; i < 300 && !zack.anim.played.Contains("buff"); i++)
+            Engine.Frame(Level.Step);
+        Level.Run(0.4f);
+        SoliderPoint sp = UnityEngine.Object.FindObjectOfType<SoliderPoint>();
+        foreach (UnitBody ally in sp.soliders.Select(s => s.GetComponent<UnitBody>()).Append(zack.body))
+            Assert.Contains(Constant.EFFECTS.DAMAGE_UP, ally.listEffect);
+        Assert.DoesNotContain(Constant.EFFECTS.DAMAGE_UP, e.UnitBody.listEffect);
         Assert.Empty(Engine.errors);
     }
 
@@ -196,7 +227,7 @@ public class HeroTests : TestHost
         Assert.Empty(Engine.errors);
     }
 
-    // Opened from the HUD ship, an item is picked on the wheel and dropped by the next touch.
+    // Opened from the HUD ship, an item is picked on the wheel and dropped by the next touch beside the start's Zack.
     [Theory]
     [InlineData(IT.HEALTH)]
     [InlineData(IT.OIL)]
@@ -206,7 +237,7 @@ public class HeroTests : TestHost
     public void ItemWheel_DeploysThePickedItemAndSpendsOne(IT type)
     {
         Constant.SetShopItemCount(type, 2);
-        HeroUnit honner = LoadHero(HT.HONNER);
+        HeroUnit zack = LoadHero(HT.ZACK);
         SlotController tower = type == IT.TOWER_BOOST ? Level.BuildTower(Level.Slots[1], Constant.TOWER_TYPE.ARCHER, 0) : null;
         if (tower != null)
             tower.tag = "Tower"; // as the tower prefabs are tagged; play's ArcherPrefab is not
@@ -219,7 +250,7 @@ public class HeroTests : TestHost
         GameItem item = wheel.listItem.GetComponentsInChildren<GameItem>().Single(g => g.type == type);
         Assert.Equal(Math.Min(2, wheel.ItemTime[(int)type]).ToString(), item.txtCount.text);
         item.OnClick();
-        Vector3 at = type == IT.TOWER_BOOST ? new Vector3(1f, -1.3f, 0) : honner.model.position + new Vector3(0.6f, 0.6f, 0);
+        Vector3 at = type == IT.TOWER_BOOST ? new Vector3(1f, -1.3f, 0) : zack.model.position + new Vector3(0.6f, 0.6f, 0);
         Level.Tap(at);
         Assert.False(wheel.gameObject.activeSelf);
         Assert.False(ship.selected.activeSelf);
@@ -227,9 +258,9 @@ public class HeroTests : TestHost
         Level.Run(3f);
         Assert.Equal(type == IT.HEALTH ? 25 : 20, GameManager.instance.heart);
         Assert.Equal(oil + (type == IT.OIL ? 500 : 0), CoinManager.instance.Coin);
-        Assert.Equal(type == IT.SHIELD, honner.body.listEffect.Contains(Constant.EFFECTS.SHIELD));
+        Assert.Equal(type == IT.SHIELD, zack.body.listEffect.Contains(Constant.EFFECTS.SHIELD));
         Assert.Equal(type == IT.EXP, wheel.isExpBuff);
-        Assert.Equal(type == IT.EXP, honner.model.Find("BuffExp") != null);
+        Assert.Equal(type == IT.EXP, zack.model.Find("BuffExp") != null);
         if (tower != null)
             Assert.InRange(tower.GetComponent<TowerBase>().GetDamage(), 10, 16);
         Assert.Empty(Engine.errors);
@@ -369,7 +400,7 @@ public class HeroTests : TestHost
     }
 
     /// <summary>A body of 1000 health and 0.4 armor.</summary>
-    static UnitBody NewBody() { UnitBody b = Body(new GameObject("unit")); b.Init(b.gameObject, 10, 1f, 1000, 1f, 0.4f); return b; }
+    static UnitBody NewBody() { GameObject go = new GameObject("unit"); UnitBody b = Level.Body(go, go); b.Init(b.gameObject, 10, 1f, 1000, 1f, 0.4f); return b; }
 
     // A hit of 100 on 0.4 armor.
     [Theory]
@@ -386,6 +417,7 @@ public class HeroTests : TestHost
     public void UnitBody_DamageFollowsArmorAndEffects(string effect, float ignoreArmor, int dealt)
     {
         Level.Pools();
+        Level.Heroes();
         MorePools();
         UnitBody b = NewBody();
         switch (effect)
@@ -409,6 +441,7 @@ public class HeroTests : TestHost
     public void UnitBody_TimedEffectsTickAndEnd()
     {
         Level.Pools();
+        Level.Heroes();
         MorePools();
         UnitBody a = NewBody(), shield = NewBody(), broken = NewBody(), frozen = NewBody(), attacker = NewBody();
         a.InitPoison(10, 3f);
@@ -467,8 +500,6 @@ public class HeroTests : TestHost
     static void Extras()
     {
         MorePools();
-        Resources.Register("Heroes/HONNER", HonnerPrefab());
-        Resources.Register("Heroes/CAPTAIN_LEO", LeoPrefab());
         Transform canvas = GameManager.instance.canvasUI;
 
         GameObject shipGo = Level.Obj("ShipButton", canvas, 5f, -4f);
@@ -532,11 +563,11 @@ public class HeroTests : TestHost
         return s;
     }
 
-    /// <summary>Effects, bullets and reinforcements that the skills and items spawn.</summary>
+    /// <summary>Effects that the skill buttons and items spawn.</summary>
     static void MorePools()
     {
         SpawnPool fx = PoolManager.Pools["Effects"];
-        foreach (string n in new[] { "Shield", "BuffZone", "Eff_ArmorDestroy", "BuffExp", "YellowBeamUp", "RocketSkill" })
+        foreach (string n in new[] { "Shield", "BuffExp", "RocketSkill" })
             fx.Add(Level.EffectPrefab(n, 30f).transform);
         fx.Add(Trigger(Level.EffectPrefab("RocketExplosion", 0.5f), 0.5f).AddComponent<RocketExplosion>().transform);
         GameObject drone = Level.EffectPrefab("Drone", 5f);
@@ -550,139 +581,16 @@ public class HeroTests : TestHost
         boost.AddComponent<TowerBuff>().spr = boost.GetComponent<SpriteRenderer>();
         fx.Add(shield.transform);
         fx.Add(boost.transform);
-
-        SpawnPool bullets = PoolManager.Pools["Bullets"];
-        bullets.Add(Fx("CanonBoomExplosion", "Bullets").AddComponent<Explosion>().transform);
-        bullets.Add(SoliderPointPrefab().transform);
-
-        SpawnPool leo = PoolManager.Pools.Create("CAPTAIN_LEO");
-        leo.Add(Fx("LeoHit", "CAPTAIN_LEO").transform);
-        AllyBullet bullet = Fx("LeoBullet", "CAPTAIN_LEO").AddComponent<AllyBullet>();
-        bullet.velocity = 6f;
-        bullet.poolName = "CAPTAIN_LEO";
-        bullet.explosionEff = "LeoHit";
-        leo.Add(bullet.transform);
-        GameObject shell = Engine.NewPrefab("LeoBoom");
-        shell.AddComponent<SpriteRenderer>();
-        shell.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        CanonBoom cb = shell.AddComponent<CanonBoom>();
-        cb.tMax = 0.5f;
-        cb.g = 10f;
-        cb.listImg = new[] { Sprite.Create("LeoBoom") };
-        cb.poolName = "CAPTAIN_LEO";
-        leo.Add(shell.transform);
     }
 
-    static GameObject Fx(string name, string pool)
-    {
-        GameObject p = Level.EffectPrefab(name, 1f);
-        p.GetComponent<AutoDespawn>().Poolname = pool;
-        return p;
-    }
-
-    /// <summary>"SoliderPoint": two soldiers around the point, sharing one range that finds enemies.</summary>
-    static GameObject SoliderPointPrefab()
-    {
-        GameObject p = Engine.NewPrefab("SoliderPoint");
-        BarrackRange range = Trigger(Level.Obj("range", p.transform), 1f, false).AddComponent<BarrackRange>();
-        SoliderPoint sp = p.AddComponent<SoliderPoint>();
-        sp.soliders = new SoliderUnit[2];
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject s = Level.Obj("solider" + i, p.transform);
-            s.tag = "soldier";
-            s.AddComponent<CircleCollider2D>().radius = 0.15f;
-            Body(s);
-            SoliderUnit u = s.AddComponent<SoliderUnit>();
-            u.anim = Level.Obj("anim", s.transform).AddComponent<Animator>();
-            u.controller = range;
-            u.defaultPoint = Level.Obj("point" + i, p.transform, 0.4f * i - 0.2f, 0f).transform;
-            Clips(u.anim.gameObject, s, "danh", "tancong", "stand");
-            sp.soliders[i] = u;
-        }
-        return p;
-    }
-
-    /// <summary>A hero prefab as Level.ZackPrefab: root and model tagged "Hero", model on layer 8 with body and walker, range on targetPoint.</summary>
-    static T HeroPrefab<T>(HT type, Constant.ATTACK_TYPE attack) where T : HeroUnit
-    {
-        GameObject p = Engine.NewPrefab(type.ToString());
-        p.tag = "Hero";
-        GameObject model = Level.Obj("model", p.transform);
-        model.tag = "Hero";
-        model.layer = 8;
-        model.AddComponent<CircleCollider2D>().radius = 0.25f;
-        GameObject target = Trigger(Level.Obj("targetPoint", p.transform), 1f, false);
-        target.AddComponent<BarrackRange>();
-        T h = p.AddComponent<T>();
-        h.heroType = type;
-        h.attackType = attack;
-        h.model = model.transform;
-        h.body = Body(model);
-        h.pathFinding = model.AddComponent<PolyNavAgent>();
-        h.anim = Level.Obj("anim", model.transform).AddComponent<Animator>();
-        h.anim.runtimeAnimatorController = new RuntimeAnimatorController();
-        h.targetPoint = target.transform;
-        h.selected = Level.Hidden("selected", model.transform);
-        h.icon = Sprite.Create(type.ToString());
-        h.sound_move = h.sound_touch = "";
-        return h;
-    }
-
-    static GameObject HonnerPrefab()
-    {
-        Honner h = HeroPrefab<Honner>(HT.HONNER, Constant.ATTACK_TYPE.MELEE);
-        h.down = Level.Hidden("down", h.transform).AddComponent<Animator>();
-        h.up = Level.Hidden("up", h.transform).AddComponent<Animator>();
-        h.upPoint = Level.Obj("upPoint", h.up.transform, 0.3f, 0f);
-        h.rockEff = Level.Hidden("rock", h.transform);
-        h.rockEff.AddComponent<ParticleSystem>();
-        Clips(h.anim.gameObject, h.gameObject, "melee_attack", "tancong", "idle");
-        return h.gameObject;
-    }
-
-    static GameObject LeoPrefab()
-    {
-        CaptainLeo h = HeroPrefab<CaptainLeo>(HT.CAPTAIN_LEO, Constant.ATTACK_TYPE.RANGE);
-        h.attackPoint = Level.Obj("attackPoint", h.model, 0.3f, 0.2f).transform;
-        h.skill5Point = h.attackPoint;
-        h.muzzle = h.attackPoint.gameObject.AddComponent<ParticleSystem>();
-        Level.Clips c = Clips(h.anim.gameObject, h.gameObject, "range_attack", "AttackRange", "idle");
-        c.clips.Add(new Level.Clips.Clip { state = "skill1", length = 0.5f, eventAt = 0.25f, eventName = "Skill1", next = "idle" });
-        return h.gameObject;
-    }
-
-    static Level.Clips Clips(GameObject animGo, GameObject receiver, string state, string ev, string next)
-    {
-        Level.Clips c = animGo.AddComponent<Level.Clips>();
-        c.receiver = receiver;
-        c.clips.Add(new Level.Clips.Clip { state = state, length = 0.5f, eventAt = 0.25f, eventName = ev, next = next });
-        return c;
-    }
-
-    static UnitBody Body(GameObject go)
-    {
-        UnitBody b = go.AddComponent<UnitBody>();
-        b.listEffect = new List<Constant.EFFECTS>();
-        b.healthBar = Level.Obj("bar", Level.Obj("hp", go.transform).transform).transform;
-        b.poisonEff = Level.Hidden("poison", go.transform);
-        b.stunEff = Level.Hidden("stun", go.transform);
-        b.bleedEff = Level.Hidden("bleed", go.transform);
-        b.flameEff = Level.Hidden("flame", go.transform);
-        b.frozenEff = Level.Hidden("frozen", go.transform);
-        return b;
-    }
-
-    static GameObject Trigger(GameObject go, float radius, bool rigid = true)
+    static GameObject Trigger(GameObject go, float radius)
     {
         CircleCollider2D c = go.AddComponent<CircleCollider2D>();
         c.isTrigger = true;
         c.radius = radius;
-        if (rigid)
-            go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         return go;
     }
-
 
     /// <summary>A walker that stands still (speed 0, no damage) at a point, listed as the waves list their enemies.</summary>
     static EnemyBase Dummy(Vector3 at, int health = 1000, int price = 6)

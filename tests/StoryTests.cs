@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Forge3D;
 using Mr1;
 using PathologicalGames;
 using UnityEngine;
@@ -32,106 +31,27 @@ public class StoryTests : TestHost
         return go;
     }
 
-    static UnitBody Body(GameObject go)
-    {
-        UnitBody body = go.AddComponent<UnitBody>();
-        body.listEffect = new List<Constant.EFFECTS>();
-        body.healthBar = Level.Obj("bar", Level.Obj("hp", go.transform, 0f, 0.45f).transform).transform;
-        body.poisonEff = Child("poison", go.transform, false);
-        body.stunEff = Child("stun", go.transform, false);
-        body.bleedEff = Child("bleed", go.transform, false);
-        body.flameEff = Child("flame", go.transform, false);
-        body.frozenEff = Child("frozen", go.transform, false);
-        return body;
-    }
-
-    /// <summary>An animator on a new child whose listed states call their event on receiver (as play's Clips do).</summary>
+    /// <summary>An animator on a new child whose listed states call their event on receiver (play's clips).</summary>
     static Animator Anim(string name, Transform parent, bool active, GameObject receiver = null, params (string state, string ev)[] clips)
     {
-        GameObject go = Child(name, parent, active);
-        Animator anim = go.AddComponent<Animator>();
-        anim.runtimeAnimatorController = new RuntimeAnimatorController();
-        Level.Clips c = go.AddComponent<Level.Clips>();
-        c.receiver = receiver;
-        foreach (var (state, ev) in clips)
-            c.clips.Add(new Level.Clips.Clip { state = state, length = 0.5f, eventAt = 0.25f, eventName = ev, next = "idle" });
+        Animator anim = Level.ClipAnim(name, parent, receiver, "idle", clips);
+        anim.gameObject.SetActive(active);
         return anim;
     }
 
     /// <summary>A blank effect of the pool that takes itself back there.</summary>
     static GameObject Effect(string pool, string name)
     {
-        GameObject e = Level.EffectPrefab(name, 0.5f);
-        e.GetComponent<AutoDespawn>().Poolname = pool;
+        GameObject e = Level.PoolEffect(name, pool, 0.5f);
         PoolManager.Pools[pool].Add(e.transform);
         return e;
     }
 
-    /// <summary>A hero as Resources "Heroes/TYPE", laid out like play's ZACK (model with body and tap collider, animator, BarrackRange on targetPoint).</summary>
-    static T HeroPrefab<T>(H type, params (string state, string ev)[] skillClips) where T : HeroUnit
-    {
-        GameObject p = Engine.NewPrefab(type.ToString());
-        p.tag = "Hero";
-        GameObject model = Level.Obj("model", p.transform);
-        model.layer = 8;
-        model.AddComponent<CircleCollider2D>().radius = 0.25f;
-        GameObject target = Level.Obj("targetPoint", p.transform);
-        CircleCollider2D tc = target.AddComponent<CircleCollider2D>();
-        tc.isTrigger = true;
-        tc.radius = 1f;
-        target.AddComponent<BarrackRange>();
-        T h = p.AddComponent<T>();
-        h.heroType = type;
-        h.attackType = Constant.ATTACK_TYPE.RANGE;
-        h.model = model.transform;
-        h.body = Body(model);
-        h.pathFinding = model.AddComponent<PolyNavAgent>();
-        h.anim = Anim("anim", model.transform, true, p, new[] { ("melee_attack", "MeleeAttack"), ("range_attack", "AttackRange") }.Concat(skillClips).ToArray());
-        h.targetPoint = target.transform;
-        h.selected = Child("selected", model.transform, false);
-        h.icon = Sprite.Create(type.ToString());
-        h.sound_move = h.sound_touch = "";
-        Resources.Register("Heroes/" + type, p);
-        return h;
-    }
-
-    /// <summary>Nova, and the pool "NOVA" holding her MegaTone robot.</summary>
-    static void NovaParts()
-    {
-        HeroPrefab<Nova>(H.NOVA);
-        GameObject r = Engine.NewPrefab("MegaTone");
-        r.tag = "soldier";
-        Body(r);
-        MegaTone mt = r.AddComponent<MegaTone>();
-        mt.anim = Anim("anim", r.transform, true, r, ("melee_attack", "MeleeAttack"));
-        PoolManager.Pools.Create("NOVA").Add(r.transform);
-    }
-
-    /// <summary>Tin with his drone Pipi (shadow, fusion point, heal beam), and Pipi's bullet in "Bullets".</summary>
-    static void TinParts()
-    {
-        Tin tin = HeroPrefab<Tin>(H.TIN, ("skill3", "FusionAttack"));
-        tin.flyPoint = Level.Obj("flyPoint", tin.model, -0.3f, 0.5f).transform;
-        tin.healPoint = Level.Obj("healPoint", tin.model, 0f, 0.2f).transform;
-        GameObject pg = Level.Obj("pipi", tin.transform);
-        tin.pipi = pg.AddComponent<Pipi>();
-        tin.pipi.controller = tin;
-        tin.pipi.shadow = Level.Obj("shadow", pg.transform).transform;
-        tin.pipi.pipiPoint = Level.Obj("pipiPoint", tin.model, 0.2f, 0.3f).transform;
-        tin.pipi.healEff = Child("healBeam", pg.transform, false).AddComponent<F3DBeam>();
-        GameObject b = Engine.NewPrefab("BarrackBullet");
-        b.AddComponent<BarrackBullet>();
-        PoolManager.Pools["Bullets"].Add(b.transform);
-        Effect("Bullets", "BarrackBulletExplosion");
-    }
-
-    /// <summary>Loads map n with the hero chosen and its parts registered, and runs until the ship has dropped it.</summary>
-    static HeroUnit LoadWithHero(int map, H type, Action parts)
+    /// <summary>Loads map n with the hero chosen, and runs until the ship has dropped it.</summary>
+    static HeroUnit LoadWithHero(int map, H type)
     {
         Constant.SetSelectedHero((int)type);
         Level.Load(map);
-        Effect("Effects", "YellowBeamUp");
-        parts();
         Level.Run(3.5f);
         return GameManager.instance.mainHero;
     }
@@ -160,7 +80,7 @@ public class StoryTests : TestHost
         GameObject go = new GameObject("soldier");
         go.tag = "soldier";
         go.transform.position = at;
-        UnitBody b = Body(go);
+        UnitBody b = Level.Body(go, go);
         b.Init(go, 0, 1f, 1000, 0f, 0f);
         return b;
     }
@@ -176,7 +96,6 @@ public class StoryTests : TestHost
         wm.pathList.RemoveAll(p => p.pathName != "path0");
         for (int k = 1; k <= 12; k++)
             wm.pathList.Add(new PathData { pathName = "path" + k, linePoints = Enumerable.Range(0, 40).Select(i => new Vector3(-6f + i * 0.3f, -1.5f, 0)).ToList() });
-        Effect("Effects", "YellowBeamUp");
         PoolManager.Pools.Create("BOSS2");
         GameObject b = Engine.NewPrefab("BubbleBullet");
         BossBubble bubble = b.AddComponent<BossBubble>();
@@ -187,7 +106,7 @@ public class StoryTests : TestHost
         Effect("BOSS2", "water_explosion_boss");
         Effect("BOSS2", "CanonBoomExplosion");
 
-        GameObject podiPrefab = HeroPrefab<Podi>(H.PODI).gameObject;
+        GameObject podiPrefab = Level.HeroPrefab(H.PODI);
         podiPrefab.SetActive(false);
         PodiStory story = new GameObject("PodiStory").AddComponent<PodiStory>();
         story.podi = UnityEngine.Object.Instantiate(podiPrefab, new Vector3(2.6f, 2f, 0), Quaternion.identity).GetComponent<Podi>();
@@ -199,7 +118,7 @@ public class StoryTests : TestHost
         go.SetActive(false);
         go.tag = "Enemy";
         go.transform.position = new Vector3(0f, 2.6f, 0);
-        Body(go);
+        Level.Body(go, go);
         go.AddComponent<CircleCollider2D>().radius = 0.5f;
         WaterBoss boss = go.AddComponent<WaterBoss>();
         boss.enemyType = EnemyData.ENEMY_TYPE.WATER_BOSS;
@@ -234,7 +153,7 @@ public class StoryTests : TestHost
     [InlineData(11, H.PODI, true)]
     public void StoryMapVictory_UnlocksItsHeroAndCountsTheHeroAliveMission(int map, H type, bool heroDies)
     {
-        HeroUnit hero = LoadWithHero(map, type, type == H.NOVA ? (Action)NovaParts : () => HeroPrefab<Podi>(H.PODI));
+        HeroUnit hero = LoadWithHero(map, type);
         Assert.False(Constant.IsUnlockHero(type));
         foreach (SlotController slot in Level.Slots.ToList())
             Level.BuildTower(slot, Constant.TOWER_TYPE.ARCHER, 0);
@@ -300,7 +219,6 @@ public class StoryTests : TestHost
     public void GuiderLevel5_ShowsAtItsTime_HoldsThroughOtherTaps_HidesForGoodWhenTheBoomHouseIsTapped()
     {
         Level.Load(8);
-        Effect("Bullets", "CanonBoomExplosion").AddComponent<Explosion>();
         GameObject houseGo = new GameObject("BoomHouse");
         houseGo.transform.position = new Vector3(0f, 2.5f, 0);
         houseGo.AddComponent<CircleCollider2D>().radius = 0.3f;
@@ -354,7 +272,7 @@ public class StoryTests : TestHost
     {
         Constant.SetHeroSkillLevel(H.NOVA, 1, 1);
         Level.MakeWaves = Walkers(EnemyData.ENEMY_TYPE.SAND_NORMAL, 5);
-        Nova nova = (Nova)LoadWithHero(2, H.NOVA, NovaParts);
+        Nova nova = (Nova)LoadWithHero(2, H.NOVA);
         Level.StartWaves();
         Assert.True(RunUntil(() => nova.robot != null, 60f));
         MegaTone robot = nova.robot;
@@ -377,7 +295,7 @@ public class StoryTests : TestHost
         Constant.SetHeroSkillLevel(H.TIN, 0, 1);
         Constant.SetHeroSkillLevel(H.TIN, 1, 1);
         Level.MakeWaves = Walkers(EnemyData.ENEMY_TYPE.SAND_NORMAL, 3);
-        Tin tin = (Tin)LoadWithHero(2, H.TIN, TinParts);
+        Tin tin = (Tin)LoadWithHero(2, H.TIN);
         UnitBody body = tin.body;
 
         // 330 through 15% armor leaves 70 of 350: below the 25% the heal skill waits for.
@@ -406,7 +324,7 @@ public class StoryTests : TestHost
         Constant.SetHeroSkillLevel(H.PODI, 1, 1);
         Constant.SetHeroSkillLevel(H.PODI, 2, 1);
         Level.MakeWaves = Walkers(EnemyData.ENEMY_TYPE.SAND_NORMAL, 3, 0.5f);
-        Podi podi = (Podi)LoadWithHero(2, H.PODI, () => HeroPrefab<Podi>(H.PODI, ("skill2", "WaterWave")));
+        Podi podi = (Podi)LoadWithHero(2, H.PODI);
         Level.StartWaves();
         Assert.True(RunUntil(() => podi.State == HeroUnit.STATE.SKILL2, 60f));
         var hit = podi.targetPoint.GetComponent<BarrackRange>().listEnemy.Where(e => !e.IsDeath()).Select(e => (e, e.UnitBody.Health)).ToList();

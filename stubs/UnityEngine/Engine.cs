@@ -67,7 +67,7 @@ namespace UnityEngine
             pendingScene = null; inFrame = false;
             Time.ResetTime();
             Input.ResetInput();
-            Physics2D.ResetPairs();
+            Physics2D.Reset();
             Application.loadedLevelName = "";
         }
 
@@ -139,9 +139,11 @@ namespace UnityEngine
             inFrame = true;
             Time.Advance(step);
             Input.BeginFrame();
-            List<MonoBehaviour> live = Live();
-            foreach (MonoBehaviour m in live)
-                if (!m.started && !m.destroyed && m.isActiveAndEnabled) { m.started = true; Guard(() => m.Call("Start")); }
+            // Start runs before the physics step, also for objects made by another's Start.
+            List<MonoBehaviour> live;
+            while ((live = Live()).Any(m => !m.started && !m.destroyed && m.isActiveAndEnabled))
+                foreach (MonoBehaviour m in live)
+                    if (!m.started && !m.destroyed && m.isActiveAndEnabled) { m.started = true; Guard(() => m.Call("Start")); }
             Each(live, "FixedUpdate", true);
             Physics2D.Step();
             foreach (var t in timers.Where(t => t.at <= Time.time).ToList()) { timers.Remove(t); Guard(t.act); }

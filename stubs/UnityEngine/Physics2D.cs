@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine's 2D physics: circle and box colliders scaled by lossyScale,
-// trigger enter/exit callbacks each frame and overlap queries with layer masks.
+// trigger enter/exit callbacks each frame between layers the host lets collide, and overlap queries
+// with layer masks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -125,6 +126,7 @@ namespace UnityEngine
     {
         public static bool queriesHitTriggers = true;
         static HashSet<(Collider2D, Collider2D)> pairs = new HashSet<(Collider2D, Collider2D)>();
+        static readonly bool[,] ignored = new bool[32, 32];
         public const int AllLayers = -1;
         public const int DefaultRaycastLayers = -5;
 
@@ -142,9 +144,12 @@ namespace UnityEngine
         public static Collider2D OverlapPoint(Vector2 point) => OverlapPointAll(point).FirstOrDefault();
         public static Collider2D OverlapPoint(Vector2 point, int layerMask) => OverlapPointAll(point, layerMask).FirstOrDefault();
 
-        internal static void ResetPairs() { pairs.Clear(); }
+        /// <summary>The layer collision matrix (a project setting): ignored layers send each other no trigger messages; queries keep to their masks.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { ignored[layer1, layer2] = ignored[layer2, layer1] = ignore; }
 
-        /// <summary>Sends OnTriggerEnter2D/OnTriggerExit2D for pairs of a trigger and another collider, one with a Rigidbody2D, that start or stop overlapping.</summary>
+        internal static void Reset() { pairs.Clear(); Array.Clear(ignored); }
+
+        /// <summary>Sends OnTriggerEnter2D/OnTriggerExit2D for pairs of a trigger and another collider, one with a Rigidbody2D, on layers not ignored, that start or stop overlapping.</summary>
         internal static void Step()
         {
             List<Collider2D> all = All();
@@ -154,6 +159,7 @@ namespace UnityEngine
                 {
                     Collider2D a = all[i], b = all[j];
                     if (!a.isTrigger && !b.isTrigger) continue;
+                    if (ignored[a.gameObject.layer, b.gameObject.layer]) continue;
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if (ra == null && rb == null) continue;
                     if (ra != null && ra == rb) continue;
