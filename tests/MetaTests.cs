@@ -185,9 +185,9 @@ public class MetaTests : TestHost
         ButtonHeroSelect main = HeroChoice(map.levelInfo.heroRow, H.ZACK);
         Assert.Equal("4", main.level.text);
         main.OnSelect();
-        HeroChoice(map.levelInfo.subHeroRow, H.ZACK).OnSelect();
+        HeroChoice(map.levelInfo.subHeroRow, H.NOVA).OnSelect();
         Assert.Equal((int)H.ZACK, Constant.GetSelectedHero());
-        Assert.Equal((int)H.ZACK, Constant.GetSubHero());
+        Assert.Equal((int)H.NOVA, Constant.GetSubHero());
 
         Level.Load(2);
         GameObject skillGo = new GameObject("SupportSkill");
@@ -200,7 +200,7 @@ public class MetaTests : TestHost
         Level.Run(4f);
         Assert.Equal(H.ZACK, GameManager.instance.mainHero.heroType);
         Assert.Equal(4, GameManager.instance.mainHero.Level);
-        Assert.Equal("ZACK_icon", skill.imageHero.sprite.name);
+        Assert.Equal("NOVA_icon", skill.imageHero.sprite.name);
         NoErrors();
     }
 
