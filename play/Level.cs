@@ -274,6 +274,12 @@ public static partial class Level
     {
         GameObject go = Obj(name, parent);
         go.transform.position = position;
+        return EmptyParts(go);
+    }
+
+    /// <summary>The parts of an empty slot, as the scene's slots and the "EMPTY" prefab hold them.</summary>
+    static SlotController EmptyParts(GameObject go)
+    {
         SlotController slot = SlotParts(go, "InfoCircle_EMPTY", Constant.TOWER_TYPE.EMPTY, 0);
         slot.isEmpty = true;
         // Where a barrack built here rallies: on the path beside the slot.
@@ -304,10 +310,10 @@ public static partial class Level
     #endregion
 
     #region Pools and prefabs
-    /// <summary>Plain effects the level spawns on the paths it runs (taps, shots, builds, level-ups, the ship drop).</summary>
-    static readonly string[] PlainEffects = { "ArcherMuzzle", "rikochet", "Smoke", "LevelUp", "LevelUpTxt", "Cross", "PointClick", "ShipDeliver" };
+    /// <summary>Plain effects the level spawns (taps, shots, builds, level-ups, the ship drop, soldiers' muzzles, teleports).</summary>
+    static readonly string[] PlainEffects = { "ArcherMuzzle", "rikochet", "Smoke", "LevelUp", "LevelUpTxt", "Cross", "PointClick", "ShipDeliver", "muzzle1", "YellowBeamUp" };
 
-    /// <summary>Makes the pools "Enemy", "Tower", "Circle", "Bullets" and "Effects" and registers their prefabs.</summary>
+    /// <summary>Makes the pools "Enemy", "Tower", "Circle", "Bullets" and "Effects" and registers their prefabs (the towers' in Towers.cs).</summary>
     public static void Pools()
     {
         SpawnPool enemy = PoolManager.Pools.Create("Enemy");
@@ -315,19 +321,10 @@ public static partial class Level
             enemy.Add(EnemyPrefab(t).transform);
 
         SpawnPool tower = PoolManager.Pools.Create("Tower");
-        for (int i = 0; i <= 2; i++)
-            tower.Add(ArcherPrefab(i).transform);
-
         SpawnPool circle = PoolManager.Pools.Create("Circle");
-        circle.Add(CirclePrefab("InfoCircle_EMPTY",
-            (Constant.TOWER_TYPE.ARCHER, 0), (Constant.TOWER_TYPE.BARRACK, 0), (Constant.TOWER_TYPE.LASER, 0), (Constant.TOWER_TYPE.CANON, 0)).transform);
-        circle.Add(CirclePrefab("InfoCircle_ARCHER0", (Constant.TOWER_TYPE.ARCHER, 1), (Constant.TOWER_TYPE.SELL, 0)).transform);
-        circle.Add(CirclePrefab("InfoCircle_ARCHER1", (Constant.TOWER_TYPE.ARCHER, 2), (Constant.TOWER_TYPE.SELL, 0)).transform);
-        circle.Add(CirclePrefab("InfoCircle_ARCHER2", (Constant.TOWER_TYPE.SELL, 0)).transform);
-
-        PoolManager.Pools.Create("Bullets");
-
+        SpawnPool bullets = PoolManager.Pools.Create("Bullets");
         SpawnPool effects = PoolManager.Pools.Create("Effects");
+        TowerPools(tower, circle, bullets, effects);
         foreach (string n in PlainEffects)
             effects.Add(EffectPrefab(n, 0.6f).transform);
         GameObject blood = EffectPrefab("Fx_BloodPuddle", 3f);
@@ -415,72 +412,6 @@ public static partial class Level
         body.flameEff = Hidden("flame", parent.transform);
         body.frozenEff = Hidden("frozen", parent.transform);
         return body;
-    }
-
-    /// <summary>
-    /// ARCHER0..2: the machine gun. Its range trigger has radius 0.5 so the tower's range
-    /// (its scale) is the range circle's diameter. Gun children, named after the angle sprites,
-    /// mark the muzzle for each direction.
-    /// </summary>
-    public static GameObject ArcherPrefab(int level)
-    {
-        GameObject p = Engine.NewPrefab("ARCHER" + level);
-        p.tag = "Tower";
-        SlotController slot = SlotParts(p, "InfoCircle_ARCHER" + level, Constant.TOWER_TYPE.ARCHER, level);
-        GameObject rangeGo = Obj("attackRange", p.transform);
-        CircleCollider2D rc = rangeGo.AddComponent<CircleCollider2D>();
-        rc.isTrigger = true;
-        rc.radius = 0.5f;
-        TurrentRange range = rangeGo.AddComponent<TurrentRange>();
-        GameObject body = Obj("body", p.transform);
-        Animator anim = body.AddComponent<Animator>();
-        GameObject gunGo = Obj("gun", p.transform, 0f, 0.3f);
-        SpriteRenderer gun = gunGo.AddComponent<SpriteRenderer>();
-        string[] angles = { "90", "135", "180", "225", "270" };
-        foreach (string a in angles)
-        {
-            float rad = float.Parse(a) * Mathf.Deg2Rad;
-            Obj(a, gunGo.transform, Mathf.Cos(rad) * 0.3f, Mathf.Sin(rad) * 0.3f);
-        }
-        ArcherTower at = p.AddComponent<ArcherTower>();
-        at.AttackRange = range;
-        at.AttackPoint = Obj("attackPoint", p.transform).transform;
-        at.anim = anim;
-        at.gun = gun;
-        at.listAngle = angles.Select(Sprite.Create).ToArray();
-        at.targetTYPE = EnemyBase.UNIT_TYPE.ALL;
-        return p;
-    }
-
-    /// <summary>A build/upgrade circle of the "Circle" pool with one InfoSlot per entry.</summary>
-    public static GameObject CirclePrefab(string name, params (Constant.TOWER_TYPE type, int level)[] entries)
-    {
-        GameObject p = Engine.NewPrefab(name);
-        GameObject bg = Obj("bg", p.transform);
-        bg.SetActive(false);
-        InfoCircle circle = p.AddComponent<InfoCircle>();
-        circle.bg = bg;
-        circle.listSlotObj = new GameObject[0];
-        var list = new List<InfoSlot>();
-        for (int i = 0; i < entries.Length; i++)
-        {
-            float a = Mathf.PI / 2 - i * 2 * Mathf.PI / entries.Length;
-            GameObject s = Obj(entries[i].type.ToString() + entries[i].level, p.transform, Mathf.Cos(a) * 0.8f, Mathf.Sin(a) * 0.8f);
-            InfoSlot slot = s.AddComponent<InfoSlot>();
-            slot.slotType = entries[i].type;
-            slot.slotLevel = entries[i].level;
-            slot.lockIcon = Ui<Image>("lock", s.transform);
-            slot.uiIconDisable = Ui<Image>("disable", s.transform);
-            slot.bgPrice = Obj("bgPrice", s.transform);
-            slot.uiPrice = Ui<Text>("price", slot.bgPrice.transform);
-            slot.tick = Obj("tick", s.transform);
-            slot.tick.SetActive(false);
-            slot.controller = circle;
-            slot.iconLarge = Sprite.Create(s.name);
-            list.Add(slot);
-        }
-        circle.listSlot = list.ToArray();
-        return p;
     }
 
     /// <summary>

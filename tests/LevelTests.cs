@@ -53,82 +53,24 @@ public class LevelTests : TestHost
         Assert.True(Vector2.Distance(expected, actual) <= within, "expected " + expected + ", was " + actual);
     }
 
-    // The start's slot parts, with the collider a rally-point tap must hit on the range's parent
-    // (layer 8 of the tap's mask).
-    static SlotController SlotOn(GameObject go, string circle, T type, int level)
-    {
-        SlotController slot = Level.SlotParts(go, circle, type, level);
-        GameObject rangeRoot = slot.range.transform.parent.gameObject;
-        rangeRoot.layer = 8;
-        CircleCollider2D rc = rangeRoot.AddComponent<CircleCollider2D>();
-        rc.isTrigger = true;
-        rc.radius = 1.5f;
-        return slot;
-    }
-
-    // BARRACK0, a BarrackTower: soldiers "BarrackUnit0" of "Bullets" guard the three children of its
-    // rally point. Its circle sells it and holds the rally-point button and two RAZOR skills.
-    static void Barracks()
-    {
-        GameObject p = Engine.NewPrefab("BARRACK0");
-        SlotController slot = SlotOn(p, "InfoCircle_BARRACK0", T.BARRACK, 0);
-        GameObject point = Level.Obj("barrackPoint", p.transform, 0f, -0.9f);
-        point.AddComponent<CircleCollider2D>().isTrigger = true;
-        point.AddComponent<BarrackRange>();
-        for (int i = 0; i < 3; i++)
-            Level.Obj("guard" + i, point.transform, (i - 1) * 0.25f, 0f);
-        slot.barrackPoint = point.transform;
-        BarrackTower bt = p.AddComponent<BarrackTower>();
-        bt.AttackRange = Level.Obj("attackRange", p.transform).AddComponent<TurrentRange>();
-        bt.targetTYPE = EnemyBase.UNIT_TYPE.LAND;
-        bt.spawnPoint = Level.Obj("door", p.transform, 0f, -0.2f).transform;
-        bt.anim = Level.Obj("body", p.transform).AddComponent<Animator>();
-        bt.flag = Level.Hidden("flag", p.transform);
-        bt.flag.AddComponent<Flag>();
-        PoolManager.Pools["Tower"].Add(p.transform);
-
-        GameObject u = Engine.NewPrefab("BarrackUnit0");
-        UnitBody body = u.AddComponent<UnitBody>();
-        body.listEffect = new List<Constant.EFFECTS>();
-        body.healthBar = Level.Obj("bar", Level.Obj("hp", u.transform, 0f, 0.3f).transform).transform;
-        body.poisonEff = Level.Hidden("poison", u.transform);
-        body.stunEff = Level.Hidden("stun", u.transform);
-        body.bleedEff = Level.Hidden("bleed", u.transform);
-        body.flameEff = Level.Hidden("flame", u.transform);
-        body.frozenEff = Level.Hidden("frozen", u.transform);
-        u.AddComponent<BarrackUnit>().anim = Level.Obj("anim", u.transform).AddComponent<Animator>();
-        PoolManager.Pools["Bullets"].Add(u.transform);
-
-        GameObject c = Level.CirclePrefab("InfoCircle_BARRACK0", (T.SELL, 0));
-        InfoCircle circle = c.GetComponent<InfoCircle>();
-        GameObject flagButton = Level.Obj("point", c.transform, 0f, -0.8f);
-        flagButton.AddComponent<InfoPoint>().controller = circle;
-        circle.listSlotObj = new[] { flagButton, Skill(circle, 1), Skill(circle, 2) };
-        PoolManager.Pools["Circle"].Add(c.transform);
-    }
-
-    static GameObject Skill(InfoCircle circle, int index)
-    {
-        GameObject s = Level.Obj("RAZOR" + index, circle.transform, index * 0.5f, 0.8f);
-        InfoSkill k = s.AddComponent<InfoSkill>();
-        k.slotSkill = Constant.TOWER_SKILL.RAZOR;
-        k.skillIndex = index;
-        k.controller = circle;
-        k.activeSlot = Enumerable.Range(0, 3).Select(i => Level.Obj("pip", Level.Obj("pipBg" + i, s.transform).transform).AddComponent<Image>()).ToArray();
-        k.lockIcon = Level.Obj("lock", s.transform).AddComponent<Image>();
-        k.uiIconDisable = Level.Obj("disable", s.transform).AddComponent<Image>();
-        k.bgPrice = Level.Obj("bgPrice", s.transform);
-        k.uiPrice = Level.Obj("price", k.bgPrice.transform).AddComponent<Text>();
-        k.tick = Level.Hidden("tick", s.transform);
-        return s;
-    }
-
-    // Opens the tower's circle and, a frame later (its buttons' Start), returns its skill button.
+    // Opens the tower's circle and, a frame later (its buttons' Start), returns its skill button (null if none).
     static InfoSkill SkillButton(SlotController tower, int index)
     {
         InfoCircle circle = Level.OpenCircle(tower);
         Engine.Frame(Level.Step);
-        return circle.listSlotObj.Select(o => o.GetComponent<InfoSkill>()).First(k => k != null && k.skillIndex == index);
+        return circle.listSlotObj.Select(o => o.GetComponent<InfoSkill>()).FirstOrDefault(k => k != null && k.skillIndex == index);
+    }
+
+    // Builds type on the slot through the circles up to level (0, 1, 2, then a final row), giving
+    // each a moment (a barrack's soldiers come 0.1 s after it).
+    static SlotController BuildUp(SlotController slot, T type, int level)
+    {
+        foreach (int l in new[] { 0, 1, 2, level }.Where(l => l <= level).Distinct())
+        {
+            slot = Level.BuildTower(slot, type, l);
+            Level.Run(0.2f);
+        }
+        return slot;
     }
 
     static void Click(InfoSkill k)
@@ -410,12 +352,13 @@ public class LevelTests : TestHost
         Assert.Empty(Engine.errors);
     }
 
+    // The razor barrack (BARRACK5, a BarrackTower) and its circle's RAZOR skills.
     [Fact]
     public void SkillUpgrade_IsBoughtOnTheSecondPressAndRaisesTheSoldiersHealth()
     {
-        Boot(2, after: Barracks);
-        SlotController tower = Level.BuildTower(Level.Slots[0], T.BARRACK, 0);
-        Level.Run(0.5f);
+        Boot(2);
+        Oil = 600;
+        SlotController tower = BuildUp(Level.Slots[0], T.BARRACK, 5);
         BarrackTower barrack = tower.GetComponent<BarrackTower>();
         Assert.Equal(3, barrack.Units.Count(u => u != null));
         Oil = 300;
@@ -439,14 +382,14 @@ public class LevelTests : TestHost
         Assert.Equal(100, Oil);
         Assert.Equal(1, barrack.Skill2);
         // Skill 2 sets the soldiers to the tower's health plus 100 a level of skill 1.
-        Assert.All(barrack.Units, u => Assert.Equal(50 + 100, u.Body.Health));
+        Assert.All(barrack.Units, u => Assert.Equal(220 + 100, u.Body.Health));
         Assert.Empty(Engine.errors);
     }
 
     [Fact]
     public void SellBarrack_PaysBackAndSendsItsSoldiersAway()
     {
-        Boot(2, after: Barracks);
+        Boot(2);
         SlotController slot = Level.Slots[0];
         SlotController tower = Level.BuildTower(slot, T.BARRACK, 0);
         Level.Run(0.5f);
@@ -473,7 +416,7 @@ public class LevelTests : TestHost
         Boot(2);
         GameObject go = new GameObject("tower");
         go.SetActive(false);
-        SlotController tower = SlotOn(go, "", type, level);
+        SlotController tower = Level.SlotParts(go, "", type, level);
         go.SetActive(true);
         Assert.Equal(price, tower.GetSellPrice());
     }
@@ -498,7 +441,7 @@ public class LevelTests : TestHost
             go.SetActive(false);
             go.transform.position = new Vector3(2.5f, 1.5f, 0f);
             go.AddComponent<SpriteRenderer>();
-            block = SlotOn(go, "InfoCircle_BLOCK", T.BLOCK, 0);
+            block = Level.SlotParts(go, "InfoCircle_BLOCK", T.BLOCK, 0);
             block.image.enabled = false;
             block.isEmpty = true;
             block.barrackPoint = Level.Obj("barrackPoint", go.transform, 0f, -0.9f).transform;
@@ -532,9 +475,17 @@ public class LevelTests : TestHost
         Assert.True(block.gameObject.activeSelf);
         Assert.False(block.GetComponent<SpriteRenderer>().enabled);
         Assert.True(block.image.enabled);
-        Assert.NotNull(Level.BuildTower(block, T.ARCHER, 0));
+        SlotController onCrystal = Level.BuildTower(block, T.ARCHER, 0);
         Assert.NotNull(Level.BuildTower(summoned, T.ARCHER, 0));
         Assert.Equal(150 - 140, Oil);
+
+        // The freed crystal kept no empty slot, so selling its tower brings the pool's "EMPTY" one.
+        InfoSlot sell = Level.OpenCircle(onCrystal).listSlot.Single(s => s.slotType == T.SELL);
+        Level.Press(sell);
+        Level.Press(sell);
+        SlotController empty = Live<SlotController>().Single(s => s.name == "EMPTY");
+        Assert.Equal(onCrystal.transform.position, empty.transform.position);
+        Assert.NotNull(Level.OpenCircle(empty));
         Assert.Empty(Engine.errors);
     }
 
@@ -542,7 +493,7 @@ public class LevelTests : TestHost
     public void RallyPoint_MovesWhereTappedOnTheMapInsideTheRangeAndTheSoldiersFollow()
     {
         Constant.SetSelectedHero(-1);
-        Boot(2, after: Barracks);
+        Boot(2);
         SlotController tower = Level.BuildTower(Level.Slots[0], T.BARRACK, 0);
         Level.Run(3f);
         BarrackTower barrack = tower.GetComponent<BarrackTower>();
@@ -591,6 +542,61 @@ public class LevelTests : TestHost
         Assert.Equal(250 - 180 + 30 + 6, r.oil);
         Assert.True(enemy.IsDeath());
         Assert.InRange(Vector2.Distance(enemy.transform.position, tower.transform.position), 0f, 3.8f / 2f + 0.2f);
+        Assert.Empty(Engine.errors);
+    }
+
+    // Each tower class, built through the circles with the upgrade room's level 1 bought: a walker
+    // passing its range takes hits of its row's damage (+10 % but for barracks; the inferno's five
+    // ticks a second share it); then its circle's skills are bought up while a second one passes,
+    // and SELL brings back the slot.
+    [Theory]
+    [InlineData(T.ARCHER, 2, typeof(ArcherTower))]
+    [InlineData(T.ARCHER, 3, typeof(PoisonTower))]
+    [InlineData(T.ARCHER, 4, typeof(SniperTower))]
+    [InlineData(T.BARRACK, 5, typeof(BarrackTower))]
+    [InlineData(T.BARRACK, 3, typeof(MeleeTower))]
+    [InlineData(T.BARRACK, 4, typeof(RangeBarrackTower))]
+    [InlineData(T.LASER, 3, typeof(TeslaTower))]
+    [InlineData(T.LASER, 4, typeof(InfernoTower))]
+    [InlineData(T.CANON, 2, typeof(CanonTower))]
+    [InlineData(T.CANON, 3, typeof(MissileTower))]
+    [InlineData(T.CANON, 4, typeof(HammerTower))]
+    public void Towers_HitByTheirRowAndUpgradeAndTheirCirclesSkillsAndSellWork(T type, int level, Type cls)
+    {
+        Constant.SetSelectedHero(-1);
+        Constant.SetUpgradeLevel(type, 1);
+        Boot(2, new[] { W(30f, S(E.SAND_SMALL, 2, 0, 14f)) });
+        Oil = 4000;
+        SlotController slot = Level.Slots[1], tower = BuildUp(slot, type, level);
+        TowerBase t = tower.GetComponent<TowerBase>();
+        Assert.IsType(cls, t);
+        Level.StartWaves();
+        UnitBody body = WaveManager.Instance.listEnemies[0].UnitBody;
+        body.healthMax = 100000;
+        body.Health = 100000;
+        List<int> hits = new List<int>();
+        int last = body.Health;
+        body.OnChangeHeart += () => { if (body.Health < last) hits.Add(last - body.Health); last = body.Health; };
+        Level.Run(13f);
+        TowerData d = GameData.GetInstance().GetTowerData(type, level);
+        Func<int, int> dealt = x => (int)((type == T.BARRACK ? x : x + Mathf.RoundToInt(x * 0.1f)) / (t is InfernoTower ? d.fireRate * 5f : 1f));
+        Assert.NotEmpty(hits);
+        // A sniper's later shots may be crits.
+        Assert.All(t is SniperTower ? hits.Take(1) : hits, h => Assert.InRange(h, dealt(d.minDamage), dealt(d.maxDamage)));
+
+        for (int i = 1; i <= 3; i++)
+            for (InfoSkill k; (k = SkillButton(tower, i)) != null && k.skillLevel < 3 && k.bgPrice.activeSelf; Level.Run(0.3f))
+            {
+                Click(k);
+                Click(k);
+            }
+        Assert.Equal(level > 2, t.Skill1 > 0 && t.Skill2 > 0);
+        Level.Run(14f);
+        InfoSlot sell = Level.OpenCircle(tower).listSlot.Single(s => s.slotType == T.SELL);
+        Level.Press(sell);
+        Level.Press(sell);
+        Assert.False(tower.gameObject.activeSelf);
+        Assert.True(slot.gameObject.activeSelf);
         Assert.Empty(Engine.errors);
     }
 

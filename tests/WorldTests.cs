@@ -295,7 +295,7 @@ public class WorldTests : TestHost
         {
             GameObject summon = Engine.NewPrefab("Fx_EmptySummon");
             summon.AddComponent<EmptySummon>();
-            Add("Effects", summon, Level.EffectPrefab("RangeEnlarge", 100f));
+            Add("Effects", summon);
             GameObject go = Off("Tortoise", null, 2.5f, 1.8f);
             tor = go.AddComponent<Tortoise>();
             tor.moveWave = 2;
