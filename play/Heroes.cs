@@ -10,23 +10,16 @@ public static partial class Level
 {
     /// <summary>
     /// Registers every hero as Resources "Heroes/TYPE" and what the heroes' skills and the
-    /// reinforcements spawn: the pools "HONNER", "CAPTAIN_LEO" and "NOVA", and their parts of
-    /// "Effects" and "Bullets".
+    /// reinforcements spawn: the pools "HONNER", "CAPTAIN_LEO" and "NOVA", the buff zone's effect
+    /// and the reinforcements (what they share with the towers comes with the tower pools).
     /// </summary>
     public static void Heroes()
     {
         foreach (HeroData.HERO_TYPE t in Enum.GetValues(typeof(HeroData.HERO_TYPE)))
             Resources.Register("Heroes/" + t, HeroPrefab(t));
 
-        SpawnPool effects = PoolManager.Pools["Effects"], bullets = PoolManager.Pools["Bullets"];
-        effects.Add(EffectPrefab("YellowBeamUp", 0.6f).transform);
-        foreach (string n in new[] { "BuffZone", "Eff_ArmorDestroy" })
-            effects.Add(EffectPrefab(n, 30f).transform);
-        effects.Add(Blast("ShockWave", "Effects"));
-        bullets.Add(Blast("CanonBoomExplosion", "Bullets"));
-        bullets.Add(PoolEffect("BarrackBulletExplosion", "Bullets").transform);
-        bullets.Add(Engine.NewPrefab("BarrackBullet").AddComponent<BarrackBullet>().transform);
-        bullets.Add(SoliderPointPrefab().transform);
+        PoolManager.Pools["Effects"].Add(EffectPrefab("BuffZone", 30f).transform);
+        PoolManager.Pools["Bullets"].Add(SoliderPointPrefab().transform);
 
         Drill drill = Engine.NewPrefab("Drill").AddComponent<Drill>();
         drill.poolName = "HONNER";
@@ -35,7 +28,7 @@ public static partial class Level
 
         SpawnPool leo = PoolManager.Pools.Create("CAPTAIN_LEO");
         leo.Add(PoolEffect("LeoHit", "CAPTAIN_LEO").transform);
-        leo.Add(Blast("LeoExplosion", "CAPTAIN_LEO"));
+        leo.Add(Blast("LeoExplosion", "CAPTAIN_LEO", 0.5f));
         foreach (string n in new[] { "LeoBullet", "LeoBulletSkill3" })
         {
             GameObject b = Engine.NewPrefab(n);
@@ -75,7 +68,7 @@ public static partial class Level
                 h.upPoint = Obj("upPoint", h.up.transform, 0.3f, 0f);
                 h.rockEff = Hidden("rock", h.transform);
                 h.rockEff.AddComponent<ParticleSystem>();
-                GameObject trap = TriggerOn(Hidden("trap", h.transform), 0.5f).gameObject;
+                GameObject trap = AddTrigger(Hidden("trap", h.transform), 0.5f);
                 trap.AddComponent<HonnerTrap>();
                 h.honnerTrap = trap.AddComponent<Animator>();
                 return h.gameObject;
@@ -114,11 +107,11 @@ public static partial class Level
         z.meleeSfx = "zack_melee";
         z.rangeSfx = "zack_shoot";
         z.muzzle = Obj("muzzle", z.anim.transform, 0.3f, 0.1f).AddComponent<Animator>();
-        GameObject buff = TriggerOn(Obj("buffZone", z.model), 1f).gameObject;
+        GameObject buff = AddTrigger(Obj("buffZone", z.model), 1f);
         buff.layer = 18;
         buff.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         z.buffZone = buff.AddComponent<BuffZone>();
-        CircleCollider2D zone = TriggerOn(Obj("slowZone", z.transform), 1f);
+        CircleCollider2D zone = AddTrigger(Obj("slowZone", z.transform), 1f).GetComponent<CircleCollider2D>();
         zone.enabled = false;
         z.zone = zone.gameObject.AddComponent<ZackSlowZone>();
         z.zone.eff = zone.gameObject.AddComponent<ParticleSystem>();
@@ -141,7 +134,7 @@ public static partial class Level
         model.layer = foot.layer = 8;
         model.AddComponent<CircleCollider2D>().radius = 0.25f;
         foot.AddComponent<CircleCollider2D>().radius = 0.1f;
-        GameObject target = TriggerOn(Obj("targetPoint", p.transform), 1f).gameObject;
+        GameObject target = AddTrigger(Obj("targetPoint", p.transform), 1f);
         target.AddComponent<BarrackRange>();
         T h = p.AddComponent<T>();
         h.heroType = type;
@@ -164,7 +157,7 @@ public static partial class Level
     public static GameObject SoliderPointPrefab()
     {
         GameObject p = Engine.NewPrefab("SoliderPoint");
-        BarrackRange range = TriggerOn(Obj("range", p.transform), 1f).gameObject.AddComponent<BarrackRange>();
+        BarrackRange range = AddTrigger(Obj("range", p.transform), 1f).AddComponent<BarrackRange>();
         SoliderPoint sp = p.AddComponent<SoliderPoint>();
         sp.soliders = new SoliderUnit[2];
         for (int i = 0; i < 2; i++)
@@ -194,10 +187,8 @@ public static partial class Level
         GameObject go = Obj(name, parent);
         Animator anim = go.AddComponent<Animator>();
         anim.runtimeAnimatorController = new RuntimeAnimatorController();
-        Clips c = go.AddComponent<Clips>();
-        c.receiver = receiver;
         foreach (var (state, ev) in clips)
-            c.clips.Add(new Clips.Clip { state = state, length = 0.5f, eventAt = 0.25f, eventName = ev, next = next });
+            AddClip(go, receiver, state, ev, next);
         return anim;
     }
 
@@ -209,19 +200,11 @@ public static partial class Level
         return p;
     }
 
-    /// <summary>An effect of pool whose Explosion hits the enemies around it.</summary>
-    static Transform Blast(string name, string pool)
+    /// <summary>An effect of pool whose Explosion hits once, on Init, the enemies within radius.</summary>
+    static Transform Blast(string name, string pool, float radius)
     {
         GameObject p = PoolEffect(name, pool);
-        p.AddComponent<Explosion>();
+        p.AddComponent<Explosion>().radius = radius;
         return p.transform;
-    }
-
-    static CircleCollider2D TriggerOn(GameObject go, float radius)
-    {
-        CircleCollider2D c = go.AddComponent<CircleCollider2D>();
-        c.isTrigger = true;
-        c.radius = radius;
-        return c;
     }
 }

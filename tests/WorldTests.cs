@@ -49,21 +49,6 @@ public class WorldTests : TestHost
             p.Add(g.transform);
     }
 
-    static GameObject Fx(string name, string pool)
-    {
-        GameObject p = Level.EffectPrefab(name, 0.6f);
-        p.GetComponent<AutoDespawn>().Poolname = pool;
-        return p;
-    }
-
-    static CircleCollider2D Trigger(GameObject go, float radius)
-    {
-        CircleCollider2D c = go.AddComponent<CircleCollider2D>();
-        c.isTrigger = true;
-        c.radius = radius;
-        return c;
-    }
-
     static void Clip(Animator anim, string state, string eventName)
     {
         anim.GetComponent<Level.Clips>().clips.Add(new Level.Clips.Clip { state = state, length = 0.5f, eventAt = 0.3f, eventName = eventName });
@@ -101,25 +86,12 @@ public class WorldTests : TestHost
         return WaveManager.Instance.listEnemies.Where(e => e.enemyType == type).ToList();
     }
 
-    static UnitBody Body(GameObject go)
-    {
-        UnitBody b = go.AddComponent<UnitBody>();
-        b.listEffect = new List<Constant.EFFECTS>();
-        b.healthBar = Level.Obj("bar", Level.Obj("hp", go.transform).transform).transform;
-        b.poisonEff = Off("poison", go.transform);
-        b.stunEff = Off("stun", go.transform);
-        b.bleedEff = Off("bleed", go.transform);
-        b.flameEff = Off("flame", go.transform);
-        b.frozenEff = Off("frozen", go.transform);
-        return b;
-    }
-
     // An allied soldier of 500 health and no armor, standing still.
     static UnitBody Ally(float x, float y)
     {
         GameObject go = Off("Soldier", null, x, y);
         go.AddComponent<CircleCollider2D>().radius = 0.2f;
-        UnitBody b = Body(go);
+        UnitBody b = Level.Body(go, go);
         go.SetActive(true);
         b.Init(go, 5, 1f, 500, 0f, 0f);
         return b;
@@ -129,7 +101,7 @@ public class WorldTests : TestHost
     {
         GameObject go = Off("Tentacle", null, x, y);
         go.tag = "Enemy";
-        Body(go);
+        Level.Body(go, go);
         go.AddComponent<CircleCollider2D>().radius = 0.2f;
         go.AddComponent<Rigidbody2D>().isKinematic = true;
         Tentacle t = go.AddComponent<Tentacle>();
@@ -169,9 +141,9 @@ public class WorldTests : TestHost
         egg.AddComponent<SandEgg>().anim = egg.AddComponent<Animator>();
         egg.AddComponent<Level.Clips>().receiver = egg;
         Clip(egg.GetComponent<Animator>(), "break", "SpawnEnemy");
-        GameObject blast = Fx("ExplosionFast", "World1");
+        GameObject blast = Level.PoolEffect("ExplosionFast", "World1");
         blast.AddComponent<ExplosionFast>();
-        Add("World1", egg, blast, Fx("GroundExplosion", "World1"));
+        Add("World1", egg, blast, Level.PoolEffect("GroundExplosion", "World1"));
     }
 
     static PoisonHouse House(float x, float y)
@@ -213,7 +185,7 @@ public class WorldTests : TestHost
         Assert.Equal(2, Enemies(E.SAND_FAST).Count);
 
         GameObject rocket = Off("RocketExplosion", null, -4f, 2.5f);
-        Trigger(rocket, 0.5f);
+        Level.AddTrigger(rocket, 0.5f);
         rocket.AddComponent<Rigidbody2D>().isKinematic = true;
         rocket.SetActive(true);
         rocket.AddComponent<RocketExplosion>().Init(500);
@@ -247,9 +219,6 @@ public class WorldTests : TestHost
         Tentacle near = null, far = null;
         Play(8, () =>
         {
-            GameObject blast = Fx("CanonBoomExplosion", "Bullets");
-            blast.AddComponent<Explosion>();
-            Add("Bullets", blast);
             GameObject go = Off("BoomHouse", null, 0f, 2.5f);
             go.AddComponent<CircleCollider2D>().radius = 0.4f;
             GameObject boom = Level.Obj("boom", go.transform);
@@ -295,7 +264,7 @@ public class WorldTests : TestHost
         {
             GameObject summon = Engine.NewPrefab("Fx_EmptySummon");
             summon.AddComponent<EmptySummon>();
-            Add("Effects", summon, Level.EffectPrefab("RangeEnlarge", 100f));
+            Add("Effects", summon);
             GameObject go = Off("Tortoise", null, 2.5f, 1.8f);
             tor = go.AddComponent<Tortoise>();
             tor.moveWave = 2;
@@ -406,7 +375,7 @@ public class WorldTests : TestHost
         {
             WaterSmall w = Enemy<WaterSmall>(E.WATER_SMALL);
             w.waterBody = Off("swim", w.transform);
-            Add("World2", Fx("WaterExplode", "World2"));
+            Add("World2", Level.PoolEffect("WaterExplode", "World2"));
         });
         Level.Run(4f);
         HeroUnit hero = GameManager.instance.mainHero;
@@ -446,7 +415,7 @@ public class WorldTests : TestHost
             s.waterBody = Off("swim", s.transform);
             s.shadow = Level.Obj("shadow", s.transform);
             s.divideBullet = Off("fly", s.transform).AddComponent<Animator>();
-            Add("World2", Fx("DivideDie", "World2"), Fx("WaterExplode", "World2"));
+            Add("World2", Level.PoolEffect("DivideDie", "World2"), Level.PoolEffect("WaterExplode", "World2"));
         });
         EnemyBase divide = Spawn(E.WATER_DIVIDE);
         divide.TakeDamage(100000);
@@ -522,7 +491,7 @@ public class WorldTests : TestHost
             ice.attackType = EnemyBase.ATTACK_TYPE.RANGE;
             ice.shootPoint = Level.Obj("hand", ice.transform, 0.2f, 0.3f).transform;
             GameObject range = Level.Obj("range", ice.transform);
-            Trigger(range, 1.2f);
+            Level.AddTrigger(range, 1.2f);
             ice.enemyRange = range.AddComponent<EnemyRange>();
             Clip(ice.anim, "nemxa", "Shoot");
             GameObject ball = Engine.NewPrefab("SnowBall");
@@ -578,7 +547,7 @@ public class WorldTests : TestHost
         {
             GameObject b = Engine.NewPrefab("MonsterBullet");
             b.AddComponent<MonsterBullet>();
-            Add("World1", b, Fx("MonsterBulletExplosion", "World1"));
+            Add("World1", b, Level.PoolEffect("MonsterBulletExplosion", "World1"));
             Level.Obj("Cave", null, -5f, -4f).AddComponent<MonsterCave>().timeSpawn = 6f;
         });
         UnityEngine.Random.InitState(5);
