@@ -89,6 +89,12 @@ public class ButtonStandard : MonoBehaviour {
 		if (!canDraw)
 			return;
 
+		BtGacha gachaInfo = GetComponent<BtGacha> ();
+		if (!gachaInfo.controller.IsCurrent (gameObject)) {
+			gachaInfo.OnClick ();
+			return;
+		}
+
 		if (MapController.instance.GoldBoxCount > 0) {
 			MapController.instance.GoldBoxCount--;			
 			Init ();
@@ -100,15 +106,9 @@ public class ButtonStandard : MonoBehaviour {
 			}
 		}
 
-		BtGacha gachaInfo = GetComponent<BtGacha> ();
-
-		if (gachaInfo.controller.IsCurrent (gameObject)) {			
-			gachaInfo.controller.view.Init(GachaView.GACHA_TYPE.GEM);
-			dailyTime = NetWorkControl.GetInstance ().GetCurrentTime();
-			Constant.SetStringPref ("standardTime", Constant.DtToString (dailyTime));
-			canDraw = false;
-		} else {
-			gachaInfo.OnClick ();
-		}
+		gachaInfo.controller.view.Init(GachaView.GACHA_TYPE.GEM);
+		dailyTime = NetWorkControl.GetInstance ().GetCurrentTime();
+		Constant.SetStringPref ("standardTime", Constant.DtToString (dailyTime));
+		canDraw = false;
 	}
 }

@@ -122,8 +122,8 @@ public class EndlessDataGeneratation : MonoBehaviour
 			// Overwrites the base config, so growth compounds from loop to loop. The monster, boss
 			// and gate lists stay shared.
 			baseListWaveConfig[i] = waveConfig;
-			MonsterStrongerInNewLoop(currentLoop);
 		}
+		MonsterStrongerInNewLoop(currentLoop);
 	}
 
 	// tang sinh luc cua moi monster di 10%

@@ -8,7 +8,7 @@ public class EndlessShop : MonoBehaviour
 {
     public static EndlessShop instance;
     public List<ItemSupply> listSupply;
-    public List<HeroUnit> listHero;
+    public List<HeroData.HERO_TYPE> listHero;
     public List<ShopItem.ITEM_TYPE> listItem;
     public GameObject black;
 
@@ -20,7 +20,7 @@ public class EndlessShop : MonoBehaviour
     void Start () 
     {
         instance = this;
-        listHero = new List<HeroUnit>();
+        listHero = new List<HeroData.HERO_TYPE>();
         listItem = new List<ShopItem.ITEM_TYPE>();
     }
 

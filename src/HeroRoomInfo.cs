@@ -290,14 +290,13 @@ public class HeroRoomInfo : MonoBehaviour {
 	}
 
 	public void OnUnlock(){
-		// Spends cardMax from the local count but records a spend of 10 in storage. These agree
-		// only while the requirement is 10.
 		if (cardNumer >= cardMax) {
 			cardNumer -= cardMax;
 			cardNum.text = cardNumer + "/" + cardMax;
-			Constant.SpendHeroCard (data.type, 10);
+			Constant.SpendHeroCard (data.type, cardMax);
 			if (!isUnlock) {
 				Constant.UnlockHero (data.type);
+				btHero.Unlock ();
 				isUnlock = true;
 				if (isUnlock) {
 					cardStatus.text = ("Upgrade");

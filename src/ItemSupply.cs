@@ -63,7 +63,7 @@ public class ItemSupply : MonoBehaviour
 		else
 		{
 			List<HeroData.HERO_TYPE> temp = new List<HeroData.HERO_TYPE>();
-			// Hero types 0 to 7 are candidates, minus the main hero and CAPTAIN_LEO.
+			// Hero types 0 to 7 are candidates, minus the main hero, CAPTAIN_LEO and those hired.
 			for (int i = 0; i < 8; i++)
 			{
 				HeroData.HERO_TYPE heroType = (HeroData.HERO_TYPE)i;
@@ -81,7 +81,7 @@ public class ItemSupply : MonoBehaviour
 				for (int j = 0; j < EndlessShop.instance.listHero.Count; j++)
 				{
 					//Different from hero in shop
-					if (heroType == GameManager.instance.mainHero.heroType)
+					if (heroType == EndlessShop.instance.listHero[j])
 					{
 						isOwn = true;
 					}
@@ -111,6 +111,10 @@ public class ItemSupply : MonoBehaviour
 
 	public void OnBuy()
 	{
+		if (currencyType == CURRENCY.GEM && price <= CoinManager.instance.Gem)
+			CoinManager.instance.Gem -= price;
+		else if (currencyType == CURRENCY.GEM || !CoinManager.instance.SpendCoin(price))
+			return;
 		buttonBuy.SetActive(false);
 		if (supplyType == SUPPLY_TYPE.ITEM)
 		{
@@ -120,6 +124,7 @@ public class ItemSupply : MonoBehaviour
 		{
 			// A bought hero is spawned only when this slot is disabled, at level itemValue.
 			isBoughtHero = true;
+			EndlessShop.instance.listHero.Add(heroType);
 		}
 	}
 

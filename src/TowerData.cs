@@ -84,15 +84,13 @@ public class TowerData
 	{
 		float battleRange = range;
 		if (type == Constant.TOWER_TYPE.BARRACK && GameManager.instance.barrackLevel >= 2) {
-			// The bonus is rounded to a whole number, so small ranges gain nothing. For example, 3
-			// × 0.15 = 0.45 rounds to 0.
-			battleRange += Mathf.RoundToInt (battleRange * 0.15f);
+			battleRange += battleRange * 0.15f;
 		}
 		if (type == Constant.TOWER_TYPE.LASER && GameManager.instance.laserLevel >= 3) {
-			battleRange += Mathf.RoundToInt (battleRange * 0.1f);
+			battleRange += battleRange * 0.1f;
 		}
 		if (type == Constant.TOWER_TYPE.CANON && GameManager.instance.canonLevel >= 2) {
-			battleRange += Mathf.RoundToInt (battleRange * 0.1f);
+			battleRange += battleRange * 0.1f;
 		}
 		return battleRange;
 	}

@@ -102,22 +102,22 @@ public class CoreTests : TestHost
         Assert.True(SoundManager.MusicState());
     }
 
-    // A tower of 100 damage, cost 100, range 20 and 3 s between shots, with the upgrade bought.
+    // A tower of 100 damage, cost 100, range 3.5 and 3 s between shots, with the upgrade bought.
     [Theory]
-    [InlineData(Constant.TOWER_TYPE.ARCHER, 0, 100, 100, 20f, 3f)]
-    [InlineData(Constant.TOWER_TYPE.ARCHER, 2, 110, 90, 20f, 3f)]
-    [InlineData(Constant.TOWER_TYPE.BARRACK, 4, 100, 90, 23f, 3f)]
-    [InlineData(Constant.TOWER_TYPE.LASER, 4, 116, 85, 22f, 3f)]
-    [InlineData(Constant.TOWER_TYPE.CANON, 3, 110, 100, 22f, 3f)]
-    [InlineData(Constant.TOWER_TYPE.CANON, 4, 110, 100, 22f, 2.5f)]
+    [InlineData(Constant.TOWER_TYPE.ARCHER, 0, 100, 100, 3.5f, 3f)]
+    [InlineData(Constant.TOWER_TYPE.ARCHER, 2, 110, 90, 3.5f, 3f)]
+    [InlineData(Constant.TOWER_TYPE.BARRACK, 4, 100, 90, 4.025f, 3f)]
+    [InlineData(Constant.TOWER_TYPE.LASER, 4, 116, 85, 3.85f, 3f)]
+    [InlineData(Constant.TOWER_TYPE.CANON, 3, 110, 100, 3.85f, 3f)]
+    [InlineData(Constant.TOWER_TYPE.CANON, 4, 110, 100, 3.85f, 2.5f)]
     public void TowerData_BattleValuesFollowTheBoughtUpgrade(Constant.TOWER_TYPE type, int upgrade, int damage, int cost, float range, float rate)
     {
         Constant.SetUpgradeLevel(type, upgrade);
         NewGameManager();
-        TowerData d = new TowerData { type = type, minDamage = 100, maxDamage = 100, cost = 100, range = 20, fireRate = 3 };
+        TowerData d = new TowerData { type = type, minDamage = 100, maxDamage = 100, cost = 100, range = 3.5f, fireRate = 3 };
         Assert.Equal(damage, d.damage);
         Assert.Equal(cost, d.GetBattleCost());
-        Assert.Equal(range, d.GetBattleRange());
+        Assert.Equal(range, d.GetBattleRange(), 4);
         Assert.Equal(rate, d.GetBattleFirerate(), 4);
     }
 

@@ -281,23 +281,26 @@ public class MetaTests : TestHost
     [Fact]
     public void HeroCards_UnlockTheHeroThenUpgradeAtAHigherCount()
     {
-        for (int i = 0; i < 25; i++)
+        for (int i = 0; i < 40; i++)
             Constant.AddHeroCard(H.ADA);
         Menus.HeroParts h = OpenHeroRoom();
         h.buttons[(int)H.ADA].OnClick();
-        Assert.Equal("25/10", h.info.cardNum.text);
+        Assert.Equal("40/10", h.info.cardNum.text);
         Assert.Equal("Unlock", h.info.cardStatus.text);
         h.info.OnUnlock();
         Assert.True(Constant.IsUnlockHero(H.ADA));
+        Assert.False(h.buttons[(int)H.ADA].lockImg.activeSelf);
         Assert.Equal((int)H.ADA, Constant.GetSelectedHero());
-        Assert.Equal("15/10", h.info.cardNum.text);
+        Assert.Equal("30/10", h.info.cardNum.text);
         Assert.Equal("Upgrade", h.info.cardStatus.text);
         h.info.OnUnlock();
-        Assert.Equal("5/15", h.info.cardNum.text);
+        Assert.Equal("20/15", h.info.cardNum.text);
         Assert.Equal("+1", h.info.textUpgrade.text);
         h.info.OnUnlock();
+        Assert.Equal("5/20", h.info.cardNum.text);
+        h.info.OnUnlock();
         Assert.Equal(5, Constant.GetHeroCard(H.ADA));
-        Assert.Equal(1, PlayerPrefs.GetInt("ADAcardUpgrade", 0));
+        Assert.Equal(2, PlayerPrefs.GetInt("ADAcardUpgrade", 0));
         NoErrors();
     }
 
@@ -431,14 +434,19 @@ public class MetaTests : TestHost
     }
 
     [Fact]
-    public void StandardBox_DrawsThreeHeroCardsAndFiveItems()
+    public void StandardBox_ChargesOnlyWhenCentredAndDrawsThreeHeroCardsAndFiveItems()
     {
         UnityEngine.Random.InitState(3);
         PlayerPrefs.SetInt("GoldBoxCount", 1);
         Menus.GachaParts g = OpenGacha();
+        g.buttons[2].OnClick();
+        g.standard.OnBought(); // at the side: only recentred
+        Assert.False(g.view.gameObject.activeSelf);
+        Assert.Equal(1, Menus.Map.controller.GoldBoxCount);
         g.standard.OnBought();
         Assert.True(g.view.gameObject.activeSelf);
         Assert.False(g.list.gameObject.activeSelf);
+        Assert.Equal(0, Menus.Map.controller.GoldBoxCount);
         TapOutCards(g);
         Assert.True(g.view.backBt.activeSelf);
         Assert.Equal(3, HeroCards());

@@ -581,8 +581,8 @@ public class WorldTests : TestHost
     }
 
     #region Endless
-    // The scene's WaveManager in endless mode with its generator of one config (SAND_SMALL, gate A,
-    // a boss turn); gate A's paths 1-4 and the boss paths 21-24 copy path0.
+    // The scene's WaveManager in endless mode with its generator of two like configs (SAND_SMALL,
+    // gate A, a boss turn); gate A's paths 1-4 and the boss paths 21-24 copy path0.
     static EndlessDataGeneratation Endless(int oil)
     {
         Object.DestroyImmediate(WaveManager.Instance.gameObject);
@@ -597,8 +597,9 @@ public class WorldTests : TestHost
         gen.waveManager = wm;
         gen.gate = genGo.AddComponent<Animator>();
         List<MonsterConfig> small = new List<MonsterConfig> { new MonsterConfig { monsterType = E.SAND_SMALL, priority = 1 } };
-        gen.baseListWaveConfig = new List<WaveConfig> { new WaveConfig { monsterList = small, totalOil = oil, spawnTime = 12f,
-            isBossTurn = true, bossList = small, totalOilBoss = 1, gateList = new List<GateConfig> { new GateConfig { typeGate = TypeGate.A, priority = 1 } } } };
+        WaveConfig config = new WaveConfig { monsterList = small, totalOil = oil, spawnTime = 12f,
+            isBossTurn = true, bossList = small, totalOilBoss = 1, gateList = new List<GateConfig> { new GateConfig { typeGate = TypeGate.A, priority = 1 } } };
+        gen.baseListWaveConfig = new List<WaveConfig> { config, config };
         genGo.SetActive(true);
         wmGo.SetActive(true);
         return gen;
@@ -608,7 +609,7 @@ public class WorldTests : TestHost
     public void Endless_WavesSpendTheOilBudgetAndEachLoopSendsStrongerBosses()
     {
         Constant.SetSelectedHero(-1);
-        Level.Hearts = 100;
+        Level.Hearts = 1000;
         UnityEngine.Random.InitState(3);
         EndlessDataGeneratation gen = null;
         Play(15, () =>
@@ -634,23 +635,32 @@ public class WorldTests : TestHost
         Assert.All(walkers, e => Assert.Contains(e.pathName, new[] { "path1", "path2", "path3", "path4" }));
         Assert.InRange(bosses.Count, 3, 7);
         Assert.All(bosses, e => Assert.Contains(e.pathName, new[] { "path21", "path22", "path23", "path24" }));
-        // The next wave, loop 1, is drawn the frame after a wave starts, before its bosses come: 5x walkers 10% healthier.
-        Assert.All(bosses, e => Assert.Equal(220, e.UnitBody.healthMax));
+        Assert.All(bosses, e => Assert.Equal(192, e.UnitBody.healthMax)); // loop 0: 4.8x a 40-health walker
         Assert.InRange(wm.TimeCount, 15f, 40f); // 15 s after the last spawn
+        // The bosses that come within 8 s once wave n has started.
+        Func<int, List<EnemyBase>> bossesOf = n =>
+        {
+            while (wm.CurrentWave <= n && Time.timeScale > 0f)
+                Engine.Frame(Level.Step);
+            Level.Run(8f);
+            List<EnemyBase> next = wm.listEnemies.Where(e => e.GetComponent<BossEffector>() != null && bosses.Add(e)).ToList();
+            Assert.NotEmpty(next);
+            return next;
+        };
 
-        // Loop 1: 10% more oil and a second longer; then loop 2's bosses at 5.2x a 48-health walker.
+        // Loop 1 is drawn the frame after wave 1 starts, before its bosses come: both configs get
+        // 10% more oil and a second more, walkers 10% more health once, so the bosses are 5x44.
+        Assert.All(bossesOf(1), e => Assert.Equal(220, e.UnitBody.healthMax));
         Assert.Equal(132, gen.baseListWaveConfig[0].totalOil);
-        Assert.Equal(13f, gen.baseListWaveConfig[0].spawnTime);
+        Assert.Equal(13f, gen.baseListWaveConfig[1].spawnTime);
         Assert.InRange(preview() * 6, 132, 132 + 6 * 7 - 1);
-        Level.Run(8f);
-        List<EnemyBase> next = wm.listEnemies.Where(e => e.GetComponent<BossEffector>() != null && !bosses.Contains(e)).ToList();
-        Assert.NotEmpty(next);
-        Assert.All(next, e => Assert.Equal(250, e.UnitBody.healthMax));
+        // Loop 2, drawn as wave 3 starts: 5.2x a 48-health walker.
+        Assert.All(bossesOf(3), e => Assert.Equal(250, e.UnitBody.healthMax));
         NoErrors();
     }
 
     [Fact]
-    public void EndlessShop_OffersAHireHeroAndThreeDifferentItemsWhileTheGamePauses()
+    public void EndlessShop_SellsAHireHeroOnceAndThreeDifferentItemsForTheirPriceWhileTheGamePauses()
     {
         EndlessShop shop = null;
         GameItem[] wheel = new GameItem[6];
@@ -701,10 +711,25 @@ public class WorldTests : TestHost
         Assert.All(items, s => Assert.True(s.priceText.text == "300" && s.currencyType == ItemSupply.CURRENCY.OIL));
         Assert.Equal(3, items.Select(s => s.itemType).Distinct().Count());
         GameItem bought = wheel[(int)items[0].itemType];
-        Assert.False(bought.CanConsume());
+        // The level's 250 oil and no gems buy nothing; then each is paid in its currency.
         items[0].OnBuy();
-        Assert.False(items[0].buttonBuy.activeSelf);
+        hire.OnBuy();
+        Assert.True(items[0].buttonBuy.activeSelf && hire.buttonBuy.activeSelf);
+        Assert.False(bought.CanConsume());
+        CoinManager.instance.Coin += 50;
+        CoinManager.instance.Gem = 1000;
+        items[0].OnBuy();
+        hire.OnBuy();
+        Assert.False(items[0].buttonBuy.activeSelf || hire.buttonBuy.activeSelf);
         Assert.True(bought.CanConsume());
+        Assert.Equal(0, CoinManager.instance.Coin + CoinManager.instance.Gem);
+        HeroData.HERO_TYPE hired = hire.heroType;
+        UnityEngine.Random.InitState(1);
+        for (int i = 0; i < 10; i++)
+        {
+            shop.ShowShop();
+            Assert.NotEqual(hired, hire.heroType);
+        }
         shop.OnBack();
         Assert.Equal(1f, Time.timeScale);
         Assert.False(shop.black.activeSelf);
