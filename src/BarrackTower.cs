@@ -25,7 +25,8 @@ public class BarrackTower : TowerBase
 
 	private void Start()
 	{
-		Init();
+		if (data == null)
+			Init();
 	}
 
 	public override void Init()

@@ -80,11 +80,11 @@ public class FollowingPath : MonoBehaviour
     }
 
     /// <summary>
-    /// Jumps n points ahead along the path, stopping at the last point.
+    /// Jumps n points back along the path, stopping at the first point.
     /// </summary>
     public void Teleport(int n)
     {
-        currentIndex = Mathf.Min(currentIndex + n, MaxIndex());
+        currentIndex = Mathf.Max(currentIndex - n, 0);
         transform.position = points[currentIndex];
     }
 

@@ -55,7 +55,7 @@ public class Honner : HeroUnit
             // The FOURTH skill value adds flat health before body.Init.
             health += (int)data.heroSkills[(int)TOWER_SKILL_TYPE.FOURTH].value[(int)skillLevel[(int)TOWER_SKILL_TYPE.FOURTH] - 1];
         }
-        body.Init(gameObject, GetDamage(), data.fireRate, health, data.velocity, data.GetArmor(level));
+        body.Init(gameObject, body.damage, data.fireRate, health, data.velocity, data.GetArmor(level));
         originalArmor = body.armor;
         if (skillLevel[(int)TOWER_SKILL_TYPE.FIRST] > 0)
         {

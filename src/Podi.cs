@@ -20,7 +20,7 @@ public class Podi : HeroUnit
         {
             health += (int)data.heroSkills[0].value[skillLevel[0] - 1];
         }
-        body.Init(gameObject, GetDamage(), data.fireRate, health, data.velocity, data.GetArmor(level));
+        body.Init(gameObject, body.damage, data.fireRate, health, data.velocity, data.GetArmor(level));
         if (skillLevel[3] > 0)
         {
             body.ReflectDamage = data.heroSkills[3].value[skillLevel[3] - 1];

@@ -206,6 +206,11 @@ public class Victory : MonoBehaviour
             else
             {
                 canCount = false;
+                if (GameManager.instance.mainHero != null)
+                {
+                    countExp = GameManager.instance.mainHero.ExpAcquire;
+                    countKill = GameManager.instance.mainHero.Kill;
+                }
                 txtGems.text = CoinManager.instance.GemGame.ToString();
                 txtExp.text = "Exp: " + Mathf.Floor(countExp).ToString();
                 txtKill.text = "Kill: " + Mathf.Floor(countKill).ToString();

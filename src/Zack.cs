@@ -15,7 +15,7 @@ public class Zack : HeroUnit {
 		base.AttackRange();
 		muzzle.Play("play", 0, 0f);
 		if (rangeTarget != null) {
-			rangeTarget.TakeDamage(GetDamage(), SoundText.TEXT.KEEE);
+			rangeTarget.TakeDamage(GetDamage(), SoundText.TEXT.KEEE, 0, body);
 		}
 		SoundManager.PlaySound("zack_shoot");
 	}
@@ -35,7 +35,7 @@ public class Zack : HeroUnit {
 		if (skillLevel[0] > 0) {
 			num += (int)data.heroSkills[0].value[skillLevel[0] - 1];
 		}
-		body.Init(base.gameObject, GetDamage(), data.fireRate, num, data.velocity, data.GetArmor(level));
+		body.Init(base.gameObject, body.damage, data.fireRate, num, data.velocity, data.GetArmor(level));
 		if (skillLevel[1] > 0) {
 			body.ReflectDamage = data.heroSkills[1].value[skillLevel[1] - 1];
 		}

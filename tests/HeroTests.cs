@@ -82,6 +82,26 @@ public class HeroTests : TestHost
         Assert.Empty(Engine.errors);
     }
 
+    // A kill by Zack's gun is his, with its exp; the victory board counts both up though no gem dropped.
+    [Fact]
+    public void ZacksGunKill_IsHisAndTheVictoryBoardShowsItWithNoGem()
+    {
+        HeroUnit zack = LoadHero(HT.ZACK);
+        EnemyBase e = Dummy(zack.targetPoint.position + new Vector3(1.6f, 0f, 0), 40);
+        Level.Run(3f);
+        Assert.True(e.IsDeath());
+        Assert.Equal(1, zack.Kill);
+        Assert.Equal(6, zack.ExpAcquire);
+        GameManager.instance.OnVictory();
+        Level.Run(8f);
+        Victory v = GameManager.instance.victory.GetComponent<Victory>();
+        Assert.True(v.bts.activeSelf);
+        Assert.Equal("0", v.txtGems.text);
+        Assert.Equal("Exp: " + zack.ExpAcquire, v.txtExp.text);
+        Assert.Equal("Kill: 1", v.txtKill.text);
+        Assert.Empty(Engine.errors);
+    }
+
     // Skill 3 at level 3 doubles the shots while health is at or below 50%.
     [Fact]
     public void Zack_LastStandDoublesHisShotsAtHalfHealth()
@@ -204,13 +224,24 @@ public class HeroTests : TestHost
         Assert.Empty(Engine.errors);
     }
 
-    [Fact]
-    public void SupportHero_LandsOnTheTapHitsThreefoldAndStunsThenLeavesAfter30s()
+    // With the SUPPORT upgrade bought, the support hero's body keeps its +15 % damage through its class's Init.
+    [Theory]
+    [InlineData(HT.HONNER)]
+    [InlineData(HT.ZACK)]
+    [InlineData(HT.PODI)]
+    public void SupportHero_LandsOnTheTapHitsThreefoldAndStunsThenLeavesAfter30s(HT type)
     {
-        Constant.SetSubHero((int)HT.HONNER);
+        Constant.SetSubHero((int)type);
+        Constant.SetUpgradeLevel(Constant.TOWER_TYPE.SUPPORT, 1);
+        HeroData data = GameData.GetInstance().heroDic[type.ToString()];
+        int max = data.maxDamage;
+        data.maxDamage = data.minDamage; // one damage roll while the hero is made
         Load();
         Level.Run(0.5f);
+        data.maxDamage = max;
         HeroUnit honner = GameManager.instance.ListHeroes.Single(h => h.isSupportHero);
+        int damage = data.GetMinDamage(honner.Level);
+        Assert.Equal(damage + (int)(damage * 0.15f), honner.body.damage);
         Assert.False(honner.gameObject.activeSelf);
         Level.StartWaves();
         Vector3 at = new Vector3(-4f, -3f, 0);
@@ -239,8 +270,6 @@ public class HeroTests : TestHost
         Constant.SetShopItemCount(type, 2);
         HeroUnit zack = LoadHero(HT.ZACK);
         SlotController tower = type == IT.TOWER_BOOST ? Level.BuildTower(Level.Slots[1], Constant.TOWER_TYPE.ARCHER, 0) : null;
-        if (tower != null)
-            tower.tag = "Tower"; // as the tower prefabs are tagged; play's ArcherPrefab is not
         int oil = CoinManager.instance.Coin;
         ButtonGameItem wheel = ButtonGameItem.instance;
         ship.OnClick();

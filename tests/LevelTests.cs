@@ -393,6 +393,8 @@ public class LevelTests : TestHost
         SlotController slot = Level.Slots[0];
         SlotController tower = Level.BuildTower(slot, T.BARRACK, 0);
         Level.Run(0.5f);
+        // Counted once for map 2's "build 3 barracks".
+        Assert.Equal(1, MissionController.instance.ListMission.Single(m => m.missionID == MissionData.MISSION_ID.BUILD_BARRACK).CurrentValue);
         BarrackUnit[] units = tower.GetComponent<BarrackTower>().Units.ToArray();
         InfoSlot sell = Level.OpenCircle(tower).listSlot.Single(s => s.slotType == T.SELL);
         Assert.Equal("42", sell.uiPrice.text);
@@ -597,6 +599,35 @@ public class LevelTests : TestHost
         Level.Press(sell);
         Assert.False(tower.gameObject.activeSelf);
         Assert.True(slot.gameObject.activeSelf);
+        Assert.Empty(Engine.errors);
+    }
+
+    // INFERNO skill 2: a portal under the beam's target sends it back along its road (to the
+    // first point of this short one), so it does not leak.
+    [Fact]
+    public void InfernoPortal_SendsTheTargetBackAlongItsRoad()
+    {
+        Constant.SetSelectedHero(-1);
+        Boot(2, new[] { W(30f, S(E.SAND_SMALL, 1)) });
+        Oil = 4000;
+        SlotController tower = BuildUp(Level.Slots[1], T.LASER, 4);
+        InfoSkill portal = SkillButton(tower, 2);
+        Click(portal);
+        Click(portal);
+        Level.StartWaves();
+        EnemyBase e = WaveManager.Instance.listEnemies[0];
+        e.UnitBody.healthMax = e.UnitBody.Health = 100000;
+        FollowingPath road = e.GetComponent<FollowingPath>();
+        int before = 0;
+        for (float t = 0; t < 30f && road.CurrentIndex >= before; t += Level.Step)
+        {
+            before = road.CurrentIndex;
+            Engine.Frame(Level.Step);
+        }
+        Assert.True(before >= 2, "walked to point " + before);
+        Assert.Equal(0, road.CurrentIndex);
+        Near(Level.Path0[0], e.transform.position, 0.2f);
+        Assert.Equal(20, GameManager.instance.heart);
         Assert.Empty(Engine.errors);
     }
 
