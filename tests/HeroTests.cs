@@ -239,22 +239,22 @@ public class HeroTests : TestHost
         Load();
         Level.Run(0.5f);
         data.maxDamage = max;
-        HeroUnit honner = GameManager.instance.ListHeroes.Single(h => h.isSupportHero);
-        int damage = data.GetMinDamage(honner.Level);
-        Assert.Equal(damage + (int)(damage * 0.15f), honner.body.damage);
-        Assert.False(honner.gameObject.activeSelf);
+        HeroUnit hero = GameManager.instance.ListHeroes.Single(h => h.isSupportHero);
+        int damage = data.GetMinDamage(hero.Level);
+        Assert.Equal(damage + (int)(damage * 0.15f), hero.body.damage);
+        Assert.False(hero.gameObject.activeSelf);
         Level.StartWaves();
         Vector3 at = new Vector3(-4f, -3f, 0);
         EnemyBase e = Dummy(at + new Vector3(0.3f, 0f, 0));
         support.OnClick();
         Level.Tap(at);
         Level.Run(0.6f);
-        Assert.True(honner.gameObject.activeSelf);
-        Assert.Equal(at, honner.targetPoint.position);
-        Assert.Equal(1000 - 3 * honner.body.damage, e.UnitBody.Health);
+        Assert.True(hero.gameObject.activeSelf);
+        Assert.Equal(at, hero.targetPoint.position);
+        Assert.Equal(1000 - 3 * hero.body.damage, e.UnitBody.Health);
         Assert.Equal(EnemyBase.STATE.STUN, e.State);
         Level.Run(30f);
-        Assert.False(honner.gameObject.activeSelf);
+        Assert.False(hero.gameObject.activeSelf);
         Assert.Empty(Engine.errors);
     }
 
