@@ -33,6 +33,7 @@ public class HeroRoom : MonoBehaviour {
 		gameObject.SetActive (false);
 		// Moved far off-screen as well as deactivated, and reset to the origin in Active.
 		transform.localPosition = Vector3.right * 3000;
+		MapController.instance.levelInfo.FillHeroRows ();
 		SoundManager.PlaySound ("touch");
 	}
 }

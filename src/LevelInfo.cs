@@ -13,6 +13,19 @@ public class LevelInfo : MonoBehaviour {
     public SpriteAtlas heroAtlas;
 
     void Start() {
+        FillHeroRows();
+    }
+
+    /// <summary>
+    /// Drops the rows' old buttons and adds one per unlocked hero to each; the hero room calls it
+    /// on closing, so a hero unlocked there can be picked at once.
+    /// </summary>
+    public void FillHeroRows() {
+        foreach (Transform row in new[] { heroRow, subHeroRow }) {
+            foreach (Transform old in row) {
+                Destroy(old.gameObject);
+            }
+        }
         foreach (HeroData.HERO_TYPE t in System.Enum.GetValues(typeof(HeroData.HERO_TYPE))) {
             if (Constant.IsUnlockHero(t)) {
                 AddHeroButton(heroButton, heroRow, t, false);

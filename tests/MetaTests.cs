@@ -182,12 +182,22 @@ public class MetaTests : TestHost
         Constant.SetSelectedHero((int)H.NOVA);
         Menus.MapScene map = OpenMap();
         Assert.Equal(2, map.levelInfo.heroRow.GetComponentsInChildren<ButtonHeroSelect>().Length);
+        // A hero unlocked with cards in the hero room is offered once the room closes.
+        for (int i = 0; i < 10; i++)
+            Constant.AddHeroCard(H.ADA);
+        map.hero.room.Active();
+        Engine.Frame();
+        map.hero.buttons[(int)H.ADA].OnClick();
+        map.hero.info.OnUnlock();
+        map.hero.room.Deactive();
+        Engine.Frame();
+        Assert.Equal(3, map.levelInfo.subHeroRow.GetComponentsInChildren<ButtonHeroSelect>().Length);
         ButtonHeroSelect main = HeroChoice(map.levelInfo.heroRow, H.ZACK);
         Assert.Equal("4", main.level.text);
         main.OnSelect();
-        HeroChoice(map.levelInfo.subHeroRow, H.NOVA).OnSelect();
+        HeroChoice(map.levelInfo.subHeroRow, H.ADA).OnSelect();
         Assert.Equal((int)H.ZACK, Constant.GetSelectedHero());
-        Assert.Equal((int)H.NOVA, Constant.GetSubHero());
+        Assert.Equal((int)H.ADA, Constant.GetSubHero());
 
         Level.Load(2);
         GameObject skillGo = new GameObject("SupportSkill");
@@ -200,7 +210,7 @@ public class MetaTests : TestHost
         Level.Run(4f);
         Assert.Equal(H.ZACK, GameManager.instance.mainHero.heroType);
         Assert.Equal(4, GameManager.instance.mainHero.Level);
-        Assert.Equal("NOVA_icon", skill.imageHero.sprite.name);
+        Assert.Equal("ADA_icon", skill.imageHero.sprite.name);
         NoErrors();
     }
 
