@@ -47,6 +47,7 @@ public static partial class Level
         cb.g = 10f;
         cb.listImg = new[] { Sprite.Create("LeoBoom") };
         cb.poolName = "CAPTAIN_LEO";
+        cb.effects = "LeoExplosion";
         leo.Add(shell.transform);
 
         MegaTone robot = AllyUnit<MegaTone>(Engine.NewPrefab("MegaTone"), 0.2f);

@@ -62,7 +62,7 @@ public static partial class Level
         TargerMissile rocket = Shot(bullets, "TargetMissile").AddComponent<TargerMissile>();
         rocket.rocket = Obj("rocket", rocket.transform);
         rocket.trail = Obj("trail", rocket.transform).AddComponent<ParticleSystem>();
-        // A shell lands on its aim point only with a flight of 1 s (CanonBoom.Init); a sprite per canon level.
+        // A shell flies 1 s to its aim point (CanonBoom.Init); a sprite per canon level.
         CanonBoom shell = Shot(bullets, "CanonBoom").AddComponent<CanonBoom>();
         shell.gameObject.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         shell.tMax = 1f;

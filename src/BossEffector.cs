@@ -13,6 +13,7 @@ public class BossEffector : MonoBehaviour {
 		if (emb != null) {
 			SpriteRenderer ser = emb.anim.GetComponent<SpriteRenderer> ();
 			if (ser != null) {
+				render = ser;
 				ser.color = Color.red;
 			}
 		}

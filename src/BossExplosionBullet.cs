@@ -23,8 +23,8 @@ public class BossExplosionBullet : MonoBehaviour
         // v0 is chosen so that v0·t − g·t²/2 equals the offset at t = tMax. For example, tMax 1, g
         // 2 and offset 0 give v0 1.
         v0 = (deltaX + tMax * tMax * g / 2) / tMax;
-        // The whole x distance is used as a per-second speed.
-        vx = target.x - transform.position.x;
+        // The x distance is covered evenly over tMax.
+        vx = (target.x - transform.position.x) / tMax;
 
         timecount = 0;
 

@@ -25,8 +25,8 @@ public class CanonBoom : MonoBehaviour
 		timecount = 0f;
 		float dy = target.y - transform.position.y;
 		v0 = (dy + tMax * tMax * g * 0.5f) / tMax;
-		// The horizontal distance travelled is vx·tMax, which equals dx only when tMax is 1.
-		vx = target.x - transform.position.x;
+		// The x distance is covered evenly over tMax.
+		vx = (target.x - transform.position.x) / tMax;
 		timecount = 0f;
 		currentPos = transform.position;
 		GetComponent<Rigidbody2D>().AddTorque(Random.Range(-500f, 500f));
@@ -42,7 +42,7 @@ public class CanonBoom : MonoBehaviour
 		}
 		else
 		{
-			Transform explosion = MyPool.SpawnObj("Bullets", "CanonBoomExplosion");
+			Transform explosion = MyPool.SpawnObj(poolName, effects);
 			explosion.position = target;
 			// From canon level 5, 30% of shells explode with Init(damage, true, 0.5).
 			if (GameManager.instance.canonLevel >= 5)

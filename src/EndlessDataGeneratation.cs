@@ -245,7 +245,7 @@ public class EndlessDataGeneratation : MonoBehaviour
 					wave.listSlot.Add(_enemySlot);
 					wave.listSlot.Add(_enemySlotSplit);
 
-					_lastTime = _timeDis + (_spawnRate * (Mathf.Max(_enemySlotSplit.number, _enemySlot.number)));
+					_lastTime = _timeDis + (_enemySlot.timeSpawn * (Mathf.Max(_enemySlotSplit.number, _enemySlot.number)));
 					
 					break;
 			}
@@ -356,7 +356,7 @@ public class EndlessDataGeneratation : MonoBehaviour
 			var monsterDataRandom = GetDataMonster(typeMonsterRandom);
 			
 			var _maxSize = Mathf.Min(monsterDataRandom.maxSizeGroup, 
-				Mathf.RoundToInt(_waveConfig.totalOil / monsterDataRandom.price));
+				Mathf.RoundToInt(_waveConfig.totalOilBoss / monsterDataRandom.price));
 			
 			var _randomSize = Random.Range(monsterDataRandom.minSizeGroup,
 				_maxSize);

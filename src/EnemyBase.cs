@@ -180,9 +180,9 @@ public class EnemyBase : MonoBehaviour {
 	public virtual void StartFight (){
         if (!IsDeath())
         {
-            // While eating or enlarging, the fight is queued by rewriting oldState instead of
-            // interrupting the current state.
-            if (State == STATE.EAT || State == STATE.ENLARGE)
+            // While eating, enlarging or stunned, the fight is queued by rewriting oldState instead
+            // of interrupting the current state.
+            if (State == STATE.EAT || State == STATE.ENLARGE || State == STATE.STUN)
             {
                 oldState = STATE.ATTACK;
             }
@@ -322,8 +322,8 @@ public class EnemyBase : MonoBehaviour {
                 State = STATE.MOVE;
             }
         }
-		// The timer only grows in frames where no attack happens, and it carries its remainder the
-		// same way attackRangeTime does.
+		// The timer only grows in frames where no attack happens, up to one fire period, and it
+		// carries its remainder the same way attackRangeTime does.
 		if(attackTime >= enemyData.fireRate && target!=null) {
 			attackTime -= enemyData.fireRate;
              Attack();
@@ -336,7 +336,7 @@ public class EnemyBase : MonoBehaviour {
 				transform.eulerAngles = Vector3.up * 180;
 			}
 		}else {
-			attackTime += Time.deltaTime;
+			attackTime = Mathf.Min(attackTime + Time.deltaTime, enemyData.fireRate);
 		}
 	}
 

@@ -83,7 +83,9 @@ public class GachaView : MonoBehaviour
             spawnEff.Play();
             gems = 0;
             SoundManager.PlaySound("spawn");
-            // After the gem card the back button waits 3 s so the card can be seen.
+            // After the gem card the back button waits 3 s so the card can be seen; taps are
+            // ignored until then.
+            isReady = false;
             Invoke("ShowBackBt", 3);
         }
         else
@@ -167,7 +169,7 @@ public class GachaView : MonoBehaviour
                 break;
             case GACHA_TYPE.PREMIUM:
                 heroNumbers = 20;
-                
+                itemNumbers = 0;
                 gems = UnityEngine.Random.Range(1000, 5000);
                 gachaImg.sprite = listGacha[2];
                 break;

@@ -163,9 +163,12 @@ public class GameManager : MonoBehaviour
             {
                 MyPool.SpawnObj("Effects", "ShipDeliver", heroPoint.transform.position, Quaternion.Euler(Vector3.forward * 90));
                 yield return new WaitForSeconds(0.25f);
-                // Without a ship, a fallback delivery effect is shown and the currently selected
-                // hero is spawned at the point.
-                SpawnHero(heroPoint.transform.position, -1);
+                // Without a ship, a fallback delivery effect is shown and the hired hero is
+                // spawned at the point.
+                HeroUnit aHeroUnit = (Instantiate(Resources.Load("Heroes/" + ((HeroData.HERO_TYPE)heroIndex).ToString()), heroPoint.transform.position + new Vector3(.75f, 0.65f, 0), Quaternion.identity) as GameObject).GetComponent<HeroUnit>();
+                aHeroUnit.Init(true, hireLevel);
+                aHeroUnit.IsInit = true;
+                aHeroUnit.targetPoint.position = heroPoint.transform.position;
             }
 
         }
@@ -202,9 +205,11 @@ public class GameManager : MonoBehaviour
             {
                 MyPool.SpawnObj("Effects", "ShipDeliver", heroPoint.transform.position, Quaternion.Euler(Vector3.forward * 90));
                 yield return new WaitForSeconds(0.25f);
-                // This branch spawns a second hero at the point after the off-screen one already
-                // made above.
-                SpawnHero(heroPoint.transform.position, -1);
+                // The off-screen hero made above is placed at the point.
+                mainHero.Init(false, -1);
+                mainHero.IsInit = true;
+                mainHero.transform.position = heroPoint.transform.position + new Vector3(.75f, 0.65f, 0);
+                mainHero.targetPoint.position = heroPoint.transform.position;
             }
         }
     }

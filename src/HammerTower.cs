@@ -30,12 +30,13 @@ public class HammerTower : TowerBase {
 		// Iterates backwards so the list can shrink during the loop when TakeDamage removes a
 		// killed enemy.
 		for (int i = AttackRange.listEnemy.Count - 1; i >= 0; i--) {	
-			AttackRange.listEnemy [i].TakeDamage (GetDamage(), SoundText.TEXT.MAX, 0f, null);
+			EnemyBase enemy = AttackRange.listEnemy [i];
+			enemy.TakeDamage (GetDamage(), SoundText.TEXT.MAX, 0f, null);
 			// Ice takes priority over stun, so one strike never applies both.
 			if (isIce) {
-				AttackRange.listEnemy [i].InitFreeze (3f);
+				enemy.InitFreeze (3f);
 			}else if(isStun){
-				AttackRange.listEnemy [i].InitStun (0.5f);
+				enemy.InitStun (0.5f);
 			}
 		}
 

@@ -72,9 +72,8 @@ public class HeroInfo : MonoBehaviour {
 			selected.SetActive (false);
 		}
 
-		// This tests the GameObject reference, not its active state, so it holds whenever the
-		// field is assigned.
-		if (selected) {
+		isSelect = selected.activeSelf;
+		if (isSelect) {
 			controller.Select ();
 		} else {
 			GameManager.instance.ChangeSelectedUI (null);

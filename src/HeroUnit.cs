@@ -196,6 +196,11 @@ public class HeroUnit : MonoBehaviour
         anim.gameObject.SetActive(true);
 
         MyPool.SpawnObj("Effects", "LevelUp", model.position, Quaternion.Euler(Vector3.forward * -62.860f));
+        if (isLevelUpDeath)
+        {
+            isLevelUpDeath = false;
+            LevelUp();
+        }
         body.Revive();
         State = STATE.IDLE;
     }
@@ -394,6 +399,7 @@ public class HeroUnit : MonoBehaviour
     }
 
     float timeDeath;
+    bool isLevelUpDeath;
     public float TimeDeath
     {
         get { return timeDeath; }
@@ -638,6 +644,10 @@ public class HeroUnit : MonoBehaviour
                 {
                     LevelUp();
                 }
+                else
+                {
+                    isLevelUpDeath = true;
+                }
             }
         }
         else
@@ -652,6 +662,10 @@ public class HeroUnit : MonoBehaviour
         MyPool.SpawnObj("Effects", "LevelUp", model.position, Quaternion.Euler(Vector3.forward * -62.860f));
         MyPool.SpawnObj("Effects", "LevelUpTxt", model.position + Vector3.up * 0.5f, Quaternion.identity);
         body.Init(gameObject, data.GetDamage(level), data.fireRate, data.GetHealth(level), data.velocity, data.GetArmor(level));
+        if (isSupportHero && Constant.GetUpgradeLevel(Constant.TOWER_TYPE.SUPPORT) >= 1)
+        {
+            body.damage += (int)(body.damage * 0.15f);
+        }
     }
 
     public System.Action OnExpGain;

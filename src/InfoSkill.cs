@@ -75,8 +75,8 @@ public class InfoSkill : MonoBehaviour {
         {
             skillLevel = controller.slotController.GetComponent<TowerBase>().Skill3;
         }
-        // Past the last level, or at a zero-priced level, the price tag is hidden; price then
-        // keeps its previous value.
+        // Past the last level, or at a zero-priced level, the price tag is hidden and OnClick
+        // does nothing.
         if (skillLevel >= data.price.Length || data.price[skillLevel] == 0)
         {
             bgPrice.SetActive(false);
@@ -137,8 +137,8 @@ public class InfoSkill : MonoBehaviour {
         {
             return;
         }
-        // All pips filled means max level; clicks do nothing.
-        if (skillLevel >= activeSlot.Length) return;
+        // All pips filled, or a zero price for the next level, means max level; clicks do nothing.
+        if (skillLevel >= activeSlot.Length || data.price[skillLevel] == 0) return;
         if (isPick)
         {
             Buy();

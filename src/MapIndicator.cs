@@ -16,7 +16,7 @@ public class MapIndicator : MonoBehaviour {
     private Vector3 originalPosition;
     private Camera mainCam;
 
-    void Start() {
+    void Awake() {
         anim = GetComponent<Animator>();        
         originalPosition = transform.position;
         mainCam = Camera.main;

@@ -160,9 +160,7 @@ public class MissionData {
     }
 
     public string GetMissionDes() {
-        // The [VALUE] replacement runs on the enum name before the lookup, not on the localized
-        // text.
-        return CustomLocalization.Get(missionID.ToString().Replace("[VALUE]", currentValue.ToString("N0")));
+        return CustomLocalization.Get(missionID.ToString()).Replace("[VALUE]", currentValue.ToString("N0"));
     }
 
     public void Claim() {

@@ -67,6 +67,7 @@ public class SandBoss : EnemyBase
 					State = STATE.EAT;
 					Invoke ("GetScop", 0.2f);
 					tmp = 0;
+					break;
 				}
 			}	
 		}

@@ -263,7 +263,7 @@ public class SoliderUnit : MonoBehaviour
 	/// </summary>
 	public void Fight (List<EnemyBase> listEnemy)
 	{
-		if (State == BarrackUnit.STATE.MOVE || State == BarrackUnit.STATE.DEATH) {
+		if (State == BarrackUnit.STATE.MOVE || State == BarrackUnit.STATE.DEATH || State == BarrackUnit.STATE.STUND) {
 			return;
 		}
 

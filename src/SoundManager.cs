@@ -13,6 +13,7 @@ public class SoundManager : MonoBehaviour
         
         void Start(){
                 instance = this;
+                Load();
                 DontDestroyOnLoad(gameObject);
         }
         

@@ -46,7 +46,7 @@ public class TimelineCutScence : MonoBehaviour
 		for (int i = 0; i < number_track; i++)
 		{
 			var clips = timeAsset.GetOutputTrack(i).GetClips();
-			_clips.Add(clips.ToList()[0]);
+			_clips.AddRange(clips.Take(1));
 		}
 		float _currentTime = 0;
 		int _currentSkipIndex = 0;

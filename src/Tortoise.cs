@@ -139,12 +139,12 @@ public class Tortoise : MonoBehaviour
                         SlotController sc = transform.GetChild(i).GetComponent<SlotController>();
                         if(sc != null)
                         {
-                            // A single empty active slot is enough to kill it. The loop keeps
-                            // going, so Death can run more than once in the same frame.
+                            // A single empty active slot is enough to kill it, once.
                             if (sc.towerType == Constant.TOWER_TYPE.EMPTY)
                             {
                                 isDeath = true;
                                 Death();
+                                break;
                             }
                         }
                         
@@ -152,9 +152,7 @@ public class Tortoise : MonoBehaviour
                 }
                 
             }
-            // This runs after the death check, so the tentacle check is skipped only in frames
-            // after isDeath has been set. In the frame of death, a creature with no live tentacles
-            // can also be freed.
+            // This runs after the death check; a creature that died this frame is not freed.
             bool check = false;
 
             for (int i = 0; i < tentacles.Length; i++)
@@ -167,7 +165,7 @@ public class Tortoise : MonoBehaviour
             }
             // An empty tentacles array counts as all dead, so the creature is freed on the first
             // check.
-            if (!check)
+            if (!check && !isDeath)
             {
                 isFree = true;
                 Free();

@@ -107,7 +107,7 @@ public class UnitBody : MonoBehaviour
         armor = _armor;
         healthBar.localScale = new Vector3(1, 1, 1);
         healthBar.parent.gameObject.SetActive(true);
-        if (listEffect != null)
+        if (listEffect == null)
             listEffect = new List<Constant.EFFECTS>();
         listEffect.Clear();
         if (armorBreakEff != null)
@@ -116,11 +116,18 @@ public class UnitBody : MonoBehaviour
             // here so Update spawns fresh ones.
             MyPool.DespawnObj("Effects", armorBreakEff.transform);
             armorBreakEff.SetActive(false);
+            armorBreakEff = null;
         }
         if (shiekdEff != null)
         {
             MyPool.DespawnObj("Effects", shiekdEff.transform);
             shiekdEff.SetActive(false);
+            shiekdEff = null;
+        }
+        if (buffEff != null)
+        {
+            MyPool.DespawnObj("Effects", buffEff);
+            buffEff = null;
         }
 
         poisonEff.SetActive(false);
@@ -133,6 +140,7 @@ public class UnitBody : MonoBehaviour
         timeDoubleHit = 0;
         timeArmorDestroy = 0;
         timeBuff = 0;
+        buffValue = 0;
         timeShield = 0;
         timeFrozen = 0;
     }

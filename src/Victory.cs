@@ -70,8 +70,8 @@ public class Victory : MonoBehaviour
                 if (MissionController.instance != null)
                     MissionController.instance.OnMissionAction(MissionData.MISSION_ID.PODI_LIVE);
         }
-        // This fires NOVA_LIVE on every victory, whatever the map.
-        if (MissionController.instance != null)
+        // NOVA_LIVE belongs to map 6 alone, where the check above credits it only while Nova lives.
+        if (MissionController.instance != null && LevelInfo.selectedLevel != 6)
             MissionController.instance.OnMissionAction(MissionData.MISSION_ID.NOVA_LIVE);
 
         anim.Play("play", 0, 0.0f);
@@ -135,13 +135,13 @@ public class Victory : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds GemGame a second time, which is the doubling, and stops the count-up so the total is
-    /// shown at once.
+    /// Adds GemGame a second time, which is the doubling, and ends the count-up so the totals and
+    /// buttons are shown at once.
     /// </summary>
     void OnCompleteAds()
     {
-        canCount = false;
         CoinManager.instance.AddGem(CoinManager.instance.GemGame);
+        countGem = CoinManager.instance.GemGame;
         txtGems.text = CoinManager.instance.GemGame.ToString();
     }
 

@@ -51,7 +51,7 @@ public class WaterSnail : WaterSmall {
 		}
 		if (State == STATE.SWIM) {
 			timeHide = 6f;
-		} else {
+		} else if (State != STATE.ENLARGE) {
 			timeHide = 3f;
 		}
 	}

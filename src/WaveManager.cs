@@ -197,13 +197,17 @@ public class WaveManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Only the last slot is flagged to finish the wave. Slots run at the same time, so a longer
-	/// earlier slot can still be spawning after the flag.
+	/// Slots run at the same time; the one that ends last is flagged to finish the wave.
 	/// </summary>
 	public void DeployWave(Wave aWave) {
 		endSpawn = false;
+		int last = 0;
+		for (int i = 1; i < aWave.listSlot.Count; i++) {
+			if (aWave.listSlot[i].delay + aWave.listSlot[i].number * aWave.listSlot[i].timeSpawn >= aWave.listSlot[last].delay + aWave.listSlot[last].number * aWave.listSlot[last].timeSpawn)
+				last = i;
+		}
 		for (int i = 0; i < aWave.listSlot.Count; i++) {
-			if (i < aWave.listSlot.Count - 1) {
+			if (i != last) {
 				StartCoroutine(SpawnEnemy(aWave.listSlot[i]));
 			} else {
 				StartCoroutine(SpawnEnemy(aWave.listSlot[i], true));

@@ -582,7 +582,7 @@ public class WorldTests : TestHost
         gen.gate = genGo.AddComponent<Animator>();
         List<MonsterConfig> small = new List<MonsterConfig> { new MonsterConfig { monsterType = E.SAND_SMALL, priority = 1 } };
         WaveConfig config = new WaveConfig { monsterList = small, totalOil = oil, spawnTime = 12f,
-            isBossTurn = true, bossList = small, totalOilBoss = 1, gateList = new List<GateConfig> { new GateConfig { typeGate = TypeGate.A, priority = 1 } } };
+            isBossTurn = true, bossList = small, totalOilBoss = 18, gateList = new List<GateConfig> { new GateConfig { typeGate = TypeGate.A, priority = 1 } } };
         gen.baseListWaveConfig = new List<WaveConfig> { config, config };
         genGo.SetActive(true);
         wmGo.SetActive(true);
@@ -617,17 +617,18 @@ public class WorldTests : TestHost
         }
         Assert.Equal(first, walkers.Count);
         Assert.All(walkers, e => Assert.Contains(e.pathName, new[] { "path1", "path2", "path3", "path4" }));
-        Assert.InRange(bosses.Count, 3, 7);
+        Assert.Equal(3, bosses.Count); // 18 oil of boss budget: one group of 3 at 6 oil each
         Assert.All(bosses, e => Assert.Contains(e.pathName, new[] { "path21", "path22", "path23", "path24" }));
         Assert.All(bosses, e => Assert.Equal(192, e.UnitBody.healthMax)); // loop 0: 4.8x a 40-health walker
         Assert.InRange(wm.TimeCount, 15f, 40f); // 15 s after the last spawn
-        // The bosses that come within 8 s once wave n has started.
+        // The bosses that come within 8 s once wave n has started (the pool may hand out earlier ones again).
         Func<int, List<EnemyBase>> bossesOf = n =>
         {
             while (wm.CurrentWave <= n && Time.timeScale > 0f)
                 Engine.Frame(Level.Step);
+            HashSet<EnemyBase> before = new HashSet<EnemyBase>(wm.listEnemies);
             Level.Run(8f);
-            List<EnemyBase> next = wm.listEnemies.Where(e => e.GetComponent<BossEffector>() != null && bosses.Add(e)).ToList();
+            List<EnemyBase> next = wm.listEnemies.Where(e => e.GetComponent<BossEffector>() != null && !before.Contains(e)).ToList();
             Assert.NotEmpty(next);
             return next;
         };
@@ -637,6 +638,9 @@ public class WorldTests : TestHost
         Assert.All(bossesOf(1), e => Assert.Equal(220, e.UnitBody.healthMax));
         Assert.Equal(132, gen.baseListWaveConfig[0].totalOil);
         Assert.Equal(13f, gen.baseListWaveConfig[1].spawnTime);
+        // The preview of wave 2 comes with the indicator once wave 1's last slot has spawned.
+        while (!GameManager.instance.listIndicator[0].gameObject.activeSelf)
+            Engine.Frame(Level.Step);
         Assert.InRange(preview() * 6, 132, 132 + 6 * 7 - 1);
         // Loop 2, drawn as wave 3 starts: 5.2x a 48-health walker.
         Assert.All(bossesOf(3), e => Assert.Equal(250, e.UnitBody.healthMax));
