@@ -162,10 +162,10 @@ public class GameManager : MonoBehaviour
             else
             {
                 MyPool.SpawnObj("Effects", "ShipDeliver", heroPoint.transform.position, Quaternion.Euler(Vector3.forward * 90));
-                yield return new WaitForSeconds(0.25f);
                 // Without a ship, a fallback delivery effect is shown and the hired hero is
                 // spawned at the point.
                 HeroUnit aHeroUnit = (Instantiate(Resources.Load("Heroes/" + ((HeroData.HERO_TYPE)heroIndex).ToString()), heroPoint.transform.position + new Vector3(.75f, 0.65f, 0), Quaternion.identity) as GameObject).GetComponent<HeroUnit>();
+                yield return new WaitForSeconds(0.25f);
                 aHeroUnit.Init(true, hireLevel);
                 aHeroUnit.IsInit = true;
                 aHeroUnit.targetPoint.position = heroPoint.transform.position;
