@@ -93,8 +93,11 @@ public class CoreTests : TestHost
         Engine.Reset();
         ReloadPrefs();
         typeof(SoundManager).TypeInitializer.Invoke(null, null);
+        SoundManager.IsSound = SoundManager.IsMusic = true; // the statics' defaults, which the line above leaves as they were
         Assert.False(SoundManager.SoundState());
         Assert.False(SoundManager.MusicState());
+        new GameObject("SoundManager").AddComponent<SoundManager>(); // placed in the first scene
+        Engine.Frame();
         Assert.False(SoundManager.IsSound);
         Assert.False(SoundManager.IsMusic);
         Assert.True(SoundManager.SwitchMusic());

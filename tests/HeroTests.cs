@@ -49,6 +49,12 @@ public class HeroTests : TestHost
         Level.Run(4f);
         Assert.Equal(HeroUnit.STATE.IDLE, hero.State);
         Assert.True(Vector2.Distance(hero.model.position, dest) < 0.01f);
+        // Its panel entry selects it, and a second click deselects it.
+        info.OnClick();
+        Assert.True(hero.selected.activeSelf);
+        info.OnClick();
+        Assert.False(hero.selected.activeSelf);
+        Assert.Null(GameManager.instance.GetSelectedUI());
 
         EnemyBase[] enemies = { Dummy(dest + new Vector3(0.5f, 0f, 0)), Dummy(dest + new Vector3(0.6f, 0.3f, 0)) };
         Level.Run(20f);
@@ -76,15 +82,20 @@ public class HeroTests : TestHost
         Level.Run(7.5f);
         Assert.Equal(HeroUnit.STATE.DEATH, zack.State);
         Assert.InRange(info.black.localScale.y, 0.45f, 0.55f);
+        zack.ExpGain(1000); // level 3 while dead
         Level.Run(8f);
         Assert.Equal(HeroUnit.STATE.IDLE, zack.State);
+        Assert.Equal(390, zack.body.healthMax);
         Assert.Equal(zack.body.healthMax, zack.body.Health);
         Assert.Empty(Engine.errors);
     }
 
     // A kill by Zack's gun is his, with its exp; the victory board counts both up though no gem dropped.
-    [Fact]
-    public void ZacksGunKill_IsHisAndTheVictoryBoardShowsItWithNoGem()
+    // With gems, the doubling ad watched while the count rises ends the count.
+    [Theory]
+    [InlineData(0)]
+    [InlineData(10)]
+    public void ZacksGunKill_IsHisAndTheVictoryBoardShowsItWithNoGemOrWhenAnAdEndsTheCount(int gems)
     {
         HeroUnit zack = LoadHero(HT.ZACK);
         EnemyBase e = Dummy(zack.targetPoint.position + new Vector3(1.6f, 0f, 0), 40);
@@ -92,11 +103,15 @@ public class HeroTests : TestHost
         Assert.True(e.IsDeath());
         Assert.Equal(1, zack.Kill);
         Assert.Equal(6, zack.ExpAcquire);
+        CoinManager.instance.AddGem(gems);
         GameManager.instance.OnVictory();
-        Level.Run(8f);
+        Level.Run(5f);
         Victory v = GameManager.instance.victory.GetComponent<Victory>();
+        if (gems > 0)
+            v.X2Gem();
+        Level.Run(3f);
         Assert.True(v.bts.activeSelf);
-        Assert.Equal("0", v.txtGems.text);
+        Assert.Equal((2 * gems).ToString(), v.txtGems.text);
         Assert.Equal("Exp: " + zack.ExpAcquire, v.txtExp.text);
         Assert.Equal("Kill: 1", v.txtKill.text);
         Assert.Empty(Engine.errors);
@@ -156,6 +171,11 @@ public class HeroTests : TestHost
         Assert.True(honner.model.gameObject.activeSelf);
         Assert.Equal(HeroUnit.STATE.ATTACK, honner.State);
         Assert.Equal(((Honner)honner).upPoint.transform.position, honner.model.position);
+        // Engaged while stunned, it stays stunned and fights once the 2 s are over.
+        Assert.Equal(EnemyBase.STATE.STUN, e.State);
+        Assert.Equal(0f, e.anim.speed);
+        Level.Run(1.3f);
+        Assert.Equal(EnemyBase.STATE.ATTACK, e.State);
         Assert.Empty(Engine.errors);
     }
 
@@ -219,6 +239,13 @@ public class HeroTests : TestHost
         int strikes = sp.soliders.Sum(s => s.anim.played.Count(p => p == "danh"));
         Assert.True(strikes > 0);
         Assert.InRange(1000 - e.UnitBody.Health, 6 * strikes, 10 * strikes);
+        // A frozen soldier stays frozen beside its enemy, then moves again.
+        SoliderUnit held = sp.soliders.Single(s => e.GetTarget() == s.transform);
+        held.InitFrezee(1f);
+        Engine.Frame(Level.Step);
+        Assert.Equal(BarrackUnit.STATE.STUND, held.State);
+        Level.Run(1f);
+        Assert.Equal(1f, held.anim.speed);
         Level.Run(15.5f);
         Assert.False(sp.gameObject.activeSelf);
         Assert.Empty(Engine.errors);
@@ -241,6 +268,11 @@ public class HeroTests : TestHost
         data.maxDamage = max;
         HeroUnit hero = GameManager.instance.ListHeroes.Single(h => h.isSupportHero);
         int damage = data.GetMinDamage(hero.Level);
+        Assert.Equal(damage + (int)(damage * 0.15f), hero.body.damage);
+        data.maxDamage = data.minDamage;
+        hero.ExpGain(100000); // a level-up keeps the bonus
+        data.maxDamage = max;
+        damage = data.GetMinDamage(hero.Level);
         Assert.Equal(damage + (int)(damage * 0.15f), hero.body.damage);
         Assert.False(hero.gameObject.activeSelf);
         Level.StartWaves();
@@ -351,6 +383,14 @@ public class HeroTests : TestHost
         Assert.Equal(-1.6f, Camera.main.transform.position.y, 3);
         Assert.Equal(1.2f, ind.transform.position.y, 3);
         Assert.Equal(0f, Camera.main.transform.position.x);
+        // One that started hidden counts a timed showing down and hides again.
+        GameObject hidden = Level.Hidden("Indicator1", null);
+        hidden.AddComponent<Animator>();
+        MapIndicator late = hidden.AddComponent<MapIndicator>();
+        late.progress = Level.Obj("progress", hidden.transform).AddComponent<Image>();
+        late.Active(1f);
+        Level.Run(1.2f);
+        Assert.False(hidden.activeSelf);
         Assert.Empty(Engine.errors);
     }
 
@@ -441,6 +481,7 @@ public class HeroTests : TestHost
     [InlineData("FREEZE", 0.5f, 100)]
     [InlineData("DAMAGE_UP", 0f, 50)]
     [InlineData("DAMAGE_UP_MAX", 0f, 0)]
+    [InlineData("DAMAGE_UP_REINIT", 0f, 60)]
     [InlineData("SHIELD", 0f, 0)]
     [InlineData("MISS", 0f, 0)]
     public void UnitBody_DamageFollowsArmorAndEffects(string effect, float ignoreArmor, int dealt)
@@ -457,6 +498,7 @@ public class HeroTests : TestHost
             case "FREEZE": b.InitFreeze(); break;
             case "DAMAGE_UP": b.InitBuff(4, 0.1f); break;
             case "DAMAGE_UP_MAX": b.InitBuff(4, 0.8f); break;
+            case "DAMAGE_UP_REINIT": b.InitBuff(4, 0.1f); b.Init(b.gameObject, 10, 1f, 1000, 1f, 0.4f); break;
             case "SHIELD": b.InitShield(); break;
             case "MISS": b.evasion = 1f; break;
         }
@@ -503,6 +545,13 @@ public class HeroTests : TestHost
         broken.TakeDamage(100);
         Assert.Equal(940, shield.Health);
         Assert.Equal(840, broken.Health);
+        // Re-initialised while broken, a later break shows its effect again.
+        broken.InitArmorDestroy();
+        Level.Run(0.1f);
+        broken.Init(broken.gameObject, 10, 1f, 1000, 1f, 0.4f);
+        broken.InitArmorDestroy();
+        Level.Run(0.1f);
+        Assert.True(broken.armorBreakEff.activeSelf);
         Assert.Empty(Engine.errors);
     }
 

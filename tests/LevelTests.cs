@@ -121,6 +121,14 @@ public class LevelTests : TestHost
         Level.Run(6f);
         Assert.False(gm.ship.activeSelf);
         Near(Level.HeroPointPosition, hero.model.position, 0.1f);
+
+        // With no ship the one hero made lands at the point.
+        gm = Boot(2, after: () => GameManager.instance.ship = null);
+        Level.Run(1.5f);
+        hero = Assert.Single(gm.ListHeroes);
+        Assert.Same(hero, Assert.Single(Live<HeroUnit>()));
+        Assert.Equal(3, hero.Level);
+        Near(Level.HeroPointPosition, hero.targetPoint.position);
         Assert.Empty(Engine.errors);
     }
 
@@ -383,6 +391,17 @@ public class LevelTests : TestHost
         Assert.Equal(1, barrack.Skill2);
         // Skill 2 sets the soldiers to the tower's health plus 100 a level of skill 1.
         Assert.All(barrack.Units, u => Assert.Equal(220 + 100, u.Body.Health));
+
+        // The melee barrack's ARMOR skill 1 has two levels (its third price is 0): a third buy does nothing.
+        Oil = 2000;
+        SlotController melee = BuildUp(Level.Slots[1], T.BARRACK, 3);
+        for (int i = 0; i < 3; i++, Level.Run(0.3f))
+        {
+            InfoSkill k = SkillButton(melee, 1);
+            Click(k);
+            Click(k);
+        }
+        Assert.Equal(2, melee.GetComponent<TowerBase>().Skill1);
         Assert.Empty(Engine.errors);
     }
 

@@ -488,6 +488,7 @@ public class MetaTests : TestHost
     [Fact]
     public void HeroBox_PaidDrawsTwentyHeroCardsAndGems()
     {
+        PlayerPrefs.SetInt("GoldBoxCount", 1);
         Menus.GachaParts g = OpenGacha();
         g.heroBox.OnClick();
         Assert.False(g.view.gameObject.activeSelf);
@@ -497,6 +498,13 @@ public class MetaTests : TestHost
         TapOutCards(g);
         Assert.Equal(20, HeroCards());
         Assert.InRange(Gem, 1000, 4999);
+        // A box draw (3 heroes, 5 items) whose cards are not yet taken when a second paid box is delivered.
+        g.view.OnBack();
+        g.standard.OnBought();
+        g.heroBox.OnDeploy();
+        TapOutCards(g);
+        Assert.Equal(40, HeroCards());
+        Assert.Equal(0, Items());
         NoErrors();
     }
 
@@ -679,6 +687,9 @@ public class MetaTests : TestHost
         UniWebViewMessage bad = new UniWebViewMessage("no scheme");
         Assert.Null(bad.args);
         Assert.Single(Engine.errors);
+        UniWebViewEdgeInsets none = null;
+        Assert.True(none == null);
+        Assert.True(none != new UniWebViewEdgeInsets(5, 0, 0, 0));
     }
 
     [Fact]

@@ -4,6 +4,8 @@ using System.Linq;
 using Mr1;
 using PathologicalGames;
 using UnityEngine;
+using UnityEngine.Playables;
+using UnityEngine.Timeline;
 using UnityEngine.UI;
 using Xunit;
 using H = HeroData.HERO_TYPE;
@@ -146,9 +148,10 @@ public class StoryTests : TestHost
     }
     #endregion
 
-    // Map6 and Map11 are won with Nova / Podi as the hero; Podi may fall once on the way.
+    // Map6 and Map11 are won with Nova / Podi as the hero, who may fall once on the way.
     [Theory]
     [InlineData(6, H.NOVA, false)]
+    [InlineData(6, H.NOVA, true)]
     [InlineData(11, H.PODI, false)]
     [InlineData(11, H.PODI, true)]
     public void StoryMapVictory_UnlocksItsHeroAndCountsTheHeroAliveMission(int map, H type, bool heroDies)
@@ -212,6 +215,29 @@ public class StoryTests : TestHost
         Assert.False(intro.black.gameObject.activeSelf);
         Assert.False(camGo.activeSelf);
         Assert.Equal(Camera.main.transform.position, camGo.transform.position);
+        Assert.Empty(Engine.errors);
+    }
+
+    // A cut-scene (one clip, one empty track) holds the game at timeScale 0: a tap skips the clip, the next fades it out.
+    [Fact]
+    public void TimelineCutScene_WithAnEmptyTrack_TapsThroughAndGivesTheTimeScaleBack()
+    {
+        Level.Load(2);
+        GameObject go = Level.Obj("CutScene", GameManager.instance.canvasUI);
+        TimelineCutScence cut = go.AddComponent<TimelineCutScence>();
+        cut.direct = go.AddComponent<PlayableDirector>();
+        cut.canvasGroup = go.AddComponent<CanvasGroup>();
+        cut.timeAsset = ScriptableObject.CreateInstance<TimelineAsset>();
+        cut.timeAsset.tracks.Add(ScriptableObject.CreateInstance<TrackAsset>());
+        cut.timeAsset.tracks[0].clips.Add(new TimelineClip { start = 0, duration = 3 });
+        cut.timeAsset.tracks.Add(ScriptableObject.CreateInstance<TrackAsset>());
+        cut.StartPlayCutscene();
+        Assert.Equal(0f, Time.timeScale);
+        Level.Tap(new Vector3(-6f, 4.5f, 0));
+        Level.Tap(new Vector3(-6f, 4.5f, 0));
+        Level.Run(1f);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(go.activeSelf);
         Assert.Empty(Engine.errors);
     }
 

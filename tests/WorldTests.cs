@@ -368,6 +368,26 @@ public class WorldTests : TestHost
         NoErrors();
     }
 
+    // The sand boss's spit: a 0.5 s arc that lands on the point it was thrown at.
+    [Fact]
+    public void BossExplosionBullet_LandsOnItsTargetWithinTMax()
+    {
+        Play(2, () =>
+        {
+            GameObject b = Engine.NewPrefab("BossBullet");
+            BossExplosionBullet arc = b.AddComponent<BossExplosionBullet>();
+            arc.tMax = 0.5f;
+            arc.g = 10f;
+            Add("World1", b, Level.PoolEffect("SandBossExplosion", "World1"), Level.PoolEffect("SandBossPoison", "World1"));
+        });
+        Transform bullet = MyPool.SpawnObj("World1", "BossBullet", new Vector3(-4f, 0f, 0f), Quaternion.identity);
+        bullet.GetComponent<BossExplosionBullet>().Init(new Vector3(2f, -1f, 0f));
+        Level.Run(0.6f);
+        Assert.False(bullet.gameObject.activeSelf);
+        Assert.Equal(2f, GameObject.Find("SandBossExplosion").transform.position.x, 1);
+        NoErrors();
+    }
+
     [Fact]
     public void WaterKill_DrownsTheHeroForGoodButLetsEnemiesSwim()
     {
@@ -535,6 +555,28 @@ public class WorldTests : TestHost
         NoErrors();
     }
 
+    [Fact]
+    public void IceHide_SurfacesIntoEatThatAFightLetsFinishAndStaysDead()
+    {
+        Play(11, () =>
+        {
+            IceHide ice = Enemy<IceHide>(E.ICE_HIDE);
+            ice.hide = Off("hide", ice.transform);
+            ice.hide.AddComponent<ParticleSystem>();
+            ice.hide.AddComponent<CircleCollider2D>();
+            ice.enemyBack = Off("back", ice.transform);
+        });
+        IceHide ice = (IceHide)Spawn(E.ICE_HIDE);
+        ice.StartFight();
+        Assert.True(!ice.IsHide && ice.State == EnemyBase.STATE.EAT);
+        ice.StartFight();
+        Assert.Equal(EnemyBase.STATE.EAT, ice.State);
+        ice.TakeDamage(100000);
+        ice.StartFight();
+        Assert.Equal(EnemyBase.STATE.DEATH, ice.State);
+        NoErrors();
+    }
+
     // The cave fires once the waves have started (one wave, no enemies, no hero: the two soldiers
     // are the only bodies). Run at 60 fps: the bullet's 10 u/s steps can miss the 0.08 arrival
     // check at 30 fps.
@@ -598,7 +640,7 @@ public class WorldTests : TestHost
         EndlessDataGeneratation gen = null;
         Play(15, () =>
         {
-            Enemy<EnemyBase>(E.SAND_SMALL, "ENDLESS_BOSS_SAND_SMALL");
+            Enemy<EnemyBase>(E.SAND_SMALL, "ENDLESS_BOSS_SAND_SMALL").anim.gameObject.AddComponent<SpriteRenderer>();
             Add("Effects", Level.EffectPrefab("BossEffect", 1000f));
             gen = Endless(120);
         });
@@ -621,6 +663,8 @@ public class WorldTests : TestHost
         Assert.All(bosses, e => Assert.Contains(e.pathName, new[] { "path21", "path22", "path23", "path24" }));
         Assert.All(bosses, e => Assert.Equal(192, e.UnitBody.healthMax)); // loop 0: 4.8x a 40-health walker
         Assert.InRange(wm.TimeCount, 15f, 40f); // 15 s after the last spawn
+        EnemyBase gone = bosses.First(e => !e.gameObject.activeSelf); // back in the pool: no longer red
+        Assert.Equal(Color.white, gone.anim.GetComponent<SpriteRenderer>().color);
         // The bosses that come within 8 s once wave n has started (the pool may hand out earlier ones again).
         Func<int, List<EnemyBase>> bossesOf = n =>
         {
@@ -721,6 +765,15 @@ public class WorldTests : TestHost
         shop.OnBack();
         Assert.Equal(1f, Time.timeScale);
         Assert.False(shop.black.activeSelf);
+        // A hire bought and dropped as its slot hides lands at its level beside the main hero, in a scene with no ship too.
+        GameManager.instance.ship = null;
+        HeroUnit main = GameManager.instance.mainHero;
+        CoinManager.instance.Gem = 1000;
+        hire.OnBuy();
+        hire.gameObject.SetActive(false);
+        Level.Run(1.5f);
+        Assert.Equal(hire.itemValue, GameManager.instance.ListHeroes.Single(h => h.heroType == hire.heroType).Level);
+        Assert.Same(main, GameManager.instance.mainHero);
         NoErrors();
     }
     #endregion
