@@ -105,7 +105,7 @@ public static partial class Level
 
         // Wave indicator at the path's start. It is live in the scene at scale 0 (Active() tweens
         // it up to 1; one no wave shows hides itself on its first Update), and comes before the
-        // WaveManager so its Start has run when Map1 starts the first wave inside WaveManager.Start.
+        // WaveManager so it is awake when Map1 starts the first wave inside WaveManager.Start.
         GameObject indicators = Root("Indicators");
         GameObject ind = Obj("Indicator0", indicators.transform, -5.5f, 1.5f);
         ind.transform.localScale = Vector3.zero;
