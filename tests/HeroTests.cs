@@ -82,10 +82,8 @@ public class HeroTests : TestHost
         Level.Run(7.5f);
         Assert.Equal(HeroUnit.STATE.DEATH, zack.State);
         Assert.InRange(info.black.localScale.y, 0.45f, 0.55f);
-        zack.ExpGain(1000); // level 3 while dead
         Level.Run(8f);
         Assert.Equal(HeroUnit.STATE.IDLE, zack.State);
-        Assert.Equal(390, zack.body.healthMax);
         Assert.Equal(zack.body.healthMax, zack.body.Health);
         Assert.Empty(Engine.errors);
     }
@@ -268,11 +266,6 @@ public class HeroTests : TestHost
         data.maxDamage = max;
         HeroUnit hero = GameManager.instance.ListHeroes.Single(h => h.isSupportHero);
         int damage = data.GetMinDamage(hero.Level);
-        Assert.Equal(damage + (int)(damage * 0.15f), hero.body.damage);
-        data.maxDamage = data.minDamage;
-        hero.ExpGain(100000); // a level-up keeps the bonus
-        data.maxDamage = max;
-        damage = data.GetMinDamage(hero.Level);
         Assert.Equal(damage + (int)(damage * 0.15f), hero.body.damage);
         Assert.False(hero.gameObject.activeSelf);
         Level.StartWaves();

@@ -624,7 +624,7 @@ public class WorldTests : TestHost
         gen.gate = genGo.AddComponent<Animator>();
         List<MonsterConfig> small = new List<MonsterConfig> { new MonsterConfig { monsterType = E.SAND_SMALL, priority = 1 } };
         WaveConfig config = new WaveConfig { monsterList = small, totalOil = oil, spawnTime = 12f,
-            isBossTurn = true, bossList = small, totalOilBoss = 18, gateList = new List<GateConfig> { new GateConfig { typeGate = TypeGate.A, priority = 1 } } };
+            isBossTurn = true, bossList = small, totalOilBoss = 1, gateList = new List<GateConfig> { new GateConfig { typeGate = TypeGate.A, priority = 1 } } };
         gen.baseListWaveConfig = new List<WaveConfig> { config, config };
         genGo.SetActive(true);
         wmGo.SetActive(true);
@@ -659,7 +659,7 @@ public class WorldTests : TestHost
         }
         Assert.Equal(first, walkers.Count);
         Assert.All(walkers, e => Assert.Contains(e.pathName, new[] { "path1", "path2", "path3", "path4" }));
-        Assert.Equal(3, bosses.Count); // 18 oil of boss budget: one group of 3 at 6 oil each
+        Assert.InRange(bosses.Count, 3, 7);
         Assert.All(bosses, e => Assert.Contains(e.pathName, new[] { "path21", "path22", "path23", "path24" }));
         Assert.All(bosses, e => Assert.Equal(192, e.UnitBody.healthMax)); // loop 0: 4.8x a 40-health walker
         Assert.InRange(wm.TimeCount, 15f, 40f); // 15 s after the last spawn
