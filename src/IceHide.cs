@@ -126,16 +126,9 @@ public class IceHide : EnemyBase
                 oldState = STATE.ATTACK;
                 State = STATE.EAT;
             }
-            // EAT, ENLARGE and STUN are left to finish with ATTACK queued; any other state
-            // switches to ATTACK.
-            if (State == STATE.EAT || State == STATE.ENLARGE || State == STATE.STUN)
-            {
-                oldState = STATE.ATTACK;
-            }
-            else
-            {
-                State = STATE.ATTACK;
-            }
         }
+        // EAT, ENLARGE and STUN are left to finish with ATTACK queued; any other living state
+        // switches to ATTACK.
+        base.StartFight();
     }
 }

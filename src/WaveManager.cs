@@ -202,9 +202,13 @@ public class WaveManager : MonoBehaviour {
 	public void DeployWave(Wave aWave) {
 		endSpawn = false;
 		int last = 0;
-		for (int i = 1; i < aWave.listSlot.Count; i++) {
-			if (aWave.listSlot[i].delay + aWave.listSlot[i].number * aWave.listSlot[i].timeSpawn >= aWave.listSlot[last].delay + aWave.listSlot[last].number * aWave.listSlot[last].timeSpawn)
+		float lastEnd = float.MinValue;
+		for (int i = 0; i < aWave.listSlot.Count; i++) {
+			float end = aWave.listSlot[i].delay + aWave.listSlot[i].number * aWave.listSlot[i].timeSpawn;
+			if (end >= lastEnd) {
 				last = i;
+				lastEnd = end;
+			}
 		}
 		for (int i = 0; i < aWave.listSlot.Count; i++) {
 			if (i != last) {
