@@ -18,18 +18,17 @@ public class BossBubble : MonoBehaviour {
 	public Transform bubbleImage;
 
 	int pathIndex;
-	int pathName;
+	int pathGroup;
 
 	BubbleSlot bubble;
 
-	public void Init(BubbleSlot aBubble, int _pathName, int _pathIndex, int pDamage){		
+	public void Init(BubbleSlot aBubble, int _pathGroup, int _pathIndex, int pDamage){		
 		pathIndex = _pathIndex;
-		pathName = _pathName;
+		pathGroup = _pathGroup;
 		bubble = aBubble;
 		damage = pDamage;
 
-		Vector3 target = WaypointManager.instance.GetPathData ("path" + ((_pathName) * 4 + Random.Range(1,5))).linePoints [_pathIndex] + new Vector3 (Random.Range(-0.25f, 0.25f), Random.Range(-0.25f, 0.25f), 0);;
-		this.target  = target;
+		target = WaypointManager.instance.GetPathData ("path" + (_pathGroup * 4 + Random.Range(1,5))).linePoints [_pathIndex] + new Vector3 (Random.Range(-0.25f, 0.25f), Random.Range(-0.25f, 0.25f), 0);
 		bubbleImage.localPosition = Vector3.zero;
 		shadow.localScale = new Vector3 (1f, 1f,1f);
 		LeanTween.moveLocalY (bubbleImage.gameObject, 30f, 0.3f);
@@ -69,12 +68,12 @@ public class BossBubble : MonoBehaviour {
 	void SpawnEnemy(){
 		for (int i = 0; i < bubble.number; i++) {
 
-			int rePath_ = pathName * 4 + Random.Range(1,5);
+			int pathNumber = pathGroup * 4 + Random.Range(1,5);
 
-			Vector3 tar = target + new Vector3 (Random.Range (-0.25f, 0.25f), Random.Range (-0.25f, 0.25f), 0);
-			Transform enemy = MyPool.SpawnObj ("Enemy", bubble.type.ToString(), tar, Quaternion.identity);
-			enemy.GetComponent<EnemyBase> ().Init ("path" + rePath_, null, pathIndex,true);
-			enemy.position = tar;
+			Vector3 spawnPos = target + new Vector3 (Random.Range (-0.25f, 0.25f), Random.Range (-0.25f, 0.25f), 0);
+			Transform enemy = MyPool.SpawnObj ("Enemy", bubble.type.ToString(), spawnPos, Quaternion.identity);
+			enemy.GetComponent<EnemyBase> ().Init ("path" + pathNumber, null, pathIndex,true);
+			enemy.position = spawnPos;
 
 			WaveManager.Instance.listEnemies.Add (enemy.GetComponent<EnemyBase>());
 

@@ -9,12 +9,12 @@ public class BossEffector : MonoBehaviour {
 	void Start () {
 		effect = MyPool.SpawnObj ("Effects", "BossEffect", transform);		
 		effect.localPosition = Vector3.zero;		
-		EnemyBase emb = GetComponent<EnemyBase> ();
-		if (emb != null) {
-			SpriteRenderer ser = emb.anim.GetComponent<SpriteRenderer> ();
-			if (ser != null) {
-				render = ser;
-				ser.color = Color.red;
+		EnemyBase enemy = GetComponent<EnemyBase> ();
+		if (enemy != null) {
+			SpriteRenderer sprite = enemy.anim.GetComponent<SpriteRenderer> ();
+			if (sprite != null) {
+				render = sprite;
+				sprite.color = Color.red;
 			}
 		}
 	}

@@ -17,12 +17,12 @@ public class BossExplosionBullet : MonoBehaviour
         target = pos;
         timecount = 0;
 
-        // This is the vertical offset to the target, despite the name.
-        float deltaX = target.y - transform.position.y;
+        // This is the vertical offset to the target.
+        float deltaY = target.y - transform.position.y;
 
         // v0 is chosen so that v0·t − g·t²/2 equals the offset at t = tMax. For example, tMax 1, g
         // 2 and offset 0 give v0 1.
-        v0 = (deltaX + tMax * tMax * g / 2) / tMax;
+        v0 = (deltaY + tMax * tMax * g / 2) / tMax;
         // The x distance is covered evenly over tMax.
         vx = (target.x - transform.position.x) / tMax;
 

@@ -100,7 +100,7 @@ public class EnemyBase : MonoBehaviour {
     public bool canAttack = true;
     [NonSerialized]
     public bool canFind = true;
-	protected UnityEngine.Transform target;
+	protected Transform target;
 	protected FollowingPath path;
 	protected EnemyData enemyData;
 	protected float slowPercent;
@@ -155,14 +155,14 @@ public class EnemyBase : MonoBehaviour {
 		float speed = enemyData.velocity;
 		if(isSlow)
 			 speed *= slowPercent;
-		float pGhi = path.Move(speed);
+		float heading = path.Move(speed);
 
 		if (enemyType == EnemyData.ENEMY_TYPE.EVILLY_DOG) {
-			if (pGhi > 45f && pGhi < 135f)
+			if (heading > 45f && heading < 135f)
 			{
 				anim.SetFloat("direct", 1);
 			}
-			else if (pGhi < -45f && pGhi > -135f)
+			else if (heading < -45f && heading > -135f)
 			{
 				anim.SetFloat("direct", 0.5f);
 			}
@@ -343,9 +343,9 @@ public class EnemyBase : MonoBehaviour {
 
 	protected virtual void Attack () {
         PlayAnimation("attack");
-        UnitBody temp = target.GetComponent<UnitBody>();
-		if(temp != null) {
-			temp.TakeDamage(enemyData.GetDamage(), 0, unitBody);
+        UnitBody targetBody = target.GetComponent<UnitBody>();
+		if(targetBody != null) {
+			targetBody.TakeDamage(enemyData.GetDamage(), 0, unitBody);
 		}
     }
 
@@ -505,7 +505,6 @@ public class EnemyBase : MonoBehaviour {
     }
     public bool CanFight() {
         // A swimming unit cannot be fought.
-        bool result = !IsDeath() && State != STATE.SWIM;
-        return result;
+        return !IsDeath() && State != STATE.SWIM;
     }
 }
