@@ -110,9 +110,9 @@ public class IceHide : EnemyBase
     {
         // The body shifts 0.227 along its facing while opponentPoint is restored, so the
         // opponent's fighting spot stays put.
-        Vector3 temp = opponentPoint.position;
+        Vector3 opponentPos = opponentPoint.position;
         transform.position += transform.right * 0.227f;
-        opponentPoint.position = temp;
+        opponentPoint.position = opponentPos;
     }
 
     public override void StartFight()

@@ -124,18 +124,18 @@ public class IceSmall : EnemyBase
                 State = STATE.MOVE;
             }
         }
-        float speed = enemyData.fireRate;
+        float attackInterval = enemyData.fireRate;
         if (isRed)
         {
             // fireRate is an interval, so halving it doubles the attack rate; for example, 1.2 s
             // becomes 0.6 s.
-            speed *= 0.5f;
+            attackInterval *= 0.5f;
         }
-        if (attackTime >= speed && target != null)
+        if (attackTime >= attackInterval && target != null)
         {
             // Subtracting instead of zeroing keeps the leftover time, so the attack rhythm does
             // not drift.
-            attackTime -= speed;
+            attackTime -= attackInterval;
             Attack();
             if (centerPoint.position.x < target.transform.position.x)
             {

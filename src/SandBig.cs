@@ -61,15 +61,15 @@ public class SandBig : EnemyBase
 
     void tancong() {
         if (target != null) {
-            var unitBody = target.GetComponent<UnitBody>();
-            if (unitBody != null) {
-                unitBody.TakeDamage(enemyData.GetDamage(), 0, this.unitBody);
+            var body = target.GetComponent<UnitBody>();
+            if (body != null) {
+                body.TakeDamage(enemyData.GetDamage(), 0, unitBody);
             }
         }
     }
 
     public override void SpawnBlood() {
-        Transform aBlood = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", this.transform.position, Quaternion.Euler(Vector3.right * 35));
+        Transform aBlood = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", transform.position, Quaternion.Euler(Vector3.right * 35));
         var main = aBlood.GetComponent<ParticleSystem>().main;
         main.startSize = 0.35f;
         main.startColor =  new Color(1, 0, 0, 0.5f);

@@ -7,7 +7,7 @@ public class SandBoss : EnemyBase
 	public BarrackRange barrackRange;
 
 	public EnemyBase targetScop;
-	private float tmp;
+	private float stateTime;
 	private int poisonCount = 4;
 
 	/// <summary>
@@ -66,7 +66,7 @@ public class SandBoss : EnemyBase
 					targetScop = barrackRange.listEnemy[i];
 					State = STATE.EAT;
 					Invoke ("GetScop", 0.2f);
-					tmp = 0;
+					stateTime = 0;
 					break;
 				}
 			}	
@@ -82,15 +82,15 @@ public class SandBoss : EnemyBase
 		}
 		// EAT and ENLARGE both last 2 s, then return to oldState.
 		if (State == STATE.EAT) {
-			tmp += Time.deltaTime;
-			if (tmp >= 2) {
-				tmp = 0;
+			stateTime += Time.deltaTime;
+			if (stateTime >= 2) {
+				stateTime = 0;
 				State = oldState;
 			}
 		} else if (State == STATE.ENLARGE) {
-			tmp += Time.deltaTime;
-			if (tmp >= 2) {
-				tmp = 0;
+			stateTime += Time.deltaTime;
+			if (stateTime >= 2) {
+				stateTime = 0;
 				State = oldState;
 			}
 		}
@@ -144,11 +144,11 @@ public class SandBoss : EnemyBase
 		for (int i = 0; i < count; i++) {
 			// The int overload of Random.Range excludes the maximum, so targets fall from
 			// CurrentIndex-10 to CurrentIndex+9. They are then clamped to the valid path range.
-			int _index = (int)Random.Range(path.CurrentIndex-10,path.CurrentIndex+10);
-			_index = Mathf.Max(0,_index);
-			_index = Mathf.Min(_index,path.MaxIndex());
+			int index = Random.Range(path.CurrentIndex-10,path.CurrentIndex+10);
+			index = Mathf.Max(0,index);
+			index = Mathf.Min(index,path.MaxIndex());
 			var bullet = MyPool.SpawnObj ("World1", "BossBullet", centerPoint.position, Quaternion.identity);
-			bullet.GetComponent<BossExplosionBullet> ().Init (path.GetPosition (_index));
+			bullet.GetComponent<BossExplosionBullet> ().Init (path.GetPosition (index));
 		}
 
 	}
@@ -167,7 +167,7 @@ public class SandBoss : EnemyBase
 				{
 					int value = Constant.GetGemValue (enemyData.price);
 					var t = MyPool.SpawnObj ("Effects", "GemText", transform.position + Vector3.up * 0.2f, Quaternion.identity);
-					t.GetComponent<GemText> ().Init ((value));
+					t.GetComponent<GemText> ().Init (value);
 					CoinManager.GetInstance().AddGem (value);
 				}
 			}

@@ -5,7 +5,7 @@ public class SandLava : MonoBehaviour {
 
 	public List<UnitBody> listEnemy;
 
-	float tmp;
+	float tickTime;
 	/// <summary>
 	/// Damage per 0.5 s tick to every body inside.
 	/// </summary>
@@ -30,10 +30,10 @@ public class SandLava : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		tmp += Time.deltaTime;
+		tickTime += Time.deltaTime;
 		// Subtracting keeps the leftover time, so ticks stay on a 0.5 s cadence.
-		if (tmp > 0.5f) {
-			tmp -= 0.5f;
+		if (tickTime > 0.5f) {
+			tickTime -= 0.5f;
 			for (int i = 0; i < listEnemy.Count; i++) {
 				// Scorpions and the SandBoss are not damaged by lava.
 				if((listEnemy[i].tag == "Enemy" || listEnemy[i].tag == "Boss")

@@ -45,7 +45,7 @@ public class SandScop : EnemyBase
 				{
 					int value = Constant.GetGemValue (enemyData.price);
 					var t = MyPool.SpawnObj ("Effects", "GemText", transform.position + Vector3.up * 0.2f, Quaternion.identity);
-					t.GetComponent<GemText> ().Init ((value));
+					t.GetComponent<GemText> ().Init (value);
 					CoinManager.GetInstance().AddGem (value);
 				}
 			}
