@@ -40,7 +40,7 @@ public class WaterSmall : EnemyBase {
 		if (!inBridge) {
 			inWater = true;
 			if (State != STATE.DEATH) {
-				MyPool.SpawnObj("World2", "WaterExplode", base.transform.position, Quaternion.identity);
+				MyPool.SpawnObj("World2", "WaterExplode", transform.position, Quaternion.identity);
 				State = STATE.SWIM;
 			}
 		}
@@ -56,7 +56,7 @@ public class WaterSmall : EnemyBase {
 				target = null;
 			}
 			State = STATE.MOVE;
-			MyPool.SpawnObj("World2", "WaterExplode", base.transform.position, Quaternion.identity);
+			MyPool.SpawnObj("World2", "WaterExplode", transform.position, Quaternion.identity);
 		}
 		inWater = false;
 	}
@@ -105,7 +105,7 @@ public class WaterSmall : EnemyBase {
 			} else if (State != STATE.DEATH) {
 				anim.gameObject.SetActive(true);
 			} else {
-				MyPool.SpawnObj("World2", "WaterExplode", base.transform.position, Quaternion.identity);
+				MyPool.SpawnObj("World2", "WaterExplode", transform.position, Quaternion.identity);
 			}
 			waterBody.SetActive(false);
 		}
@@ -125,13 +125,13 @@ public class WaterSmall : EnemyBase {
 	}
 
 	/// <summary>
-	/// Name as it stands; it deals the damage, while Attack only plays the animation.
+	/// Deals the damage, while Attack only plays the animation.
 	/// </summary>
 	protected virtual void tancong() {
 		if (target != null) {
-			UnitBody component = target.GetComponent<UnitBody>();
-			if (component != null) {
-				component.TakeDamage(enemyData.GetDamage(), 0f, unitBody);
+			UnitBody body = target.GetComponent<UnitBody>();
+			if (body != null) {
+				body.TakeDamage(enemyData.GetDamage(), 0f, unitBody);
 			}
 		}
 	}
@@ -139,8 +139,8 @@ public class WaterSmall : EnemyBase {
 	public override void SpawnBlood() {
 		// No blood puddle in water or for WATER_TINY.
 		if (!inWater && enemyType != EnemyData.ENEMY_TYPE.WATER_TINY) {
-			Transform transform = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", base.transform.position, Quaternion.Euler(Vector3.right * 35f));
-			ParticleSystem.MainModule main = transform.GetComponent<ParticleSystem>().main;
+			Transform blood = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", transform.position, Quaternion.Euler(Vector3.right * 35f));
+			ParticleSystem.MainModule main = blood.GetComponent<ParticleSystem>().main;
 			main.startSize = 0.5f;
 			main.startColor = new Color(0.05f, 0.41f, 0.52f, 0.6f);
 		}
@@ -151,13 +151,13 @@ public class WaterSmall : EnemyBase {
 	/// and new positions.
 	/// </summary>
 	public override void Teleport() {
-		ParticleSystem componentInChildren = waterBody.GetComponentInChildren<ParticleSystem>();
-		if (componentInChildren != null) {
-			componentInChildren.Stop();
+		ParticleSystem swimParticles = waterBody.GetComponentInChildren<ParticleSystem>();
+		if (swimParticles != null) {
+			swimParticles.Stop();
 		}
 		base.Teleport();
-		if (componentInChildren != null) {
-			componentInChildren.Play();
+		if (swimParticles != null) {
+			swimParticles.Play();
 		}
 	}
 

@@ -69,8 +69,8 @@ public class WaterSnail : WaterSmall {
 
 	public override void SpawnBlood() {
 		if (!inWater) {
-			Transform transform = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", base.transform.position, Quaternion.Euler(Vector3.right * 35f));
-			ParticleSystem.MainModule main = transform.GetComponent<ParticleSystem>().main;
+			Transform blood = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", transform.position, Quaternion.Euler(Vector3.right * 35f));
+			ParticleSystem.MainModule main = blood.GetComponent<ParticleSystem>().main;
 			main.startSize = 0.4f;
 			main.startColor = new Color(0.46f, 0.46f, 0.576f, 0.6f);
 		}

@@ -5,7 +5,7 @@ using UnityEngine;
 /// deals damage scaled by count.
 /// </summary>
 public class WaterSpawn : WaterSmall {
-	private int pathIndex;
+	private int pathGroup;
 
 	private int count;
 
@@ -29,16 +29,16 @@ public class WaterSpawn : WaterSmall {
 
 	public override void Init(string pathName, EnemyData aData = null, int index = 0, bool includeCoin = true) {
 		base.Init(pathName, aData, index, includeCoin);
-		int num = 0;
+		int pathNumber = 0;
 		// The egg group comes from the path number: path1-4 -> 0, path5-8 -> 1. A name that is not
-		// path0..path30 gives num 0, and (0-1)/4 is 0 in integer division.
+		// path0..path30 gives pathNumber 0, and (0-1)/4 is 0 in integer division.
 		for (int i = 0; i <= 30; i++) {
 			if ("path" + i == pathName) {
-				num = i;
+				pathNumber = i;
 				break;
 			}
 		}
-		InitEgg((num - 1) / 4);
+		InitEgg((pathNumber - 1) / 4);
 		// Armor is saved after base.Init so swimming can lower it to 0.2 and leaving the water can
 		// put it back.
 		originalArmor = unitBody.armor;
@@ -53,8 +53,8 @@ public class WaterSpawn : WaterSmall {
 		}
 	}
 
-	public void InitEgg(int _pathIndex) {
-		pathIndex = _pathIndex;
+	public void InitEgg(int _pathGroup) {
+		pathGroup = _pathGroup;
 		count = 0;
 		timeCount = 0f;
 		spr.gameObject.SetActive(true);
@@ -73,7 +73,7 @@ public class WaterSpawn : WaterSmall {
 	private void EggUpdate() {
 		if (!isExplosion) {
 			timeCount += Time.deltaTime;
-			if (!(timeCount >= timeScale)) {
+			if (timeCount < timeScale) {
 				return;
 			}
 			count++;
@@ -87,8 +87,8 @@ public class WaterSpawn : WaterSmall {
 				spr.sprite = seeBugSpr[1];
 			}
 			timeCount = 0f;
-			LeanTween.scale(spr.gameObject, new Vector3(0.2f + 0.1f * (float)count, 0.2f + 0.1f * (float)count, 0.2f + 0.1f * (float)count), 0.3f);
-			LeanTween.scale(sprWater.gameObject, new Vector3(0.2f + 0.1f * (float)count, 0.2f + 0.1f * (float)count, 0.2f + 0.1f * (float)count), 0.3f);
+			LeanTween.scale(spr.gameObject, new Vector3(0.2f + 0.1f * count, 0.2f + 0.1f * count, 0.2f + 0.1f * count), 0.3f);
+			LeanTween.scale(sprWater.gameObject, new Vector3(0.2f + 0.1f * count, 0.2f + 0.1f * count, 0.2f + 0.1f * count), 0.3f);
 		}
 	}
 
@@ -99,7 +99,7 @@ public class WaterSpawn : WaterSmall {
 
 	public override void Move() {
 		// Speed drops 0.1 per growth step; at count 8 it is velocity-0.8.
-		float aSpeed = enemyData.velocity - (float)count * 0.1f;
+		float aSpeed = enemyData.velocity - count * 0.1f;
 		if (isSlow) {
 			aSpeed *= slowPercent;
 		}
@@ -111,7 +111,7 @@ public class WaterSpawn : WaterSmall {
 	}
 
 	/// <summary>
-	/// Tiny enemies get a random path in the same group, pathIndex*4+1..4, and keep this enemy's
+	/// Tiny enemies get a random path in the same group, pathGroup*4+1..4, and keep this enemy's
 	/// path progress through CurrentIndex. They are added to listEnemies so the win check waits for
 	/// them.
 	/// </summary>
@@ -128,12 +128,12 @@ public class WaterSpawn : WaterSmall {
 		// Burst damage is the enemy damage times the number of tiny enemies spawned.
 		effExplode.GetComponent<EnemyExplosion>().Init(enemyData.GetDamage() * count);
 		for (int i = 0; i < count; i++) {
-			Vector3 vector = new Vector3(spawnPoint.position.x + Random.Range(-0.5f, 0.5f), spawnPoint.position.y + Random.Range(-0.5f, 0.5f), 0f);
-			Transform transform = MyPool.SpawnObj("Enemy", EnemyData.ENEMY_TYPE.WATER_TINY.ToString(), vector, Quaternion.identity);
-			int num = pathIndex * 4 + Random.Range(1, 5);
-			transform.GetComponent<EnemyBase>().Init("path" + num, null, path.CurrentIndex);
-			transform.position = vector;
-			WaveManager.Instance.listEnemies.Add(transform.GetComponent<EnemyBase>());
+			Vector3 spawnPos = new Vector3(spawnPoint.position.x + Random.Range(-0.5f, 0.5f), spawnPoint.position.y + Random.Range(-0.5f, 0.5f), 0f);
+			Transform tiny = MyPool.SpawnObj("Enemy", EnemyData.ENEMY_TYPE.WATER_TINY.ToString(), spawnPos, Quaternion.identity);
+			int pathNumber = pathGroup * 4 + Random.Range(1, 5);
+			tiny.GetComponent<EnemyBase>().Init("path" + pathNumber, null, path.CurrentIndex);
+			tiny.position = spawnPos;
+			WaveManager.Instance.listEnemies.Add(tiny.GetComponent<EnemyBase>());
 		}
 	}
 
@@ -149,8 +149,8 @@ public class WaterSpawn : WaterSmall {
 
 	public override void SpawnBlood() {
 		if (!inWater) {
-			Transform transform = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", effExplode.transform.position, Quaternion.Euler(Vector3.right * 35f));
-			ParticleSystem.MainModule main = transform.GetComponent<ParticleSystem>().main;
+			Transform blood = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", effExplode.transform.position, Quaternion.Euler(Vector3.right * 35f));
+			ParticleSystem.MainModule main = blood.GetComponent<ParticleSystem>().main;
 			main.startSize = 0.6f;
 			main.startColor = new Color(0.16f, 0.26f, 0.235f, 0.6f);
 		}

@@ -16,7 +16,7 @@ public class WaterWave : MonoBehaviour {
 	private int indexOut;
 
 	private void Update() {
-		if (!(WaveManager.Instance != null)) {
+		if (WaveManager.Instance == null) {
 			return;
 		}
 		if (indexIn < timeIn.Length) {
