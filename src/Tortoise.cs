@@ -153,19 +153,19 @@ public class Tortoise : MonoBehaviour
                 
             }
             // This runs after the death check; a creature that died this frame is not freed.
-            bool check = false;
+            bool anyAlive = false;
 
             for (int i = 0; i < tentacles.Length; i++)
             {
                 if (!tentacles[i].IsDeath())
                 {
-                    check = true;
+                    anyAlive = true;
                     break;
                 }
             }
             // An empty tentacles array counts as all dead, so the creature is freed on the first
             // check.
-            if (!check && !isDeath)
+            if (!anyAlive && !isDeath)
             {
                 isFree = true;
                 Free();

@@ -331,17 +331,17 @@ public class WaterBoss : EnemyBase
 
             for (int i = 0; i < currentBubble.enemies.Length; i++)
             {
-                Transform tmp = MyPool.SpawnObj("BOSS2", "BubbleBullet",
+                Transform bubble = MyPool.SpawnObj("BOSS2", "BubbleBullet",
                 shootPoint.transform.position, Quaternion.identity);
 
                 if (randSkull)
                 {
                     // Random.Range on ints excludes bubbleMaxDamage, so damage is min to max-1.
-                    tmp.GetComponent<BossBubble>().Init(currentBubble.enemies[i], 0, 25, Random.Range(bubbleMinDamage, bubbleMaxDamage));
+                    bubble.GetComponent<BossBubble>().Init(currentBubble.enemies[i], 0, 25, Random.Range(bubbleMinDamage, bubbleMaxDamage));
                 }
                 else
                 {
-                    tmp.GetComponent<BossBubble>().Init(currentBubble.enemies[i], 2, 35, Random.Range(bubbleMinDamage, bubbleMaxDamage));
+                    bubble.GetComponent<BossBubble>().Init(currentBubble.enemies[i], 2, 35, Random.Range(bubbleMinDamage, bubbleMaxDamage));
                 }
             }
         }

@@ -76,8 +76,8 @@ public class WaterCrab : WaterSmall
 			return;
 		}
 
-		Transform tmpBlood1 = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", transform.position, Quaternion.Euler(Vector3.right * 35));
-		ParticleSystem.MainModule pm = tmpBlood1.GetComponent<ParticleSystem>().main;
+		Transform blood = MyPool.SpawnObj("Effects", "Fx_BloodPuddle", transform.position, Quaternion.Euler(Vector3.right * 35));
+		ParticleSystem.MainModule pm = blood.GetComponent<ParticleSystem>().main;
 		pm.startSize = 0.5f;
 		pm.startColor = new Color(0.48f, 0.19f, 0f, 0.6f);
 	}

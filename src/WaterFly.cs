@@ -16,8 +16,8 @@ public class WaterFly : EnemyBase
             // tween completes.
             LeanTween.moveLocalY(anim.gameObject, -0.08f, 0.3f).setEase(LeanTweenType.easeInQuad).setOnComplete(() =>
             {
-                Transform tmp = MyPool.SpawnObj("World2", "SplammerExplosion", transform.position, Quaternion.identity);
-                tmp.GetComponent<EnemyExplosion>().Init((int)(unitBody.healthMax * explosionDamage));
+                Transform explosion = MyPool.SpawnObj("World2", "SplammerExplosion", transform.position, Quaternion.identity);
+                explosion.GetComponent<EnemyExplosion>().Init((int)(unitBody.healthMax * explosionDamage));
                 anim.gameObject.SetActive(false);
             });
         }

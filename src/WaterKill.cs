@@ -10,18 +10,18 @@ public class WaterKill : MonoBehaviour {
     {
         if (col.tag == "Hero")
         {
-            UnitBody tmpUnit = col.transform.parent.GetComponent<UnitBody>();
-            if (tmpUnit != null)
+            UnitBody body = col.transform.parent.GetComponent<UnitBody>();
+            if (body != null)
             {
-                tmpUnit.controller.SendMessage("OnInWater");
+                body.controller.SendMessage("OnInWater");
             }
         }
 		else if (col.tag != "Enemy")
 		{
-			UnitBody tmpUnit = col.GetComponent<UnitBody>();
-			if (tmpUnit != null)
+			UnitBody body = col.GetComponent<UnitBody>();
+			if (body != null)
 			{
-				tmpUnit.controller.SendMessage("OnInWater");
+				body.controller.SendMessage("OnInWater");
 			}
 		}
     }
@@ -33,10 +33,10 @@ public class WaterKill : MonoBehaviour {
     {
         if (col.tag == "Hero")
         {
-            UnitBody tmpUnit = col.transform.parent.GetComponent<UnitBody>();
-            if (tmpUnit != null)
+            UnitBody body = col.transform.parent.GetComponent<UnitBody>();
+            if (body != null)
             {
-                tmpUnit.controller.SendMessage("OnOutWater");
+                body.controller.SendMessage("OnOutWater");
             }
         }
     }

@@ -36,16 +36,16 @@ public class WaterRange : WaterSmall
 
     protected override void tancong()
     {
-        Transform tmpObj = MyPool.SpawnObj("World2", "WaterRangeBullet", attackPoint.position, Quaternion.identity);
+        Transform bullet = MyPool.SpawnObj("World2", "WaterRangeBullet", attackPoint.position, Quaternion.identity);
         if (target != null)
         {
-            tmpObj.GetComponent<WaterRangeBullet>().Init(enemyData.GetDamage(), target.GetComponent<UnitBody>());
+            bullet.GetComponent<WaterRangeBullet>().Init(enemyData.GetDamage(), target.GetComponent<UnitBody>());
         }
         else
         {
             // With no unit target it fires at rangeTarget; a null there makes the bullet despawn
             // at once.
-            tmpObj.GetComponent<WaterRangeBullet>().Init(enemyData.GetDamage(), rangeTarget);
+            bullet.GetComponent<WaterRangeBullet>().Init(enemyData.GetDamage(), rangeTarget);
         }
     }
 
