@@ -368,11 +368,11 @@ public class EnemyBase : MonoBehaviour {
 		return unitBody.Health <= 0 || State == STATE.DEATH;
 	}
 
-	public virtual void TakeDamage(int damage, SoundText.TEXT textSfx = SoundText.TEXT.MAX, float inorgeArmor = 0, UnitBody aBody = null) {
+	public virtual void TakeDamage(int damage, SoundText.TEXT textSfx = SoundText.TEXT.MAX, float ignoreArmor = 0, UnitBody aBody = null) {
 		if(IsDeath()) {
 			return;
 		}
-		unitBody.TakeDamage(damage, inorgeArmor, aBody);
+		unitBody.TakeDamage(damage, ignoreArmor, aBody);
 		if(unitBody.Health <= 0){
 			if (textSfx != SoundText.TEXT.MAX)
 			{

@@ -70,9 +70,9 @@ public class SandScop : EnemyBase
 		main.startColor = new Color (0.45f,0.0f,0.78f,0.6f);
 	}
 
-	public override void TakeDamage (int damage, SoundText.TEXT textSfx = SoundText.TEXT.MAX, float inorgeArmor = 0, UnitBody aBody = null)
+	public override void TakeDamage (int damage, SoundText.TEXT textSfx = SoundText.TEXT.MAX, float ignoreArmor = 0, UnitBody aBody = null)
 	{
-		base.TakeDamage (damage, textSfx, inorgeArmor, aBody);
+		base.TakeDamage (damage, textSfx, ignoreArmor, aBody);
 		// A scorpion that survives the hit poisons its attacker for poisonDamage over poisonTime.
 		if (IsDeath ())
 			return;

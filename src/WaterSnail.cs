@@ -59,11 +59,11 @@ public class WaterSnail : WaterSmall {
 	/// <summary>
 	/// While ENLARGE, incoming damage is added to health, so hits heal it.
 	/// </summary>
-	public override void TakeDamage(int damage, SoundText.TEXT textSfx = SoundText.TEXT.MAX, float inorgeArmor = 0f, UnitBody aBody = null) {
+	public override void TakeDamage(int damage, SoundText.TEXT textSfx = SoundText.TEXT.MAX, float ignoreArmor = 0f, UnitBody aBody = null) {
 		if (State == STATE.ENLARGE) {
 			unitBody.Health += damage;
 		} else {
-			base.TakeDamage(damage, textSfx, inorgeArmor, aBody);
+			base.TakeDamage(damage, textSfx, ignoreArmor, aBody);
 		}
 	}
 
