@@ -38,26 +38,26 @@ public class ArcherTower : TowerBase
                     muzzle.position = gun.transform.GetChild(i).position;
                     muzzle.eulerAngles = gun.transform.GetChild(i).eulerAngles;
                     AttackPoint.position = gun.transform.GetChild(i).position;
-                    string st = "Explosions";
+                    string sortingLayer = "Explosions";
                     // The 90 and 135 sprites put the muzzle on the Dust sorting layer; every other
                     // sprite uses Explosions.
                     if (gun.sprite.name.Equals("90") || gun.sprite.name.Equals("135"))
                     {
-                        st = "Dust";
+                        sortingLayer = "Dust";
                     }
                     for (int j = 0; j < muzzle.childCount; j++)
                     {
                         Renderer ren = muzzle.GetChild(j).GetComponent<Renderer>();
                         if (ren != null)
                         {
-                            ren.sortingLayerName = st;
+                            ren.sortingLayerName = sortingLayer;
                         }
 
                     }
-                    Renderer ren1 = muzzle.GetComponent<Renderer>();
-                    if (ren1 != null)
+                    Renderer muzzleRenderer = muzzle.GetComponent<Renderer>();
+                    if (muzzleRenderer != null)
                     {
-                        ren1.sortingLayerName = st;
+                        muzzleRenderer.sortingLayerName = sortingLayer;
                     }
                 }
             }
@@ -105,51 +105,51 @@ public class ArcherTower : TowerBase
     /// </summary>
     private void SetGunAngel()
     {
-        float angelInt = Constant.GetAngel(gun.transform.position, target.centerPoint.position);
-        if (angelInt > 0 && angelInt < 22.5f || angelInt > -22.5 && angelInt < 0)
+        float angel = Constant.GetAngel(gun.transform.position, target.centerPoint.position);
+        if (angel > 0 && angel < 22.5f || angel > -22.5 && angel < 0)
         {
             gun.sprite = listAngle[2];
             gun.transform.eulerAngles = Vector3.up * 180;
         }
         else
-             if (angelInt >= 22.5f && angelInt < 67.5f)
+             if (angel >= 22.5f && angel < 67.5f)
         {
             gun.sprite = listAngle[1];
             gun.transform.eulerAngles = Vector3.up * 180;
         }
         else
-             if (angelInt >= 67.5f && angelInt < 112.5f)
+             if (angel >= 67.5f && angel < 112.5f)
         {
             gun.sprite = listAngle[0];
             gun.transform.eulerAngles = Vector3.zero;
         }
         else
-             if (angelInt >= 112.5f && angelInt < 157.5f)
+             if (angel >= 112.5f && angel < 157.5f)
         {
             gun.sprite = listAngle[1];
             gun.transform.eulerAngles = Vector3.zero;
         }
         else
-             if ((angelInt >= 157.5f && angelInt <= 180)
-            || (angelInt > -180 && angelInt < -157.5f))
+             if ((angel >= 157.5f && angel <= 180)
+            || (angel > -180 && angel < -157.5f))
         {
             gun.sprite = listAngle[2];
             gun.transform.eulerAngles = Vector3.zero;
         }
         else
-             if ((angelInt >= -157.5f && angelInt < -112.5f))
+             if ((angel >= -157.5f && angel < -112.5f))
         {
             gun.sprite = listAngle[3];
             gun.transform.eulerAngles = Vector3.zero;
         }
         else
-             if ((angelInt >= -112.5f && angelInt < -67.5f))
+             if ((angel >= -112.5f && angel < -67.5f))
         {
             gun.sprite = listAngle[4];
             gun.transform.eulerAngles = Vector3.zero;
         }
         else
-             if ((angelInt >= -67.5f && angelInt < -22.5f))
+             if ((angel >= -67.5f && angel < -22.5f))
         {
             gun.sprite = listAngle[3];
             gun.transform.eulerAngles = Vector3.up * 180;

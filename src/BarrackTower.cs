@@ -142,10 +142,10 @@ public class BarrackTower : TowerBase
 				skill2++;
 				// Bonus health comes from skill1's count: 100 per level. ChangeHeart also refills
 				// units to full.
-				int health = skill1*100;
+				int bonusHealth = skill1*100;
 				for (int i = 0; i < units.Length; i++)
 				{
-					units[i].ChangeHeart(barrackHealth + health);
+					units[i].ChangeHeart(barrackHealth + bonusHealth);
 				}
 				break;
 			case 3:

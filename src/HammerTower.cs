@@ -78,24 +78,24 @@ public class HammerTower : TowerBase {
 	public override void DoUpdate ()
 	{
 		base.DoUpdate ();
-		// percen is the fraction of the fire-rate interval already elapsed. For example, with a
+		// progress is the fraction of the fire-rate interval already elapsed. For example, with a
 		// rate of 2 and timeCount 0.5 it is 0.25. The hammer rises and charge sprites fade in as
 		// the next attack nears.
-		float percen = (data.GetBattleFirerate() - timeCount) / data.GetBattleFirerate ();
+		float progress = (data.GetBattleFirerate() - timeCount) / data.GetBattleFirerate ();
 		if (isIce) {
-			Color aColor = new Color (1, 1, 1, percen);
+			Color aColor = new Color (1, 1, 1, progress);
 			for (int i = 0; i < ices.Length; i++) {
 				ices [i].color = aColor;
 			}
 
 		} else if (isFire) {
-			Color aColor = new Color (1, 1, 1, percen);
+			Color aColor = new Color (1, 1, 1, progress);
 			for (int i = 0; i < fires.Length; i++) {
 				fires [i].color = aColor;
 			}
 		}
 
-		hammer.localPosition = new Vector3 (-0.015f, 0.6f * percen, -0.1f);
+		hammer.localPosition = new Vector3 (-0.015f, 0.6f * progress, -0.1f);
 		// The fire cooldown only counts down once skill 2 is learned.
 		if (Skill2 > 0 && timeFire > 0) {
 			timeFire -= Time.deltaTime;

@@ -69,7 +69,7 @@ public class MissileTower : TowerBase {
         // Salvo size is read from the skill table by skill2 level minus one; the missiles come out
         // 0.1 seconds apart and turned 80 to 99 degrees.
         for (int i = 0; i < GameData.GetTowerSkillData(Constant.TOWER_SKILL.ROCKET, 2).value[skill2-1]; i++) {
-            var aMissile = MyPool.SpawnObj("Bullets", "TargetMissile", missilePoint.position, Quaternion.Euler(Vector3.forward * (float)UnityEngine.Random.Range(80, 100))).GetComponent<TargerMissile>();
+            var aMissile = MyPool.SpawnObj("Bullets", "TargetMissile", missilePoint.position, Quaternion.Euler(Vector3.forward * Random.Range(80, 100))).GetComponent<TargerMissile>();
             aMissile.Init(false);
             yield return new WaitForSeconds(0.1f);
         }        
@@ -90,10 +90,10 @@ public class MissileTower : TowerBase {
         if (Skill1 > 0) {
             // Each skill1 level adds 20 percent range; at level 2 the scale is 1.4 times the base
             // range.
-            float radar = data.GetBattleRange() * (1 + (0.2f * skill1));
-            AttackRange.transform.localScale = new Vector3(radar, radar, radar);
-            this.radar.SetActive(true);
-            this.radar.GetComponent<RadarController>().Init();
+            float range = data.GetBattleRange() * (1 + (0.2f * skill1));
+            AttackRange.transform.localScale = new Vector3(range, range, range);
+            radar.SetActive(true);
+            radar.GetComponent<RadarController>().Init();
         }
 
         if (skill2 > 0) {

@@ -31,13 +31,13 @@ public class PoisonTower : TowerBase
 
         if (target != null)
         {
-            int _damage = GetDamage();
+            int damage = GetDamage();
             if (GameManager.instance.archerLevel >= 5)
             {
                 if (Constant.HasChance(0.2f))
                 {
                     // From archer level 5 a shot has a 20% chance to do double damage.
-                    _damage *= 2;
+                    damage *= 2;
                 }
             }
             Transform aBullet = MyPool.SpawnObj("Bullets", "PoisonBullet0", AttackPoint.position, Quaternion.identity);
@@ -45,11 +45,11 @@ public class PoisonTower : TowerBase
             {
                 // Skill1 level n reads value[n-1] from the skill table as the poison duration; the
                 // poison damage is fixed at 100.
-                aBullet.GetComponent<PoisonBullet>().Init(target.transform, 3, _damage, 100, GameData.GetTowerSkillData(Constant.TOWER_SKILL.POSION, 1).value[Skill1 - 1]);
+                aBullet.GetComponent<PoisonBullet>().Init(target.transform, 3, damage, 100, GameData.GetTowerSkillData(Constant.TOWER_SKILL.POSION, 1).value[Skill1 - 1]);
             }
             else
             {
-                aBullet.GetComponent<PoisonBullet>().Init(target.transform, 3, _damage);
+                aBullet.GetComponent<PoisonBullet>().Init(target.transform, 3, damage);
             }
             if (Skill2 > 0 && timeSlow <= 0)
             {

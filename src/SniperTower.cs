@@ -58,12 +58,12 @@ public class SniperTower : TowerBase
 		// ahead of time.
 		isDeadlyShot = false;
 		isCrit = false;
-		int random = Random.Range(0, 10000);
+		int roll = Random.Range(0, 10000);
 		if (skill1 > 0) {
 			if (timeHeadshot < 0) {
 				// The skill value is a probability, scaled here to the 0–9999 roll. The roll is
 				// shared with the crit check below.
-				if (random <= 10000f * GameData.GetTowerSkillData (Constant.TOWER_SKILL.SNIPER, 1).value [skill1 - 1]) {
+				if (roll <= 10000f * GameData.GetTowerSkillData (Constant.TOWER_SKILL.SNIPER, 1).value [skill1 - 1]) {
 					isDeadlyShot = true;
 					timeHeadshot = 10f;
 				}
@@ -71,7 +71,7 @@ public class SniperTower : TowerBase
 		}
 
 		// This is about a 5% crit chance: 501 of 10000 outcomes.
-		if (random <= 500) {
+		if (roll <= 500) {
 			isCrit = true;
 		}
 	}
@@ -84,12 +84,12 @@ public class SniperTower : TowerBase
 
 		// Alpha fades as the shot timer counts up. It is 255 right after a shot and reaches 0 when
 		// the tower is ready.
-		byte value = (byte)(255f * (data.GetBattleFirerate () - timeCount) / data.GetBattleFirerate ());
-		Color aColor = new Color32 (255, 255, 255, value);
+		byte alpha = (byte)(255f * (data.GetBattleFirerate () - timeCount) / data.GetBattleFirerate ());
+		Color aColor = new Color32 (255, 255, 255, alpha);
 		if (isDeadlyShot) {
-			aColor = new Color32 (255, 0, 0, value);
+			aColor = new Color32 (255, 0, 0, alpha);
 		} else if (isCrit) {
-			aColor = new Color32 (255, 255, 0, value);
+			aColor = new Color32 (255, 255, 0, alpha);
 		}
 		light.color = aColor;
 

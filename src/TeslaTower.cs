@@ -58,16 +58,16 @@ public class TeslaTower : TowerBase
     /// </summary>
     public EnemyBase FindNeastEnemy()
     {
-        int path = 0;
-        EnemyBase eneny = null;
+        int maxPath = 0;
+        EnemyBase furthestEnemy = null;
         for (int i = 0; i < AttackRange.listEnemy.Count; i++)
         {
-            if (AttackRange.listEnemy[i].PathIndex() > path && !AttackRange.listEnemy[i].IsDeath())
+            if (AttackRange.listEnemy[i].PathIndex() > maxPath && !AttackRange.listEnemy[i].IsDeath())
             {
-                path = AttackRange.listEnemy[i].PathIndex();
-                eneny = AttackRange.listEnemy[i];
+                maxPath = AttackRange.listEnemy[i].PathIndex();
+                furthestEnemy = AttackRange.listEnemy[i];
             }
         }
-        return eneny;
+        return furthestEnemy;
     }
 }

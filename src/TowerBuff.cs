@@ -20,9 +20,9 @@ public class TowerBuff : MonoBehaviour {
 	{
 		// The object must be tagged "Tower" and have a TowerBase to receive the buff.
 		if (col.tag == "Tower") {
-			TowerBase t = col.GetComponent<TowerBase> ();
-			if (t != null) {
-				t.InitBuff ();
+			TowerBase tower = col.GetComponent<TowerBase> ();
+			if (tower != null) {
+				tower.InitBuff ();
 			}
 		}
 	}
