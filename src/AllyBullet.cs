@@ -35,7 +35,7 @@ public class AllyBullet : MonoBehaviour
     public virtual void OnMoveDone()
     {
         target.TakeDamage(damage, SoundText.TEXT.KEEE, 0f, body);
-        var explosion = MyPool.SpawnObj(poolName, explosionEff, transform.position, Quaternion.identity);
+        MyPool.SpawnObj(poolName, explosionEff, transform.position, Quaternion.identity);
       
         Deactive();
     }

@@ -17,7 +17,7 @@ public class BallBeam : MonoBehaviour
 
     Vector3 originalPosition;
     Transform parent;
-    Vector3 distancePosition;
+    Vector3 hoverPosition;
     Vector3 lastPos;
 
     STATE state;
@@ -44,17 +44,17 @@ public class BallBeam : MonoBehaviour
                 {
                     // The target is picked uniformly among living enemies in range, not the
                     // nearest.
-                    List<EnemyBase> lists = new List<EnemyBase>();
+                    List<EnemyBase> livingEnemies = new List<EnemyBase>();
                     for (int i = 0; i < controller.AttackRange.listEnemy.Count; i++)
                     {
                         if (!controller.AttackRange.listEnemy[i].IsDeath())
                         {
-                            lists.Add(controller.AttackRange.listEnemy[i]);
+                            livingEnemies.Add(controller.AttackRange.listEnemy[i]);
                         }
                     }
-                    if (lists.Count > 0)
+                    if (livingEnemies.Count > 0)
                     {
-                        target = lists[Random.Range(0, lists.Count)];
+                        target = livingEnemies[Random.Range(0, livingEnemies.Count)];
                     }
                 }
                 else
@@ -86,9 +86,9 @@ public class BallBeam : MonoBehaviour
             else
             {
                 // The orb must be within 0.1 of its hover point before it shoots.
-                if (Vector2.Distance(transform.position, distancePosition) > 0.1f)
+                if (Vector2.Distance(transform.position, hoverPosition) > 0.1f)
                 {
-                    transform.position = Vector3.Lerp(transform.position, distancePosition, Time.deltaTime * 4);
+                    transform.position = Vector3.Lerp(transform.position, hoverPosition, Time.deltaTime * 4);
                 }
                 else
                 {
@@ -103,7 +103,7 @@ public class BallBeam : MonoBehaviour
                         if (Vector2.Distance(lastPos, target.transform.position) > 1)
                         {
                             lastPos = target.transform.position;
-                            distancePosition = lastPos + Vector3.up * (Random.Range(0.5f, 1)) + Vector3.right * Random.Range(-0.5f, 0.5f);
+                            hoverPosition = lastPos + Vector3.up * (Random.Range(0.5f, 1)) + Vector3.right * Random.Range(-0.5f, 0.5f);
                         }
                     }
                     else
@@ -128,7 +128,7 @@ public class BallBeam : MonoBehaviour
                 // Unparented, the orb moves in world space, independent of the tower.
                 transform.parent = null;
                 lastPos = target.transform.position;
-                distancePosition = lastPos + Vector3.up * (Random.Range(0.5f, 1)) + Vector3.right * Random.Range(-0.5f, 0.5f);
+                hoverPosition = lastPos + Vector3.up * (Random.Range(0.5f, 1)) + Vector3.right * Random.Range(-0.5f, 0.5f);
             }
         }
     }

@@ -7,11 +7,11 @@ public class BarrackBullet : MonoBehaviour
     private EnemyBase target;
     private string eff = string.Empty;
     public string poolName = "Bullets";
-    public void Init(int pDamage, EnemyBase pTarget, string tmp = "Pow")
+    public void Init(int pDamage, EnemyBase pTarget, string effectName = "Pow")
     {
         damage = pDamage;
         target = pTarget;
-        eff = tmp;
+        eff = effectName;
         if (target != null)
         {
             // The flight always takes 0.1 s to the centre point taken at Init, whatever the

@@ -36,10 +36,10 @@ public class FloatBoom : MonoBehaviour
             MyPool.SpawnObj("World2", "WaterExplode", transform.position + Vector3.up * -0.4f, Quaternion.identity);
             // Position is saved before aPath.Init and written back after it, so the path starts
             // where the bomb landed.
-            Vector3 cerPosition = transform.position;
+            Vector3 landedPosition = transform.position;
             image.sprite = boomSprite[1];
             aPath.Init("path6", 30);
-            transform.position = cerPosition;
+            transform.position = landedPosition;
         }
         else
         {
@@ -64,9 +64,9 @@ public class FloatBoom : MonoBehaviour
 
     void OnExplosion()
     {
-        Transform expTran = MyPool.SpawnObj("Bullets", "CanonBoomExplosion");
-        expTran.position = transform.position + Vector3.up * -0.2f;
-        expTran.GetComponent<Explosion>().Init(damage, false, 1f);
+        Transform explosion = MyPool.SpawnObj("Bullets", "CanonBoomExplosion");
+        explosion.position = transform.position + Vector3.up * -0.2f;
+        explosion.GetComponent<Explosion>().Init(damage, false, 1f);
         isDroped = false;
         transform.position = currentPosition;
         image.sprite = boomSprite[0];

@@ -12,7 +12,7 @@ public class HammerFire : MonoBehaviour
     /// Every 0.1 s tick deals a tenth of this, so 15 per tick and about 150 per second.
     /// </summary>
     int damage = 150;
-    float tmp;
+    float tickTime;
 
     // Use this for initialization
     void Start()
@@ -24,7 +24,7 @@ public class HammerFire : MonoBehaviour
     {
         Invoke("Deactive", time);
         // Resetting the accumulator makes the first tick land 0.1 s after activation.
-        tmp = 0;
+        tickTime = 0;
     }
 
     void Deactive()
@@ -39,12 +39,12 @@ public class HammerFire : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        tmp += Time.deltaTime;
-        if (tmp > 0.1f)
+        tickTime += Time.deltaTime;
+        if (tickTime > 0.1f)
         {
             // Subtracting keeps leftover time, so a long frame does not drop ticks, though at most
             // one tick runs per frame.
-            tmp -= 0.1f;
+            tickTime -= 0.1f;
             for (int i = 0; i < listEnemy.Count; i++)
             {
                 listEnemy[i].InitFire();

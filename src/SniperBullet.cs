@@ -6,14 +6,14 @@ public class SniperBullet : MonoBehaviour
 	private Transform target;
 	private float velocity;
 	private bool isExplosion;
-	private bool isDealyShoot;
+	private bool isDeadlyShot;
 	private bool isCrit;
 	private int explosionDamage;
 	/// <summary>
 	/// A null target removes the bullet at once. Otherwise it travels to the enemy centre in 0.1 s,
 	/// so velocity is stored but does not set the speed.
 	/// </summary>
-	public void Init (Transform aTarget, float pvelocity, int pdamage, bool pisDealyShoot, bool pisCrit)
+	public void Init (Transform aTarget, float pvelocity, int pdamage, bool pisDeadlyShot, bool pisCrit)
 	{
 		target = aTarget;
 		velocity = pvelocity;
@@ -34,7 +34,7 @@ public class SniperBullet : MonoBehaviour
 		// This is reset on every Init, so InitExplosion must be called after Init to take effect.
 		isExplosion = false;
 		isCrit = pisCrit;
-		isDealyShoot = pisDealyShoot;
+		isDeadlyShot = pisDeadlyShot;
 	}
 
 	public void InitExplosion (int _explosionDamage)
@@ -58,7 +58,7 @@ public class SniperBullet : MonoBehaviour
 			}
 			SoundText.TEXT textType = SoundText.TEXT.KEEE;
 			// A deadly shot takes priority over a crit for the text shown.
-			if (isDealyShoot) {
+			if (isDeadlyShot) {
 				textType = SoundText.TEXT.HEAD;
 			} else if (isCrit) {
 				textType = SoundText.TEXT.CRIT;
@@ -67,8 +67,8 @@ public class SniperBullet : MonoBehaviour
 		}
 
 		if (isExplosion) {
-			var exp = MyPool.SpawnObj ("Bullets", "SniperBulletExplosion", transform.position);
-			exp.GetComponent<Explosion> ().Init (explosionDamage);
+			var explosion = MyPool.SpawnObj ("Bullets", "SniperBulletExplosion", transform.position);
+			explosion.GetComponent<Explosion> ().Init (explosionDamage);
 			SoundManager.PlaySound ("sniper_explosion");
 		}
 		Deactive ();

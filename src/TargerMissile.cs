@@ -110,18 +110,18 @@ public class TargerMissile : MonoBehaviour
             }
             else
             {
-                List<EnemyBase> list = new List<EnemyBase>();
+                List<EnemyBase> candidates = new List<EnemyBase>();
                 for (int i = 0; i < WaveManager.Instance.listEnemies.Count; i++)
                 {
                     if (WaveManager.Instance.listEnemies[i].canFind && WaveManager.Instance.listEnemies[i].State != EnemyBase.STATE.DEATH)
                     {
-                        list.Add(WaveManager.Instance.listEnemies[i]);
+                        candidates.Add(WaveManager.Instance.listEnemies[i]);
                     }
                 }
 
-                if(list.Count > 0)
+                if(candidates.Count > 0)
                 {
-                    target = list[Random.Range(0, list.Count)];
+                    target = candidates[Random.Range(0, candidates.Count)];
                     if (transform.position.x < target.transform.position.x)
                     {
                         direction = 1;
@@ -171,7 +171,7 @@ public class TargerMissile : MonoBehaviour
                 }
                 else
                 {
-                    float tempAngel = startAngel;
+                    float previousAngel = startAngel;
                     startAngel += Time.deltaTime * direction * vRorate;
                     // The turn speed grows by 90 degrees per second for every second spent
                     // turning, so the rocket cannot circle the target forever.
@@ -180,7 +180,7 @@ public class TargerMissile : MonoBehaviour
 
                     // When the target angle falls between the old and the new heading, the turn
                     // has passed it, so the heading snaps onto it.
-                    if ((angel - tempAngel) * (angel - startAngel) < 0)
+                    if ((angel - previousAngel) * (angel - startAngel) < 0)
                     {
                         startAngel = angel;
                     }
