@@ -177,8 +177,7 @@ public class BarrackSkill : MonoBehaviour
 		{
 			type = "SoliderPoint1";
 		}
-		SoliderPoint sp = MyPool.SpawnObj("Bullets", type, pos, Quaternion.identity).GetComponent<SoliderPoint>();
-		sp.Init();
+		MyPool.SpawnObj("Bullets", type, pos, Quaternion.identity).GetComponent<SoliderPoint>().Init();
 		GameManager.instance.reforcementCount++;
 
 		SoundManager.PlaySound("robot_summon");
@@ -222,7 +221,6 @@ public class BarrackSkill : MonoBehaviour
 
 		Vector3 worldPos = Camera.main.ScreenToWorldPoint(gesture.position);
 		worldPos.z = 0;
-		LayerMask mask = 131328;
         // A 0.01 radius makes this a point test at the tap position.
         Collider2D[] cols = Physics2D.OverlapCircleAll(worldPos, 0.01f);
 		bool canSpawn = false;

@@ -28,7 +28,7 @@ public class LaserGun : MonoBehaviour
     public GameObject gunImg;
     public GameObject errorGun;
     private List<float> listDelay;
-    private int timeCount;
+    private int shotIndex;
     void Start()
     {
         listDelay = new List<float>();
@@ -36,10 +36,10 @@ public class LaserGun : MonoBehaviour
         {
             // A wave counts if any path token contains "1" or "2", so tokens such as "12" also
             // match; it is recorded once per wave.
-            string[] arr = waveManager.listWave[i].listPath.Split(new char[] { ',', ' ' });
-            for (int j = 0; j < arr.Length; j++)
+            string[] paths = waveManager.listWave[i].listPath.Split(new char[] { ',', ' ' });
+            for (int j = 0; j < paths.Length; j++)
             {
-                if (arr[j].Contains("1") || arr[j].Contains("2"))
+                if (paths[j].Contains("1") || paths[j].Contains("2"))
                 {
                     listDelay.Add(waveManager.listWave[i].timeSpawn);
                     break;
@@ -58,10 +58,10 @@ public class LaserGun : MonoBehaviour
 
     void Update()
     {
-        // Fires once per recorded wave time; timeCount is the index of the next shot.
-        if(timeCount < listDelay.Count && waveManager.TimeCount > listDelay[timeCount])
+        // Fires once per recorded wave time; shotIndex is the index of the next shot.
+        if(shotIndex < listDelay.Count && waveManager.TimeCount > listDelay[shotIndex])
         {
-            timeCount++;
+            shotIndex++;
             Shoot();
         }
     }
@@ -69,7 +69,7 @@ public class LaserGun : MonoBehaviour
     public void Shoot()
     {
         // Once every delay has been used, the next Shoot plays the breaking sequence instead.
-        if(timeCount == listDelay.Count)
+        if(shotIndex == listDelay.Count)
         {
             StartCoroutine(LastWave());
         }

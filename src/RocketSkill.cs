@@ -31,7 +31,7 @@ public class RocketSkill : BarrackSkill {
     protected override void EasyTouch_On_TouchUp(Gesture gesture)
     {
         if (!IsSelected) return;
-        Vector3 pos = Camera.main.ScreenToWorldPoint((Vector3)gesture.position);
+        Vector3 pos = Camera.main.ScreenToWorldPoint(gesture.position);
         pos.z = 0;
         // Only a touch on map, house or water ground deploys; elsewhere a cross mark is shown and
         // the skill stays selected.
