@@ -84,7 +84,7 @@ public class UnitBody : MonoBehaviour
     float timeBuff;
     float timeShield;
 
-    float tmp = 0;
+    float timePoisonCount = 0;
     int poisonDamage = 0;
     float timeBleedCount = 0;
     Transform buffEff;
@@ -184,18 +184,18 @@ public class UnitBody : MonoBehaviour
     }
     /// <summary>
     /// Order matters: a regeneration reset, then evasion (shows MISS and ends), then shield
-    /// (absorbs everything), then armor. Example: damage 100, armor 0.4, no buff, irnogeArmor 0.5:
+    /// (absorbs everything), then armor. Example: damage 100, armor 0.4, no buff, ignoreArmor 0.5:
     /// ac = 0.2, so 80 is dealt; with POISON ac = 0.1, so 90.
     /// </summary>
-    public void TakeDamage(int damage, float irnogeArmor = 0f, UnitBody fromBody = null)
+    public void TakeDamage(int damage, float ignoreArmor = 0f, UnitBody fromBody = null)
     {
 
         // Any hit, even a missed one, restarts the regeneration wait in Update.
         timeReneration = 0;
         if (Constant.HasChance(evasion))
         {
-            var dText = MyPool.SpawnObj("Effects", "SoundText", this.transform.position + Vector3.up * 0.5f).GetComponent<SoundText>();
-            dText.Init(SoundText.TEXT.MISS, this.transform.position + Vector3.up * 0.5f);
+            var dText = MyPool.SpawnObj("Effects", "SoundText", transform.position + Vector3.up * 0.5f).GetComponent<SoundText>();
+            dText.Init(SoundText.TEXT.MISS, transform.position + Vector3.up * 0.5f);
             return;
         }
         if (listEffect.Contains(Constant.EFFECTS.SHIELD))
@@ -207,7 +207,7 @@ public class UnitBody : MonoBehaviour
         float reductionPhys = Mathf.Min(1, armor + buffValue);
         if (listEffect.Contains(Constant.EFFECTS.POISON))
             reductionPhys /= 2;
-        float ac = reductionPhys * (1 - irnogeArmor);
+        float ac = reductionPhys * (1 - ignoreArmor);
         // Armor break or freeze removes all reduction, whatever the armor or ignore value.
         if (listEffect.Contains(Constant.EFFECTS.ARMOR_DESTROY) || listEffect.Contains (Constant.EFFECTS.FREEZE))
             ac = 0;
@@ -282,7 +282,7 @@ public class UnitBody : MonoBehaviour
                 case Constant.EFFECTS.ARMOR_DESTROY:
                     if (armorBreakEff == null)
                     {
-                        armorBreakEff = MyPool.SpawnObj("Effects", "Eff_ArmorDestroy", this.transform).gameObject;
+                        armorBreakEff = MyPool.SpawnObj("Effects", "Eff_ArmorDestroy", transform).gameObject;
                         armorBreakEff.transform.localPosition = Vector3.zero + Vector3.up * .1f;
                     }
                     timeArmorDestroy += Time.deltaTime;
@@ -419,12 +419,12 @@ public class UnitBody : MonoBehaviour
         if (timePoison > 0)
         {
             timePoison -= Time.deltaTime;
-            // tmp is not reset between poisons, so leftover fractional time carries into the next
-            // one.
-            tmp += Time.deltaTime;
-            if (tmp >= 1)
+            // timePoisonCount is not reset between poisons, so leftover fractional time carries
+            // into the next one.
+            timePoisonCount += Time.deltaTime;
+            if (timePoisonCount >= 1)
             {
-                tmp--;
+                timePoisonCount--;
                 TakeDamage(poisonDamage);
             }
         }
@@ -480,7 +480,7 @@ public class UnitBody : MonoBehaviour
         if(!listEffect.Contains(Constant.EFFECTS.DAMAGE_UP))
         {
             listEffect.Add(Constant.EFFECTS.DAMAGE_UP);
-            buffEff = MyPool.SpawnObj("Effects", "BuffZone", this.transform);
+            buffEff = MyPool.SpawnObj("Effects", "BuffZone", transform);
             buffEff.localPosition = Vector3.zero;
             buffValue = value;
         }
@@ -494,8 +494,8 @@ public class UnitBody : MonoBehaviour
         if (!listEffect.Contains(Constant.EFFECTS.SHIELD))
         {
             listEffect.Add(Constant.EFFECTS.SHIELD);
-            shiekdEff = MyPool.SpawnObj("Effects", "Shield", this.transform).gameObject;
-            shiekdEff.transform.position= this.transform.position + Vector3.up * 0.18f;
+            shiekdEff = MyPool.SpawnObj("Effects", "Shield", transform).gameObject;
+            shiekdEff.transform.position= transform.position + Vector3.up * 0.18f;
             timeShield = 5;
         }
     }
@@ -505,7 +505,7 @@ public class UnitBody : MonoBehaviour
     {
         if(expEff == null)
         {
-            expEff = MyPool.SpawnObj("Effects", "BuffExp", this.transform);
+            expEff = MyPool.SpawnObj("Effects", "BuffExp", transform);
             expEff.localPosition = Vector3.zero;
         }
     }
