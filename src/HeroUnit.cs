@@ -176,8 +176,8 @@ public class HeroUnit : MonoBehaviour
         }
         else
         {
-            int skill4 = Constant.GetUpgradeLevel(Constant.TOWER_TYPE.SUPPORT);
-            if(skill4 >= 1)
+            int supportUpgradeLevel = Constant.GetUpgradeLevel(Constant.TOWER_TYPE.SUPPORT);
+            if(supportUpgradeLevel >= 1)
             {
                 body.damage += (int)(body.damage * 0.15f);
             }
@@ -302,22 +302,22 @@ public class HeroUnit : MonoBehaviour
         }
         else
         {
-            EnemyBase t = null;
+            EnemyBase target = null;
             if (_target != null)
             {
-                t = _target;
+                target = _target;
             }
             else
             {
-                t = subTarget;
+                target = subTarget;
             }
-            if (MoveToPosition(t.opponentPoint.position, 0.05f))
+            if (MoveToPosition(target.opponentPoint.position, 0.05f))
             {
-                if (model.position.x < t.transform.position.x)
+                if (model.position.x < target.transform.position.x)
                 {
                     anim.transform.eulerAngles = Vector3.zero;
                 }
-                else if (model.position.x > t.transform.position.x)
+                else if (model.position.x > target.transform.position.x)
                 {
                     anim.transform.eulerAngles = Vector3.up * 180;
                 }
@@ -491,24 +491,24 @@ public class HeroUnit : MonoBehaviour
 
     protected virtual EnemyBase FindNearestRangeEnemy(float range)
     {
-        float dm = range;
-        EnemyBase re = null;
+        float minDistance = range;
+        EnemyBase nearest = null;
         for (int i = 0; i < WaveManager.Instance.listEnemies.Count; i++)
         {
             if (!WaveManager.Instance.listEnemies[i].IsDeath())
             {
                 float dis = Vector2.Distance(WaveManager.Instance.listEnemies[i].transform.position, model.position);
-                if (dis <= dm)
+                if (dis <= minDistance)
                 {
                     if (!WaveManager.Instance.listEnemies[i].canFind)
                         continue;
 
-                    re = WaveManager.Instance.listEnemies[i];
-                    dm = dis;
+                    nearest = WaveManager.Instance.listEnemies[i];
+                    minDistance = dis;
                 }
             }
         }
-        return re;
+        return nearest;
     }
 
     void Update()
@@ -538,17 +538,17 @@ public class HeroUnit : MonoBehaviour
 
             LayerMask layer = 256;
             Collider2D[] colliders = Physics2D.OverlapCircleAll(pos, 0.01f, layer);
-            bool ok = false;
+            bool touchedModel = false;
             for (int i = 0; i < colliders.Length; i++)
             {
                 if (colliders[i].gameObject == model.gameObject)
                 {
-                    ok = true;
+                    touchedModel = true;
                     break;
                 }
             }
 
-            if (ok)
+            if (touchedModel)
             {
                 Select();
 
@@ -697,9 +697,9 @@ public class HeroUnit : MonoBehaviour
         OnChangePosition(pos);
     }
 
-    private void OnMoveDone(bool Ok)
+    private void OnMoveDone(bool reached)
     {
-        if (Ok && State != STATE.DEATH)
+        if (reached && State != STATE.DEATH)
         {
             State = STATE.IDLE;
             anim.SetFloat("velocity", 0);

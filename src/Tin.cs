@@ -74,22 +74,22 @@ public class Tin : HeroUnit
     /// </summary>
     public EnemyBase GetFlyUnit()
     {
-        EnemyBase re = null;
-        float dm = float.MaxValue;
+        EnemyBase nearest = null;
+        float minDistance = float.MaxValue;
         for (int i = 0; i < WaveManager.Instance.listEnemies.Count; i++)
         {
             EnemyBase enemy = WaveManager.Instance.listEnemies[i];
             if (enemy.unitType == EnemyBase.UNIT_TYPE.AIR && !enemy.IsDeath() && enemy.canFind)
             {
                 float dis = Vector2.Distance(enemy.transform.position, model.position);
-                if (dis < dm)
+                if (dis < minDistance)
                 {
-                    re = enemy;
-                    dm = dis;
+                    nearest = enemy;
+                    minDistance = dis;
                 }
             }
         }
-        return re;
+        return nearest;
     }
 
     /// <summary>
