@@ -74,7 +74,7 @@ public class HeroSupportSkill : BarrackSkill
 					if (supportHero.body == null) {
 						WaveManager.Instance.listEnemies[i].TakeDamage(GameData.GetInstance().heroDic[((HeroData.HERO_TYPE)supportHeroType).ToString()].GetDamage(Constant.GetHeroLevel((HeroData.HERO_TYPE)supportHeroType)) * 3, SoundText.TEXT.MAX, 0);
 					} else {
-						WaveManager.Instance.listEnemies[i].TakeDamage((int)(supportHero.body.damage * 3), SoundText.TEXT.MAX, 0);
+						WaveManager.Instance.listEnemies[i].TakeDamage(supportHero.body.damage * 3, SoundText.TEXT.MAX, 0);
 					}
 					if (heroSupportLevel >= 5) {
 						WaveManager.Instance.listEnemies[i].InitStun(2);

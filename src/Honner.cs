@@ -41,7 +41,7 @@ public class Honner : HeroUnit
         if (skillLevel[(int)TOWER_SKILL_TYPE.FIRST] > 0)
         {
             // The FIRST skill value adds flat damage and is also used as the reflect amount.
-            dmg += (int)data.heroSkills[(int)TOWER_SKILL_TYPE.FIRST].value[(int)skillLevel[(int)TOWER_SKILL_TYPE.FIRST] - 1];
+            dmg += (int)data.heroSkills[(int)TOWER_SKILL_TYPE.FIRST].value[skillLevel[(int)TOWER_SKILL_TYPE.FIRST] - 1];
         }
         return dmg;
     }
@@ -53,13 +53,13 @@ public class Honner : HeroUnit
         if (skillLevel[(int)TOWER_SKILL_TYPE.FOURTH] > 0)
         {
             // The FOURTH skill value adds flat health before body.Init.
-            health += (int)data.heroSkills[(int)TOWER_SKILL_TYPE.FOURTH].value[(int)skillLevel[(int)TOWER_SKILL_TYPE.FOURTH] - 1];
+            health += (int)data.heroSkills[(int)TOWER_SKILL_TYPE.FOURTH].value[skillLevel[(int)TOWER_SKILL_TYPE.FOURTH] - 1];
         }
         body.Init(gameObject, body.damage, data.fireRate, health, data.velocity, data.GetArmor(level));
         originalArmor = body.armor;
         if (skillLevel[(int)TOWER_SKILL_TYPE.FIRST] > 0)
         {
-            body.ReflectDamage = data.heroSkills[(int)TOWER_SKILL_TYPE.FIRST].value[(int)skillLevel[(int)TOWER_SKILL_TYPE.FIRST] - 1];
+            body.ReflectDamage = data.heroSkills[(int)TOWER_SKILL_TYPE.FIRST].value[skillLevel[(int)TOWER_SKILL_TYPE.FIRST] - 1];
         }
     }
 
@@ -115,7 +115,7 @@ public class Honner : HeroUnit
         {
             up.transform.position = _target.transform.position;
             up.transform.eulerAngles = _target.transform.eulerAngles;
-            _target.TakeDamage((int)data.heroSkills[(int)TOWER_SKILL_TYPE.SECOND].value[(int)skillLevel[(int)TOWER_SKILL_TYPE.SECOND] - 1], SoundText.TEXT.MAX, 0);
+            _target.TakeDamage((int)data.heroSkills[(int)TOWER_SKILL_TYPE.SECOND].value[skillLevel[(int)TOWER_SKILL_TYPE.SECOND] - 1], SoundText.TEXT.MAX, 0);
             _target.InitStun(2);
         }
         else
@@ -154,7 +154,7 @@ public class Honner : HeroUnit
             State = STATE.IDLE;
         }
 
-        skillTimeCount[(int)TOWER_SKILL_TYPE.SECOND] = data.heroSkills[(int)TOWER_SKILL_TYPE.SECOND].timeSpawn[(int)skillLevel[(int)TOWER_SKILL_TYPE.SECOND] - 1];
+        skillTimeCount[(int)TOWER_SKILL_TYPE.SECOND] = data.heroSkills[(int)TOWER_SKILL_TYPE.SECOND].timeSpawn[skillLevel[(int)TOWER_SKILL_TYPE.SECOND] - 1];
     }
 
     void BackToIdle()
@@ -205,16 +205,16 @@ public class Honner : HeroUnit
                 drill.Init(barrackRange.listEnemy[i], Random.Range(100, 500) + (skillLevel[(int)TOWER_SKILL_TYPE.THIRD] - 1) * 200, body);
                 count++;
             }
-            skillTimeCount[(int)TOWER_SKILL_TYPE.THIRD] = data.heroSkills[(int)TOWER_SKILL_TYPE.THIRD].timeSpawn[(int)skillLevel[(int)TOWER_SKILL_TYPE.THIRD] - 1];
+            skillTimeCount[(int)TOWER_SKILL_TYPE.THIRD] = data.heroSkills[(int)TOWER_SKILL_TYPE.THIRD].timeSpawn[skillLevel[(int)TOWER_SKILL_TYPE.THIRD] - 1];
         }
         else if (State == STATE.SKILL5)
         {
             rockEff.transform.position = model.position;
             rockEff.GetComponent<ParticleSystem>().Play();
-            honnerTrap.transform.position = honnerTrap.transform.position = model.transform.position;
+            honnerTrap.transform.position = model.transform.position;
             honnerTrap.gameObject.SetActive(true);
             honnerTrap.GetComponent<HonnerTrap>().Init((int)data.heroSkills[(int)TOWER_SKILL_TYPE.FIFTH].value[skillLevel[(int)TOWER_SKILL_TYPE.FIFTH] - 1]);
-            skillTimeCount[(int)TOWER_SKILL_TYPE.FIFTH] = data.heroSkills[(int)TOWER_SKILL_TYPE.FIFTH].timeSpawn[(int)skillLevel[(int)TOWER_SKILL_TYPE.FIFTH] - 1];
+            skillTimeCount[(int)TOWER_SKILL_TYPE.FIFTH] = data.heroSkills[(int)TOWER_SKILL_TYPE.FIFTH].timeSpawn[skillLevel[(int)TOWER_SKILL_TYPE.FIFTH] - 1];
         }
         // This sound plays even when State is neither skill.
         SoundManager.PlaySound("sniper_explosion");

@@ -21,21 +21,21 @@ public class Zack : HeroUnit {
 	}
 
 	public override int GetDamage() {
-		int num = data.GetDamage(level);
+		int damage = data.GetDamage(level);
 		// Double damage when the health fraction is at or below the skill threshold.
 		if (skillLevel[2] > 0 && (float)body.Health / (float)body.healthMax <= data.heroSkills[2].value[skillLevel[2] - 1]) {
-			num *= 2;
+			damage *= 2;
 		}
-		return num;
+		return damage;
 	}
 
 	public override void Init(bool pisHire = false, int hireLevel = -1) {
 		base.Init(pisHire, hireLevel);
-		int num = data.GetHealth(level);
+		int health = data.GetHealth(level);
 		if (skillLevel[0] > 0) {
-			num += (int)data.heroSkills[0].value[skillLevel[0] - 1];
+			health += (int)data.heroSkills[0].value[skillLevel[0] - 1];
 		}
-		body.Init(base.gameObject, body.damage, data.fireRate, num, data.velocity, data.GetArmor(level));
+		body.Init(gameObject, body.damage, data.fireRate, health, data.velocity, data.GetArmor(level));
 		if (skillLevel[1] > 0) {
 			body.ReflectDamage = data.heroSkills[1].value[skillLevel[1] - 1];
 		}

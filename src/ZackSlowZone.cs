@@ -40,22 +40,22 @@ public class ZackSlowZone : MonoBehaviour
 
     protected void OnTriggerEnter2D(Collider2D col)
     {
-        EnemyBase component = col.GetComponent<EnemyBase>();
-        if (component != null)
+        EnemyBase enemy = col.GetComponent<EnemyBase>();
+        if (enemy != null)
         {
-            component.InitSlow(value);
-            listEnemy.Add(component);
+            enemy.InitSlow(value);
+            listEnemy.Add(enemy);
         }
     }
 
     protected void OnTriggerExit2D(Collider2D col)
     {
-        EnemyBase component = col.GetComponent<EnemyBase>();
+        EnemyBase enemy = col.GetComponent<EnemyBase>();
         // Only enemies this zone slowed are released.
-        if (component != null && listEnemy.Contains(component))
+        if (enemy != null && listEnemy.Contains(enemy))
         {
-            component.CancelSlow();
-            listEnemy.Remove(component);
+            enemy.CancelSlow();
+            listEnemy.Remove(enemy);
         }
     }
 }
