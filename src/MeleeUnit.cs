@@ -37,8 +37,8 @@ public class MeleeUnit : BarrackUnit {
         var explosion = MyPool.SpawnObj("Effects", "ShockWave", anim.transform.position + anim.transform.right * 0.3f, Quaternion.Euler(new Vector3(45, 0, 0)));
         explosion.position = anim.transform.position + anim.transform.right * 0.3f;
         if (controller.Skill3 > 2) {
-            int ran = Random.Range(0, 10000);
-            if (ran < (10000) * GameData.GetTowerSkillData(Constant.TOWER_SKILL.ARMOR, 3).value[2]) {
+            int roll = Random.Range(0, 10000);
+            if (roll < 10000 * GameData.GetTowerSkillData(Constant.TOWER_SKILL.ARMOR, 3).value[2]) {
                 explosion.GetComponent<Explosion>().Init(GetDamage(), true);
             } else {
                 explosion.GetComponent<Explosion>().Init(GetDamage(), false);
@@ -76,8 +76,8 @@ public class MeleeUnit : BarrackUnit {
     public override void CheckDeath() {
         if (body.Health <= 0 && State != STATE.DEATH) {
             if (controller.Skill2 > 2) {
-                int ran = UnityEngine.Random.Range(0, 10000);
-                if (ran <= (10000) * GameData.GetTowerSkillData(Constant.TOWER_SKILL.ARMOR, 2).value[2]) {
+                int roll = Random.Range(0, 10000);
+                if (roll <= 10000 * GameData.GetTowerSkillData(Constant.TOWER_SKILL.ARMOR, 2).value[2]) {
                     body.Revive();
                     MyPool.SpawnObj("Effects", "LevelUp", transform.position, Quaternion.Euler(Vector3.forward * -62.86f));
                     return;

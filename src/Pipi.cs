@@ -66,7 +66,7 @@ public class Pipi : MonoBehaviour
     private int healValue;
 
     //HEAL
-    private bool healthActive;
+    private bool isHealing;
 
     //ATTACK
     private EnemyBase target;
@@ -173,13 +173,13 @@ public class Pipi : MonoBehaviour
                 break;
         }
         // heal
-        if ((healLevel > 0) && ((!healthActive) && controller.LowHP()))
+        if ((healLevel > 0) && ((!isHealing) && controller.LowHP()))
         {
-            healthActive = true;
+            isHealing = true;
             healEff.gameObject.SetActive(true);
         }
 
-        if (healthActive)
+        if (isHealing)
         {
             // The beam is turned toward healPoint on X, plus 90 degrees on Y, and stretched to the
             // 2D distance.
@@ -195,7 +195,7 @@ public class Pipi : MonoBehaviour
                 timeCountHeal = 0;
                 if (controller.body.Health >= controller.body.healthMax)
                 {
-                    healthActive = false;
+                    isHealing = false;
                     healEff.gameObject.SetActive(false);
                 }
             }

@@ -46,9 +46,9 @@ public class SlotSummon : MonoBehaviour
 		enabled = false;
 	}
 
-	void Summon (GameObject obj)
+	void Summon (GameObject child)
 	{
-		var effect = MyPool.SpawnObj ("Effects", "Fx_EmptySummon", obj.transform.position);
-		effect.GetComponent<EmptySummon>().Init(obj);
+		var effect = MyPool.SpawnObj ("Effects", "Fx_EmptySummon", child.transform.position);
+		effect.GetComponent<EmptySummon>().Init(child);
 	}
 }

@@ -9,8 +9,7 @@ public class SoliderPoint : MonoBehaviour
 
 	public void Init ()
 	{
-		var h1 = Constant.GetCurrentReforcementLevel ();
-		Init (h1);
+		Init (Constant.GetCurrentReforcementLevel ());
 	}
 
 	public void Init (int pLevel)

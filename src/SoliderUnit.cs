@@ -228,9 +228,9 @@ public class SoliderUnit : MonoBehaviour
 			if (!anim.GetCurrentAnimatorStateInfo (0).IsName ("chay")) {
 				anim.Play ("chay");
 			}
-			Vector3 aPoint = (pos - transform.position);
-			aPoint.Normalize ();
-			transform.position = transform.position + aPoint * Time.deltaTime * body.speed;
+			Vector3 direction = (pos - transform.position);
+			direction.Normalize ();
+			transform.position = transform.position + direction * Time.deltaTime * body.speed;
 			anim.SetFloat ("velocity", 1);
 			if (transform.position.x < pos.x) {
 				anim.transform.eulerAngles = Vector3.zero;

@@ -133,22 +133,22 @@ public class SummonUnit : MonoBehaviour
                     }
                     else
                     {
-                        EnemyBase obj = null;
+                        EnemyBase enemy = null;
                         if (target != null)
                         {
-                            obj = target;
+                            enemy = target;
                         }
                         else
                         {
-                            obj = subTarget;
+                            enemy = subTarget;
                         }
                         // The unit walks to the enemy's opponentPoint and not to its centre. It
                         // faces the enemy only after it arrives.
-                        if (MoveToPosition(obj.opponentPoint.position, 0.05f))
+                        if (MoveToPosition(enemy.opponentPoint.position, 0.05f))
                         {
-                            if (transform.position.x < obj.transform.position.x)
+                            if (transform.position.x < enemy.transform.position.x)
                                 anim.transform.eulerAngles = Vector3.zero;
-                            else if (transform.position.x > obj.transform.position.x)
+                            else if (transform.position.x > enemy.transform.position.x)
                                 anim.transform.eulerAngles = Vector3.up * 180f;
 
                             if (target != null)
@@ -284,9 +284,9 @@ public class SummonUnit : MonoBehaviour
                 {
                      anim.Play("move");
                 }
-            Vector3 tranfrom = pos - transform.position;
-            tranfrom.Normalize();
-            transform.position += tranfrom * Time.deltaTime * body.speed;
+            Vector3 direction = pos - transform.position;
+            direction.Normalize();
+            transform.position += direction * Time.deltaTime * body.speed;
             anim.SetFloat("velocity", 1);
 
             if (transform.position.x < pos.x)
