@@ -92,19 +92,17 @@ public class WaveManager : MonoBehaviour {
 		char[] separator = new char[2] { ',', ' ' };
 		if (!isEndlessMode) {
 			if (listWave.Count > 0) {
-				string[] array = listWave[0].listPath.Split(separator);
-				foreach (string text in array) {
-					if (text != string.Empty) {
-						GameManager.instance.listIndicator[int.Parse(text)].Active();
+				foreach (string path in listWave[0].listPath.Split(separator)) {
+					if (path != string.Empty) {
+						GameManager.instance.listIndicator[int.Parse(path)].Active();
 					}
 				}
 			}
 		} else {
 			Wave waveData = endlessModeComponent.GetWaveData(0);
-			string[] array2 = waveData.listPath.Split(separator);
-			foreach (string text2 in array2) {
-				if (text2 != string.Empty) {
-					GameManager.instance.listIndicator[int.Parse(text2)].Active();
+			foreach (string path in waveData.listPath.Split(separator)) {
+				if (path != string.Empty) {
+					GameManager.instance.listIndicator[int.Parse(path)].Active();
 				}
 			}
 		}
@@ -140,16 +138,16 @@ public class WaveManager : MonoBehaviour {
 			// Calling a wave early pays 30 coins per 20 seconds skipped, capped at 50. For
 			// example, 10s early gives (int)(30*0.5)=15, and 40s early gives 60, capped to 50.
 			// Skill cooldowns are also shortened by the skipped time.
-			float num = listWave[currentWave].timeSpawn - timeCount;
+			float skippedTime = listWave[currentWave].timeSpawn - timeCount;
 			for (int i = 0; i < skills.Length; i++) {
-				skills[i].DecreaseTime(num);
+				skills[i].DecreaseTime(skippedTime);
 			}
-			if (num > 0f) {
-				int num2 = (int)(30f * (num / 20f));
-				num2 = Mathf.Min(num2, 50);
-				CoinManager.GetInstance().Coin += num2;
+			if (skippedTime > 0f) {
+				int bonus = (int)(30f * (skippedTime / 20f));
+				bonus = Mathf.Min(bonus, 50);
+				CoinManager.GetInstance().Coin += bonus;
 				if (MissionController.instance != null) {
-					MissionController.instance.OnSkipTurn(num2);
+					MissionController.instance.OnSkipTurn(bonus);
 				}
 			}
 			// Jump the timer to the wave time so Update does not start this wave again.
@@ -169,16 +167,16 @@ public class WaveManager : MonoBehaviour {
 			}
 		} else {
 			Wave waveData = endlessModeComponent.GetWaveData(currentWave);
-			float num3 = waveData.timeSpawn - timeCount;
-			for (int k = 0; k < skills.Length; k++) {
-				skills[k].DecreaseTime(num3);
+			float skippedTime = waveData.timeSpawn - timeCount;
+			for (int i = 0; i < skills.Length; i++) {
+				skills[i].DecreaseTime(skippedTime);
 			}
-			if (num3 > 0f) {
-				int num4 = (int)(30f * (num3 / 20f));
-				num4 = Mathf.Min(num4, 50);
-				CoinManager.GetInstance().Coin += num4;
+			if (skippedTime > 0f) {
+				int bonus = (int)(30f * (skippedTime / 20f));
+				bonus = Mathf.Min(bonus, 50);
+				CoinManager.GetInstance().Coin += bonus;
 				if (MissionController.instance != null) {
-					MissionController.instance.OnSkipTurn(num4);
+					MissionController.instance.OnSkipTurn(bonus);
 				}
 			}
 			timeCount = waveData.timeSpawn;
@@ -187,8 +185,8 @@ public class WaveManager : MonoBehaviour {
 			GameManager.instance.OnChangeWave();
 			GameManager.instance.btStart.Play("deactive");
 			canClick = false;
-			for (int l = 0; l < GameManager.instance.listIndicator.Length; l++) {
-				GameManager.instance.listIndicator[l].Disable();
+			for (int j = 0; j < GameManager.instance.listIndicator.Length; j++) {
+				GameManager.instance.listIndicator[j].Disable();
 			}
 			if (OnStartWave != null) {
 				OnStartWave();
@@ -223,10 +221,9 @@ public class WaveManager : MonoBehaviour {
 		char[] separator = new char[2] { ',', ' ' };
 		if (!isEndlessMode) {
 			if (currentWave < listWave.Count) {
-				string[] array = listWave[currentWave].listPath.Split(separator);
-				foreach (string text in array) {
-					if (text != string.Empty) {
-						GameManager.instance.listIndicator[int.Parse(text)].Active(listWave[currentWave].timeSpawn - timeCount);
+				foreach (string path in listWave[currentWave].listPath.Split(separator)) {
+					if (path != string.Empty) {
+						GameManager.instance.listIndicator[int.Parse(path)].Active(listWave[currentWave].timeSpawn - timeCount);
 					}
 				}
 				GameManager.instance.btStart.Play("active");
@@ -239,10 +236,9 @@ public class WaveManager : MonoBehaviour {
 			}
 		} else {
 			Wave waveData = endlessModeComponent.GetWaveData(currentWave);
-			string[] array2 = waveData.listPath.Split(separator);
-			foreach (string text2 in array2) {
-				if (text2 != string.Empty) {
-					GameManager.instance.listIndicator[int.Parse(text2)].Active(waveData.timeSpawn - timeCount);
+			foreach (string path in waveData.listPath.Split(separator)) {
+				if (path != string.Empty) {
+					GameManager.instance.listIndicator[int.Parse(path)].Active(waveData.timeSpawn - timeCount);
 				}
 			}
 			GameManager.instance.btStart.Play("active");
@@ -258,15 +254,15 @@ public class WaveManager : MonoBehaviour {
 		}
 		yield return new WaitForSeconds(aSlot.delay);
 		Transform aEnemy;
-		for (int i = 0; i < aSlot.number; i = i + 1) {
+		for (int i = 0; i < aSlot.number; i++) {
 			aEnemy = MyPool.SpawnObj("Enemy", aSlot.type.ToString());
 			string pathName = "path" + aSlot.pathIndex;
 			// A negative index picks one of four paths in the group: -2 -> path5..path8.
 			// Random.Range with ints excludes the max.
 			if (aSlot.pathIndex < 0) {
-				int num = Mathf.Abs(aSlot.pathIndex) * 4;
-				num = UnityEngine.Random.Range(num - 3, num + 1);
-				pathName = "path" + num;
+				int path = Mathf.Abs(aSlot.pathIndex) * 4;
+				path = UnityEngine.Random.Range(path - 3, path + 1);
+				pathName = "path" + path;
 			}
 			aEnemy.GetComponent<EnemyBase>().Init(pathName);
 			listEnemies.Add(aEnemy.GetComponent<EnemyBase>());
@@ -289,16 +285,15 @@ public class WaveManager : MonoBehaviour {
 	/// Spawns an enemy without Init; the caller must initialise it.
 	/// </summary>
 	public EnemyBase SpawnEnemy(EnemyData.ENEMY_TYPE enemyType, bool isEndlessBoss = false) {
-		string name;
+		string itemName;
 		if (!isEndlessBoss) {
-			name = enemyType.ToString();
+			itemName = enemyType.ToString();
 		} else {
-			name = "ENDLESS_BOSS_" + enemyType;
+			itemName = "ENDLESS_BOSS_" + enemyType;
 		}
-		Transform transform = MyPool.SpawnObj("Enemy", name);
-		EnemyBase component = transform.GetComponent<EnemyBase>();
-		listEnemies.Add(component);
-		return component;
+		EnemyBase enemy = MyPool.SpawnObj("Enemy", itemName).GetComponent<EnemyBase>();
+		listEnemies.Add(enemy);
+		return enemy;
 	}
 
 	private void Update() {
