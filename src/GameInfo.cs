@@ -28,7 +28,7 @@ public class GameInfo : MonoBehaviour
 
     void OnEnable()
     {
-        HedgehogTeam.EasyTouch.EasyTouch.On_TouchUp += new HedgehogTeam.EasyTouch.EasyTouch.TouchUpHandler(EasyTouch_On_TouchUp);
+        HedgehogTeam.EasyTouch.EasyTouch.On_TouchUp += EasyTouch_On_TouchUp;
     }
     void EasyTouch_On_TouchUp(HedgehogTeam.EasyTouch.Gesture gesture)
     {
@@ -55,11 +55,11 @@ public class GameInfo : MonoBehaviour
     {
         // Unsubscribed in both OnDisable and OnDestroy; removing a handler that is not attached
         // does nothing.
-        HedgehogTeam.EasyTouch.EasyTouch.On_TouchUp -= new HedgehogTeam.EasyTouch.EasyTouch.TouchUpHandler(EasyTouch_On_TouchUp);
+        HedgehogTeam.EasyTouch.EasyTouch.On_TouchUp -= EasyTouch_On_TouchUp;
     }
     void OnDisable()
     {
-        HedgehogTeam.EasyTouch.EasyTouch.On_TouchUp -= new HedgehogTeam.EasyTouch.EasyTouch.TouchUpHandler(EasyTouch_On_TouchUp);
+        HedgehogTeam.EasyTouch.EasyTouch.On_TouchUp -= EasyTouch_On_TouchUp;
     }
 
     public void InitEnemyInfo(EnemyData aData)
@@ -71,8 +71,8 @@ public class GameInfo : MonoBehaviour
         textEnemySkull.text = aData.skull.ToString();
         enemyIcon.sprite = enemyAtlas.GetSprite(aData.type.ToString());
         // Each tap restarts the 5 s hide timer.
-        this.CancelInvoke();
-        this.Invoke("Hide", 5);
+        CancelInvoke();
+        Invoke("Hide", 5);
         // Slides in only when closed, so repeated taps don't retrigger the tween.
         if(!isOpen)
         {

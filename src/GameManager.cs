@@ -136,8 +136,8 @@ public class GameManager : MonoBehaviour
                     HeroData.HERO_TYPE aType = (HeroData.HERO_TYPE)heroIndex;
                     // Spawned far off-screen so it stays out of view until the ship arrives and it
                     // is moved into place.
-                    GameObject obj = Instantiate(Resources.Load("Heroes/" + aType.ToString()), new Vector3(-1000, -1000, 0), Quaternion.identity) as GameObject;
-                    aHeroUnit = obj.GetComponent<HeroUnit>();
+                    GameObject heroObject = Instantiate(Resources.Load("Heroes/" + aType.ToString()), new Vector3(-1000, -1000, 0), Quaternion.identity) as GameObject;
+                    aHeroUnit = heroObject.GetComponent<HeroUnit>();
                 }
                 ship.transform.parent = null;
                 // Ship is unparented before being placed so its world position is not affected by
@@ -221,8 +221,8 @@ public class GameManager : MonoBehaviour
         if (heroIndex >= 0)
         {
             HeroData.HERO_TYPE aType = (HeroData.HERO_TYPE)heroIndex;
-            GameObject obj = Instantiate(Resources.Load("Heroes/" + aType.ToString()), pos + new Vector3(0.75f, 0.65f, 0), Quaternion.identity) as GameObject;
-            mainHero = obj.GetComponent<HeroUnit>();
+            GameObject heroObject = Instantiate(Resources.Load("Heroes/" + aType.ToString()), pos + new Vector3(0.75f, 0.65f, 0), Quaternion.identity) as GameObject;
+            mainHero = heroObject.GetComponent<HeroUnit>();
             mainHero.targetPoint.position = pos;
             Constant.LogFirebaseEvent(Application.loadedLevelName, new Parameter("Hero", aType.ToString()));
         }
@@ -255,11 +255,11 @@ public class GameManager : MonoBehaviour
             return;
         // Drag delta is scaled by 1/100 and inverted so the view follows the finger; the result is
         // clamped to plus or minus yMax.
-        float tmp = mainCam.transform.position.y - gesture.deltaPosition.y / 100f;
-        tmp = Mathf.Min(yMax, tmp);
-        tmp = Mathf.Max(-yMax, tmp);
+        float camY = mainCam.transform.position.y - gesture.deltaPosition.y / 100f;
+        camY = Mathf.Min(yMax, camY);
+        camY = Mathf.Max(-yMax, camY);
         // X is reset to 0 and Z fixed at -10, so drag only ever moves the camera vertically.
-        mainCam.transform.position = tmp * Vector3.up + Vector3.forward * -10;
+        mainCam.transform.position = camY * Vector3.up + Vector3.forward * -10;
     }
 
     private void OnDisable()
@@ -350,12 +350,12 @@ public class GameManager : MonoBehaviour
     {
         // Stars come from lives lost: at most 2 gives 3 stars, fewer than half the starting lives
         // gives 2, else 1; e.g. starting with 20, losing 9 gives 2 and losing 10 gives 1.
-        int _heart = heartMax - heart;
-        if (_heart <= 2)
+        int heartsLost = heartMax - heart;
+        if (heartsLost <= 2)
         {
             return 3;
         }
-        if (_heart < heartMax / 2)
+        if (heartsLost < heartMax / 2)
         {
             return 2;
         }
@@ -405,8 +405,8 @@ public class GameManager : MonoBehaviour
 
     public void ShowNewEnemy(EnemyData.ENEMY_TYPE aType)
     {
-        NewEnemyButton _new = Instantiate(newEnemybutton, newEnemybutton.transform.parent);
-        _new.gameObject.SetActive(true);
-        _new.Init(aType);
+        NewEnemyButton button = Instantiate(newEnemybutton, newEnemybutton.transform.parent);
+        button.gameObject.SetActive(true);
+        button.Init(aType);
     }
 }
