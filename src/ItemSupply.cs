@@ -62,7 +62,7 @@ public class ItemSupply : MonoBehaviour
 		}
 		else
 		{
-			List<HeroData.HERO_TYPE> temp = new List<HeroData.HERO_TYPE>();
+			List<HeroData.HERO_TYPE> candidates = new List<HeroData.HERO_TYPE>();
 			// Hero types 0 to 7 are candidates, minus the main hero, CAPTAIN_LEO and those hired.
 			for (int i = 0; i < 8; i++)
 			{
@@ -90,10 +90,10 @@ public class ItemSupply : MonoBehaviour
 				{
 					continue;
 				}
-				temp.Add(heroType);
+				candidates.Add(heroType);
 			}
-			// The exclusive max keeps the index in range; an empty temp list throws here.
-			heroType = temp[Random.Range(0, temp.Count)];
+			// The exclusive max keeps the index in range; an empty candidate list throws here.
+			heroType = candidates[Random.Range(0, candidates.Count)];
 			itemValue = aValue;
 			valueText.text = heroType.ToString() + " lv." + itemValue;
 			iconItem.sprite = heroAtlas.GetSprite(heroType.ToString() + "_icon");

@@ -40,28 +40,28 @@ public class ShopItem : MonoBehaviour {
 	public static ITEM_TYPE GetRandomItem(){
 		float value = 0;
 		value += GetItemChange (ITEM_TYPE.EXP);
-		float killSupriseValue = value;
+		float expValue = value;
 		value += GetItemChange (ITEM_TYPE.HEALTH);
-		float healthSuprise = value;
+		float healthValue = value;
 		value += GetItemChange (ITEM_TYPE.OIL);
 		float oilValue = value;
 		value += GetItemChange (ITEM_TYPE.TOWER_BOOST);
 		float towerValue = value;
 		value += GetItemChange (ITEM_TYPE.BOOM);
-		float gold2xValue = value;
+		float boomValue = value;
 		value += GetItemChange (ITEM_TYPE.SHIELD);
 		// t lies in [0.0001, 0.9999]. Anything past the cumulative BOOM bound falls through to
 		// SHIELD.
-		float t = UnityEngine.Random.Range (1, 10000) / 10000f;
-		if (t <= killSupriseValue) {
+		float t = Random.Range (1, 10000) / 10000f;
+		if (t <= expValue) {
 			return ITEM_TYPE.EXP;
-		} else if (t <= healthSuprise) {
+		} else if (t <= healthValue) {
 			return ITEM_TYPE.HEALTH;
 		} else if (t <= oilValue) {
 			return ITEM_TYPE.OIL;
 		} else if (t <= towerValue) {
 			return ITEM_TYPE.TOWER_BOOST;
-		} else if (t <= gold2xValue) {
+		} else if (t <= boomValue) {
 			return ITEM_TYPE.BOOM;
 		} else {
 			return ITEM_TYPE.SHIELD;
@@ -74,9 +74,9 @@ public class ShopItem : MonoBehaviour {
 	public static float GetItemChange(ITEM_TYPE pType){
 		float t = 0;
 		for (int i = 0; i < 6; i++) {
-			t += 1.0f / (float)ITEM_PRICE [i];
+			t += 1.0f / ITEM_PRICE [i];
 		}
-		return 1.0f / ( (float)ITEM_PRICE [(int)pType] * t);
+		return 1.0f / (ITEM_PRICE [(int)pType] * t);
 	}
 
 	public void Active(){

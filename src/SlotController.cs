@@ -42,9 +42,9 @@ public class SlotController : MonoBehaviour
 	void Awake ()
 	{
 		currentIcon = image.sprite;
-		// Only tower types with an enum value of 3 or less have data. Other slot types, such as
-		// EMPTY, leave data null.
-		if ((int)towerType <= 3) {
+		// Only tower types up to CANON have data. Other slot types, such as EMPTY, leave data
+		// null.
+		if (towerType <= Constant.TOWER_TYPE.CANON) {
 			// The key is the type name followed by the level, e.g. ARCHER with level 2 gives
 			// "ARCHER2".
 			data = GameData.GetInstance ().towerDic [towerType + "" + level];
@@ -209,9 +209,9 @@ public class SlotController : MonoBehaviour
 			effRange = MyPool.SpawnObj ("Effects", "RangeEnlarge", transform.position);
 			effRange.parent = transform;
 		}
-		TowerBase blockTower = GetComponent<TowerBase> ();
-		if (blockTower != null) {
-			blockTower.EnlargeRange (eff);
+		TowerBase tower = GetComponent<TowerBase> ();
+		if (tower != null) {
+			tower.EnlargeRange (eff);
 		}
 
 	}
@@ -220,9 +220,9 @@ public class SlotController : MonoBehaviour
 	{
 		MyPool.DespawnObj ("Effects", effRange);
 		effRange = null;
-		TowerBase blockTower = GetComponent<TowerBase> ();
-		if (blockTower != null) {
-			blockTower.EndRange ();
+		TowerBase tower = GetComponent<TowerBase> ();
+		if (tower != null) {
+			tower.EndRange ();
 		}
 	}
 	#endregion

@@ -42,15 +42,15 @@ public class Wave {
 	public List<EnemySlot> GetTotalEnemyInfo() {
 		List<EnemySlot> list = new List<EnemySlot>();
 		for (int i = 0; i < listSlot.Count; i++) {
-			bool flag = false;
+			bool found = false;
 			for (int j = 0; j < list.Count; j++) {
 				if (listSlot[i].type == list[j].type) {
 					list[j].number += listSlot[i].number;
-					flag = true;
+					found = true;
 					break;
 				}
 			}
-			if (!flag) {
+			if (!found) {
 				EnemySlot enemySlot = new EnemySlot();
 				enemySlot.type = listSlot[i].type;
 				enemySlot.number = listSlot[i].number;
