@@ -11,13 +11,13 @@ public class GachaList : MonoBehaviour
 
     void OnEnable()
     {
-        HedgehogTeam.EasyTouch.EasyTouch.On_SwipeEnd += new HedgehogTeam.EasyTouch.EasyTouch.SwipeEndHandler(EasyTouch_On_Swipe);
-        Constant.LogAnalytics("Saga", "select", "gacha room", 0L);
+        HedgehogTeam.EasyTouch.EasyTouch.On_SwipeEnd += EasyTouch_On_Swipe;
+        Constant.LogAnalytics("Saga", "select", "gacha room", 0);
     }
 
     void OnDisable()
     {
-        HedgehogTeam.EasyTouch.EasyTouch.On_SwipeEnd -= new HedgehogTeam.EasyTouch.EasyTouch.SwipeEndHandler(EasyTouch_On_Swipe);
+        HedgehogTeam.EasyTouch.EasyTouch.On_SwipeEnd -= EasyTouch_On_Swipe;
     }
 
     void EasyTouch_On_Swipe(HedgehogTeam.EasyTouch.Gesture gesture)
@@ -45,14 +45,14 @@ public class GachaList : MonoBehaviour
 
     public void ActiveList(GameObject obj)
     {
-        // Local copy shadows the field; the field changes only when obj is found.
-        int currentIndex =-1;
+        // The field changes only when obj is found.
+        int index =-1;
         for(int i=0; i<listButton.Length;i++)
         {
             if(obj == listButton[i])
             {
-                currentIndex = i;
-                this.currentIndex = currentIndex;
+                index = i;
+                currentIndex = index;
             }
         }
             // Centres obj at full size; the next index sits right at +450 and the one after it
@@ -60,20 +60,20 @@ public class GachaList : MonoBehaviour
             LeanTween.scale(obj, new Vector3(1, 1, 1), 0.2f);
             LeanTween.moveLocal(obj, Vector3.zero, 0.2f);
             // Example: obj at index 2 sends 0 to the right and 1 to the left.
-            currentIndex++;
-        if(currentIndex >= 3)
+            index++;
+        if(index >= 3)
         {
-            currentIndex -= 3;
+            index -= 3;
         }
-            LeanTween.scale(listButton[currentIndex], new Vector3(0.6f, 0.6f,1), 0.2f);
-            LeanTween.moveLocal(listButton[currentIndex], Vector3.right*450, 0.2f);
-            currentIndex ++;
-        if (currentIndex >= 3)
+            LeanTween.scale(listButton[index], new Vector3(0.6f, 0.6f,1), 0.2f);
+            LeanTween.moveLocal(listButton[index], Vector3.right*450, 0.2f);
+            index ++;
+        if (index >= 3)
         {
-            currentIndex -= 3;
+            index -= 3;
         }
-            LeanTween.scale(listButton[currentIndex], new Vector3(0.6f, 0.6f, 1), 0.2f);
-            LeanTween.moveLocal(listButton[currentIndex], Vector3.right * -450, 0.2f);
+            LeanTween.scale(listButton[index], new Vector3(0.6f, 0.6f, 1), 0.2f);
+            LeanTween.moveLocal(listButton[index], Vector3.right * -450, 0.2f);
     }
 
     public bool IsCurrent(GameObject obj)
