@@ -50,20 +50,20 @@ public class CardItem : MonoBehaviour {
 	}
 
 	void OnDone() {
-		Sprite spr;
+		Sprite sprite;
 
 		if (typeIndex == 0) {
 			// Item
-			spr = listItemImg [index];
+			sprite = listItemImg [index];
 		} else if (typeIndex == 1) {
 			// Hero
-			spr = listHeroImg [index];
+			sprite = listHeroImg [index];
 		} else { // Gem
-			spr = gemImg;
+			sprite = gemImg;
 			textMesh.gameObject.SetActive (true);
 		}
-		for (int i = 0; i < this.spr.Length; i++) {
-			this.spr [i].sprite = spr;
+		for (int i = 0; i < spr.Length; i++) {
+			spr [i].sprite = sprite;
 		}
 		SoundManager.PlaySound ("open");
 	}

@@ -52,20 +52,18 @@ public class GachaView : MonoBehaviour
         if (heroNumbers > 0)
         {
             heroNumbers--;
-            GameObject obj = Instantiate(cardPrefab, this.transform);
-            CardItem item = obj.GetComponent<CardItem>();
+            CardItem item = Instantiate(cardPrefab, transform).GetComponent<CardItem>();
             item.gameObject.SetActive(true);
             item.transform.position = spawnPoint.position;
             // Hero id is an integer from 0 to 7; the upper bound is exclusive.
-            item.Init(1, UnityEngine.Random.Range(0, 8), 0);
+            item.Init(1, Random.Range(0, 8), 0);
             spawnEff.Play();
             SoundManager.PlaySound("spawn");
         }
         else if (itemNumbers > 0)
         {
             itemNumbers--;
-            GameObject obj = Instantiate(cardPrefab, this.transform);
-            CardItem item = obj.GetComponent<CardItem>();
+            CardItem item = Instantiate(cardPrefab, transform).GetComponent<CardItem>();
             item.gameObject.SetActive(true);
             item.transform.position = spawnPoint.position;
             ShopItem.ITEM_TYPE randomItem = ShopItem.GetRandomItem();
@@ -75,8 +73,7 @@ public class GachaView : MonoBehaviour
         }
         else if(gems > 0)
         {
-            GameObject obj = Instantiate(cardPrefab, this.transform);
-            CardItem item = obj.GetComponent<CardItem>();
+            CardItem item = Instantiate(cardPrefab, transform).GetComponent<CardItem>();
             item.gameObject.SetActive(true);
             item.transform.position = spawnPoint.position;
             item.Init(2, 0, gems);
@@ -91,18 +88,18 @@ public class GachaView : MonoBehaviour
         else
         {
             isDone = true;
-            backBt.gameObject.SetActive(true);
+            backBt.SetActive(true);
         }
         
     }
     void ShowBackBt()
     {
         isDone = true;
-        backBt.gameObject.SetActive(true);
+        backBt.SetActive(true);
     }
     public void OnBack()
     {
-        backBt.gameObject.SetActive(false);
+        backBt.SetActive(false);
         gameObject.SetActive(false);
         inGame.SetActive(true);
     }
@@ -158,7 +155,7 @@ public class GachaView : MonoBehaviour
                 heroNumbers = 1;
                 itemNumbers = 2;
                 // Integer Range excludes the maximum, so 100 to 499 gems.
-                gems = UnityEngine.Random.Range(100, 500);
+                gems = Random.Range(100, 500);
                 gachaImg.sprite = listGacha[0];
                 break;
             case GACHA_TYPE.GEM:
@@ -170,7 +167,7 @@ public class GachaView : MonoBehaviour
             case GACHA_TYPE.PREMIUM:
                 heroNumbers = 20;
                 itemNumbers = 0;
-                gems = UnityEngine.Random.Range(1000, 5000);
+                gems = Random.Range(1000, 5000);
                 gachaImg.sprite = listGacha[2];
                 break;
         }
