@@ -169,20 +169,20 @@ public class ButtonGameItem : MonoBehaviour
 	private void OnEnable()
 	{
 		// Unsubscribed in OnDisable and OnDestroy, so a hidden wheel ignores touches.
-		EasyTouch.On_TouchDown += EasyTouch_On_TouchUp;
+		EasyTouch.On_TouchDown += EasyTouch_On_TouchDown;
 	}
 
 	private void OnDisable()
 	{
-		EasyTouch.On_TouchDown -= EasyTouch_On_TouchUp;
+		EasyTouch.On_TouchDown -= EasyTouch_On_TouchDown;
 	}
 
 	private void OnDestroy()
 	{
-		EasyTouch.On_TouchDown -= EasyTouch_On_TouchUp;
+		EasyTouch.On_TouchDown -= EasyTouch_On_TouchDown;
 	}
 
-	protected virtual void EasyTouch_On_TouchUp(Gesture gesture)
+	protected virtual void EasyTouch_On_TouchDown(Gesture gesture)
 	{
 		Vector3 worldPos = Camera.main.ScreenToWorldPoint(gesture.position);
 		if (!IsSelected)

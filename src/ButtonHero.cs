@@ -46,7 +46,7 @@ public class ButtonHero : MonoBehaviour
 			selectedImg = selected;
 			selectedImg.SetActive(true);
 			HeroRoomInfo.instance.Init(heroType, this);
-			Constant.LogAnalytics("Hero Room", "select", heroType.ToString(), 0L);
+			Constant.LogAnalytics("Hero Room", "select", heroType.ToString(), 0);
 		}
 	}
 

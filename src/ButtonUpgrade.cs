@@ -42,7 +42,7 @@ public class ButtonUpgrade : MonoBehaviour
 			canUpgrade = false;
 		}
 		// The level 1 button of the first tower type is selected by default.
-		if (level == 1 && type == 0)
+		if (level == 1 && type == Constant.TOWER_TYPE.ARCHER)
 		{
 			UpgradeRoom.instance.select.position = transform.position;
 			UpgradeRoom.instance.infoUpgrade.Init(this);
