@@ -31,6 +31,6 @@ public class UnlockTowerPopup : MonoBehaviour
 	}
 	public void OnClose()
 	{
-		this.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }

@@ -79,7 +79,7 @@ public class UpgradeRoom : MonoBehaviour
     void Start()
     {
         // The room starts hidden; Active shows it once Awake has computed the points.
-        this.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
 
     public void Init()
@@ -180,20 +180,20 @@ public class UpgradeRoom : MonoBehaviour
 
     public void Active()
     {
-        MapController.instance.popup = this.gameObject;
-        this.gameObject.SetActive(true);
-        this.transform.localPosition = Vector3.zero;
+        MapController.instance.popup = gameObject;
+        gameObject.SetActive(true);
+        transform.localPosition = Vector3.zero;
         anim.Play("play", 0, 0.0f);
         Constant.LogAnalytics("Saga", "select", "upgrade room", 0);
         SoundManager.PlaySound("touch");
     }
     public void OnBack()
     {
-        if (MapController.instance.popup == this.gameObject)
+        if (MapController.instance.popup == gameObject)
             MapController.instance.popup = null;
-        this.gameObject.SetActive(false);
+        gameObject.SetActive(false);
         // Moved off screen as well as disabled; Active moves it back to the origin.
-        this.transform.localPosition = Vector3.up * 3000;
+        transform.localPosition = Vector3.up * 3000;
         SoundManager.PlaySound("touch");
     }
 }
