@@ -50,7 +50,7 @@ public class FeedBackView : MonoBehaviour
         // Saved before the web view opens so the prompt stays suppressed.
         Constant.SetBoolPref("feedback", true);
         gameObject.SetActive(false);
-        GameObject web = Instantiate(webView) as GameObject;
+        GameObject web = Instantiate(webView);
         web.SetActive(true);
     }
 }

@@ -23,10 +23,10 @@ public class MenuController : MonoBehaviour {
         Invoke("Ready",3);
         Constant.LogAnalytics("Splash", "information", "active user", 0);
 
-        int playerCount = Constant.GetIntPref("play_count", 0);
-        playerCount++;
-        Constant.SetIntPref("play_count", playerCount);
-        Constant.LogUserProperty("Play_count", playerCount.ToString());
+        int playCount = Constant.GetIntPref("play_count", 0);
+        playCount++;
+        Constant.SetIntPref("play_count", playCount);
+        Constant.LogUserProperty("Play_count", playCount.ToString());
     }
 
 
@@ -39,7 +39,7 @@ public class MenuController : MonoBehaviour {
         // disabling stops further Update calls.
         if (ready.activeInHierarchy && Input.GetMouseButtonUp(0)) {
             StartGame();
-            this.enabled = false;
+            enabled = false;
         }
     }
 

@@ -7,7 +7,7 @@ public class RandomTip : MonoBehaviour {
     void Start() {
         tip = GetComponent<Text>();
         // The int Range excludes 12, so keys run Tip01 to Tip11.
-        int level = Random.Range(1, 12);
-        tip.text = CustomLocalization.Get("Tip" + level.ToString("00"));
+        int tipNumber = Random.Range(1, 12);
+        tip.text = CustomLocalization.Get("Tip" + tipNumber.ToString("00"));
     }
 }

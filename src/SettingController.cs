@@ -34,9 +34,9 @@ public class SettingController : MonoBehaviour {
             // Requires MissionController.instance whenever grid is set.
             for (int i = 0; i < MissionController.instance.ListMission.Count; i++)
             {
-                var t = Instantiate(prefabMission, grid.transform);
-                t.SetActive(true);
-                t.GetComponent<MissionTag>().Init(MissionController.instance.ListMission[i]);
+                var missionTag = Instantiate(prefabMission, grid.transform);
+                missionTag.SetActive(true);
+                missionTag.GetComponent<MissionTag>().Init(MissionController.instance.ListMission[i]);
             }
         }
 	}

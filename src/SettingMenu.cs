@@ -34,14 +34,14 @@ public class SettingMenu : MonoBehaviour {
 	/// registered.
 	/// </summary>
 	public void Active() {
-		MapController.instance.popup = base.gameObject;
-		base.gameObject.SetActive(true);
+		MapController.instance.popup = gameObject;
+		gameObject.SetActive(true);
 	}
 
 	public void Deactive() {
-		if (MapController.instance.popup == base.gameObject) {
+		if (MapController.instance.popup == gameObject) {
 			MapController.instance.popup = null;
 		}
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }
