@@ -41,22 +41,22 @@ public class RadarController : MonoBehaviour
 
     void OnTriggerEnter2D(Collider2D col)
     {
-        SlotController aController = col.GetComponent<SlotController>();
+        SlotController slot = col.GetComponent<SlotController>();
         // The radar skips its own tower's slot.
-        if (aController != null && aController.gameObject != controller.gameObject)
+        if (slot != null && slot.gameObject != controller.gameObject)
         {
-            aController.InitRange(rangeValue);
-            listController.Add(aController);
+            slot.InitRange(rangeValue);
+            listController.Add(slot);
         }
     }
 
     void OnTriggerExit2D(Collider2D col)
     {
-        SlotController aController = col.GetComponent<SlotController>();
-        if (aController != null && listController.Contains(aController))
+        SlotController slot = col.GetComponent<SlotController>();
+        if (slot != null && listController.Contains(slot))
         {
-            aController.EndRange();
-            listController.Remove(aController);
+            slot.EndRange();
+            listController.Remove(slot);
         }
     }
 

@@ -41,30 +41,29 @@ public class TimelineCutScence : MonoBehaviour
     #region Skip by touch
     private IEnumerator CutSceneProcess()
     {
-		var number_track = timeAsset.outputTrackCount;
-		var _clips = new System.Collections.Generic.List<TimelineClip>();
-		for (int i = 0; i < number_track; i++)
+		var trackCount = timeAsset.outputTrackCount;
+		var firstClips = new System.Collections.Generic.List<TimelineClip>();
+		for (int i = 0; i < trackCount; i++)
 		{
-			var clips = timeAsset.GetOutputTrack(i).GetClips();
-			_clips.AddRange(clips.Take(1));
+			firstClips.AddRange(timeAsset.GetOutputTrack(i).GetClips().Take(1));
 		}
-		float _currentTime = 0;
-		int _currentSkipIndex = 0;
+		float currentTime = 0;
+		int clipIndex = 0;
 		while (isPlaying)
 		{
-			_currentTime += Time.unscaledDeltaTime;
-			if (_currentSkipIndex < _clips.Count - 1 && _currentTime > _clips[_currentSkipIndex + 1].start)
+			currentTime += Time.unscaledDeltaTime;
+			if (clipIndex < firstClips.Count - 1 && currentTime > firstClips[clipIndex + 1].start)
 			{
-				_currentSkipIndex++;
-				_currentSkipIndex = Mathf.Clamp(_currentSkipIndex, 0, _clips.Count - 1);
+				clipIndex++;
+				clipIndex = Mathf.Clamp(clipIndex, 0, firstClips.Count - 1);
 			}
 			if (Input.GetMouseButtonDown(0))
 			{
-				_currentTime = (float)(_clips[_currentSkipIndex].start + _clips[_currentSkipIndex].duration - 0.1f);
-				_currentSkipIndex += 1;
-				direct.time = _currentTime;
+				currentTime = (float)(firstClips[clipIndex].start + firstClips[clipIndex].duration - 0.1f);
+				clipIndex += 1;
+				direct.time = currentTime;
 			}
-			if (_currentSkipIndex == _clips.Count)
+			if (clipIndex == firstClips.Count)
 			{
 				isPlaying = false;
 			}
