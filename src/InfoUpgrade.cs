@@ -193,7 +193,7 @@ public class InfoUpgrade : MonoBehaviour {
             upgradeButton.SetActive(false);
             UpgradeRoom.instance.Points -= source.value;
             UpgradeRoom.instance.SetUpgradeLevel(source.type, source.level);
-            Constant.LogAnalytics("Upgrade Room", "upgrade", source.type.ToString() + source.level, 0L);
+            Constant.LogAnalytics("Upgrade Room", "upgrade", source.type.ToString() + source.level, 0);
             SoundManager.PlaySound("unlock");
         }
     }

@@ -34,7 +34,7 @@ public class TickDetail : MonoBehaviour {
         }
         else
         {
-            transform.position = transform.parent.parent.parent.position - Vector3.up * 2f; ;
+            transform.position = transform.parent.parent.parent.position - Vector3.up * 2f;
         }
 		
 		if (infoSkill != null) {

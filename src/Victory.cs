@@ -171,9 +171,9 @@ public class Victory : MonoBehaviour
         {
             if (MissionController.instance.ListMission[i].status != MissionData.MISSION_STATUS.PROGRESSING)
             {
-                GameObject tmp = Instantiate(prefabMissionTag, prefabMissionTag.transform.parent);
-                tmp.SetActive(true);
-                tmp.GetComponent<MissionTag>().Init(MissionController.instance.ListMission[i]);
+                GameObject missionTag = Instantiate(prefabMissionTag, prefabMissionTag.transform.parent);
+                missionTag.SetActive(true);
+                missionTag.GetComponent<MissionTag>().Init(MissionController.instance.ListMission[i]);
             }
         }
     }
@@ -214,7 +214,7 @@ public class Victory : MonoBehaviour
                 txtGems.text = CoinManager.instance.GemGame.ToString();
                 txtExp.text = "Exp: " + Mathf.Floor(countExp).ToString();
                 txtKill.text = "Kill: " + Mathf.Floor(countKill).ToString();
-                bts.gameObject.SetActive(true);
+                bts.SetActive(true);
             }
         }
     }    
