@@ -36,34 +36,31 @@ public struct UniWebViewMessage  {
         // fails.
         this = new UniWebViewMessage();
         this.rawMessage = rawMessage;
-        string[] sep = new string[]{ "://" };
+        string[] parts = rawMessage.Split(new string[]{ "://" }, StringSplitOptions.None);
 
-        string[]tmps = rawMessage.Split(sep, StringSplitOptions.None);
-
-        if (tmps.Length >= 2) {
+        if (parts.Length >= 2) {
             // The place to parse rawMessage to scheme/path/query string
-            scheme = tmps[0];  
+            scheme = parts[0];  
             var otherPart = string.Empty;
             // Later parts are joined with the "://" separators dropped.
-            for (int i = 1; i < tmps.Length; i++) {
-                otherPart += tmps[i];
+            for (int i = 1; i < parts.Length; i++) {
+                otherPart += parts[i];
             }
             
-            string[] args1 = otherPart.Split (new char[] { '?' });
+            string[] pathAndQuery = otherPart.Split (new char[] { '?' });
             // Only text before the first '?' is the path, with trailing slashes removed.
-            path = args1 [0].TrimEnd (new char[] { '/' });
+            path = pathAndQuery [0].TrimEnd (new char[] { '/' });
             
             args = new Dictionary<string, string>();
-            if (args1.Length > 1) {
+            if (pathAndQuery.Length > 1) {
                 // Only the segment after the first '?' is read; anything after a second '?' is
                 // ignored.
-                var args2 = args1 [1].Split (new char[] { '&' });
-                foreach (var arg in args2) {
-                    var args3 = arg.Split ( new char[] { '=' });
+                foreach (var arg in pathAndQuery [1].Split (new char[] { '&' })) {
+                    var keyValue = arg.Split ( new char[] { '=' });
                     // Pairs with no '=' are skipped, a repeated key keeps its last value, and text
                     // after a second '=' is dropped. Only values are unescaped.
-                    if (args3.Length > 1) {
-                        args[args3[0]] = WWW.UnEscapeURL(args3[1]);
+                    if (keyValue.Length > 1) {
+                        args[keyValue[0]] = WWW.UnEscapeURL(keyValue[1]);
                     }
                 }
             }
